@@ -1,0 +1,288 @@
+// Replacement of HALCON's HRegion (namespace HalconDotNet), written for this project: region creation, set operations, morphology, features.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace HalconDotNet
+{
+    /// <summary>A region object tuple.</summary>
+    public partial class HRegion : HObject
+    {
+        public HRegion() { }
+        public HRegion(HObject obj) : base(obj) { }
+        public HRegion(double row1, double column1, double row2, double column2) { GenRectangle1(row1, column1, row2, column2); }
+        public HRegion(double row, double column, double radius) { GenCircle(row, column, radius); }
+        internal HRegion(RegionData d) { Items.Add(d); }
+        internal HRegion(IEnumerable<RegionData> l) : base(l.Cast<object>()) { }
+
+        internal List<RegionData> Regs { get { return All<RegionData>("region"); } }
+        internal RegionData Reg { get { return One<RegionData>("region"); } }
+
+        private HRegion Each(Func<RegionData, RegionData> f) { return new HRegion(Regs.Select(f)); }
+        private void Set(RegionData d) { Items = new List<object> { d }; }
+
+        public new HRegion Clone() { return new HRegion(this); }
+        public HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
+        public HRegion ConcatObj(HRegion other) { return new HRegion(base.ConcatObj(other)); }
+
+        public void GenEmptyRegion() { Set(new RegionData()); }
+
+        public void GenRectangle1(double row1, double column1, double row2, double column2)
+        {
+            int r1 = (int)Math.Round(row1), r2 = (int)Math.Round(row2), c1 = (int)Math.Round(column1), c2 = (int)Math.Round(column2);
+            Set(RegionData.Of(Enumerable.Range(r1, Math.Max(0, r2 - r1 + 1)).Select(r => new Run(r, c1, c2))));
+        }
+
+        public void GenRectangle2(double row, double column, double phi, double length1, double length2)
+        {
+            Set(RegionData.Rectangle2(row, column, phi, length1, length2));
+        }
+
+        public void GenCircle(double row, double column, double radius) { Set(RegionData.Circle(row, column, radius)); }
+
+        /// <summary>Circle pixels whose direction from the centre lies between the angles (counter-clockwise, radians).</summary>
+        public void GenCircleSector(double row, double column, double radius, double startAngle, double endAngle)
+        {
+            double span = endAngle - startAngle, tp = 2 * Math.PI;
+            span = span - Math.Floor(span / tp) * tp;
+            if (span == 0 && endAngle != startAngle) { span = tp; }
+            Set(RegionData.Of(RegionData.Circle(row, column, radius).Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
+                .Where(c =>
+                {
+                    if (x.R == Math.Round(row) && c == Math.Round(column)) { return true; }
+                    double a = Math.Atan2(row - x.R, c - column) - startAngle;
+                    return a - Math.Floor(a / tp) * tp <= span + 1e-9;
+                })
+                .Select(c => new Run(x.R, c, c)))));
+        }
+
+        public HRegion Union1() { return new HRegion(Regs.Aggregate(new RegionData(), (a, b) => a.Union(b))); }
+        public HRegion Union2(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Union(o)); }
+        public HRegion Intersection(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Intersect(o)); }
+        public HRegion Difference(HRegion sub) { RegionData o = sub.Union1().Reg; return Each(r => r.Minus(o)); }
+
+        public HRegion Connection() { return new HRegion(Regs.SelectMany(r => r.Components())); }
+        public HRegion FillUp() { return Each(r => r.FillUp()); }
+        public HRegion MoveRegion(int row, int column) { return Each(r => r.Move(row, column)); }
+
+        /// <summary>Mirrors at the middle row ("row") or column ("column") of an image of the given height or width.</summary>
+        public HRegion MirrorRegion(string mode, int widthHeight)
+        {
+            if (mode == "row") { return Each(r => RegionData.Of(r.Runs.Select(x => new Run(widthHeight - 1 - x.R, x.C1, x.C2)))); }
+            if (mode == "column") { return Each(r => RegionData.Of(r.Runs.Select(x => new Run(x.R, widthHeight - 1 - x.C2, widthHeight - 1 - x.C1)))); }
+            throw new HalconException("MirrorRegion: mode " + mode + " not supported");
+        }
+
+        /// <summary>Structuring element of a w x h rectangle with its reference point in the middle.</summary>
+        internal static RegionData Rect(int w, int h)
+        {
+            if (w < 1 || h < 1) { throw new HalconException("rectangle mask size " + w + " x " + h + " is invalid"); }
+            return RegionData.Of(Enumerable.Range(-(h - 1) / 2, h).Select(r => new Run(r, -(w - 1) / 2, w / 2)));
+        }
+
+        internal static RegionData Circle(double radius)
+        {
+            if (radius < 0.5) { throw new HalconException("circle radius " + radius + " is invalid"); }
+            return RegionData.Circle(0, 0, radius);
+        }
+
+        public HRegion DilationRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Dilate(s)); }
+        public HRegion ErosionRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Erode(s)); }
+        public HRegion OpeningRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Erode(s).Dilate(s)); }
+        public HRegion ClosingRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Dilate(s).Erode(s)); }
+        public HRegion DilationCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Dilate(s)); }
+        public HRegion ErosionCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Erode(s)); }
+        public HRegion OpeningCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Erode(s).Dilate(s)); }
+        public HRegion ClosingCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Dilate(s).Erode(s)); }
+
+        /// <summary>Area of each region; row and column of its centre.</summary>
+        public HTuple AreaCenter(out HTuple row, out HTuple column)
+        {
+            List<RegionData> l = Regs;
+            double[] rs = new double[l.Count], cs = new double[l.Count];
+            long[] a = new long[l.Count];
+            for (int i = 0; i < l.Count; i++) { l[i].Center(out rs[i], out cs[i]); a[i] = l[i].Area; }
+            row = new HTuple(rs); column = new HTuple(cs);
+            return new HTuple(a);
+        }
+
+        public int AreaCenter(out double row, out double column)
+        {
+            RegionData d = Reg;
+            d.Center(out row, out column);
+            return (int)d.Area;
+        }
+
+        public void SmallestRectangle1(out HTuple row1, out HTuple column1, out HTuple row2, out HTuple column2)
+        {
+            List<int[]> b = Regs.Select(r => { int a, c, d, e; r.BBox(out a, out c, out d, out e); return new[] { a, c, d, e }; }).ToList();
+            row1 = b.Select(x => x[0]).ToArray(); column1 = b.Select(x => x[1]).ToArray();
+            row2 = b.Select(x => x[2]).ToArray(); column2 = b.Select(x => x[3]).ToArray();
+        }
+
+        public void SmallestRectangle2(out HTuple row, out HTuple column, out HTuple phi, out HTuple length1, out HTuple length2)
+        {
+            List<double[]> v = Regs.Select(r => { double a, b, c, d, e; Geometry.MinAreaRect(r.Hull(), out a, out b, out c, out d, out e); return new[] { a, b, c, d, e }; }).ToList();
+            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); phi = v.Select(x => x[2]).ToArray();
+            length1 = v.Select(x => x[3]).ToArray(); length2 = v.Select(x => x[4]).ToArray();
+        }
+
+        public void SmallestCircle(out HTuple row, out HTuple column, out HTuple radius)
+        {
+            List<double[]> v = Regs.Select(r => { double a, b, c; Geometry.MinCircle(r.Hull(), out a, out b, out c); return new[] { a, b, c }; }).ToList();
+            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); radius = v.Select(x => x[2]).ToArray();
+        }
+
+        /// <summary>Largest inscribed circle of each region, from the distance transform.</summary>
+        public void InnerCircle(out HTuple row, out HTuple column, out HTuple radius)
+        {
+            List<double[]> v = Regs.Select(Inner).ToList();
+            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); radius = v.Select(x => x[2]).ToArray();
+        }
+
+        private static double[] Inner(RegionData r)
+        {
+            if (r.IsEmpty) { return new double[3]; }
+            int r0, c0, w, h;
+            float[] d = r.Distance(out r0, out c0, out w, out h);
+            float max = d.Max();
+            // Centre of the first connected group of maxima, then the exact distance to the nearest outside pixel.
+            List<RegionData> tops = RegionData.FromMask(d.Select(x => x >= max - 1e-4f).ToArray(), w, h, r0, c0).Components();
+            double cr, cc;
+            tops[0].Center(out cr, out cc);
+            if (!r.Contains((int)Math.Round(cr), (int)Math.Round(cc))) { Run t = tops[0].Runs[0]; cr = t.R; cc = t.C1; }
+            double best = double.MaxValue;
+            foreach (Run x in r.Border().Dilate(Rect(3, 3)).Minus(r).Runs)
+            {
+                double dr = x.R - cr, dc = Math.Max(x.C1 - cc, Math.Max(0, cc - x.C2));
+                best = Math.Min(best, dr * dr + dc * dc);
+            }
+            return new[] { cr, cc, Math.Max(0, Math.Sqrt(best) - 1) };
+        }
+
+        public HTuple Circularity() { return Feature("circularity"); }
+        public HTuple Roundness() { return Feature("roundness"); }
+        public HTuple Rectangularity() { return Feature("rectangularity"); }
+
+        /// <summary>Regions whose features lie within [min, max]; "and" needs all features, "or" one.</summary>
+        public HRegion SelectShape(HTuple features, string operation, HTuple min, HTuple max)
+        {
+            List<RegionData> l = Regs;
+            double[][] f = Enumerable.Range(0, features.Length).Select(i => l.Select(r => Feature(r, features[i].S)).ToArray()).ToArray();
+            return new HRegion(l.Where((r, k) =>
+            {
+                IEnumerable<bool> ok = Enumerable.Range(0, features.Length).Select(i =>
+                    f[i][k] >= min[min.Length == 1 ? 0 : i].D && f[i][k] <= max[max.Length == 1 ? 0 : i].D);
+                return operation == "or" ? ok.Any(x => x) : ok.All(x => x);
+            }));
+        }
+
+        public HRegion SelectShapeStd(string shape, double percent)
+        {
+            if (shape != "max_area") { throw new HalconException("SelectShapeStd: shape " + shape + " not supported"); }
+            List<RegionData> l = Regs;
+            return l.Count == 0 ? new HRegion() : new HRegion(l.OrderByDescending(r => r.Area).First());
+        }
+
+        public HTuple Feature(string name) { return new HTuple(Regs.Select(r => Feature(r, name)).ToArray()); }
+
+        internal static double Feature(RegionData r, string name)
+        {
+            double a, rc, cc, vrr, vcc, vrc;
+            r.Moments(out a, out rc, out cc, out vrr, out vcc, out vrc);
+            int r1, c1, r2, c2;
+            r.BBox(out r1, out c1, out r2, out c2);
+            double s = Math.Sqrt((vrr - vcc) * (vrr - vcc) + 4 * vrc * vrc), l1 = (vrr + vcc + s) / 2, l2 = Math.Max(0, (vrr + vcc - s) / 2);
+            double phi = a == 0 ? 0 : 0.5 * Math.Atan2(-2 * vrc, vcc - vrr);
+            switch (name)
+            {
+                case "area": return a;
+                case "row": return rc;
+                case "column": return cc;
+                case "row1": return r1;
+                case "column1": return c1;
+                case "row2": return r2;
+                case "column2": return c2;
+                case "width": return a == 0 ? 0 : c2 - c1 + 1;
+                case "height": return a == 0 ? 0 : r2 - r1 + 1;
+                case "ra": return 2 * Math.Sqrt(l1);
+                case "rb": return 2 * Math.Sqrt(l2);
+                case "phi": return phi;
+                case "anisometry": return l2 == 0 ? 0 : Math.Sqrt(l1 / l2);
+                case "outer_radius": { double x, y, rad; Geometry.MinCircle(r.Hull(), out x, out y, out rad); return rad; }
+                case "inner_radius": return Inner(r)[2];
+                case "circularity":
+                    {
+                        if (a == 0) { return 0; }
+                        double m = r.Runs.Max(x => (x.R - rc) * (x.R - rc) + Math.Max((x.C1 - cc) * (x.C1 - cc), (x.C2 - cc) * (x.C2 - cc)));
+                        return m == 0 ? 1 : Math.Min(1, a / (m * Math.PI));
+                    }
+                case "roundness":
+                    {
+                        List<double> d = r.Border().Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
+                            .Select(c => Math.Sqrt((x.R - rc) * (x.R - rc) + (c - cc) * (c - cc)))).ToList();
+                        double mean = d.Count == 0 ? 0 : d.Average();
+                        return mean == 0 ? (a > 0 ? 1 : 0) : 1 - Math.Sqrt(d.Average(x => (x - mean) * (x - mean))) / mean;
+                    }
+                case "rectangularity":
+                    {
+                        if (a == 0) { return 0; }
+                        RegionData q = RegionData.Rectangle2(rc, cc, phi, Math.Sqrt(3 * l1), Math.Sqrt(3 * l2));
+                        return Math.Max(0, 1 - (r.Minus(q).Area + q.Minus(r).Area) / a);
+                    }
+                case "convexity":
+                    {
+                        List<double[]> hl = r.Hull();
+                        double ha = 0;
+                        for (int i = 0; i < hl.Count; i++) { double[] p = hl[i], n = hl[(i + 1) % hl.Count]; ha += p[0] * n[1] - n[0] * p[1]; }
+                        ha = Math.Abs(ha) / 2;
+                        return a == 0 ? 0 : Math.Min(1, a / Math.Max(a, ha));
+                    }
+                default: throw new HalconException("shape feature " + name + " not supported");
+            }
+        }
+
+        /// <summary>A byte image of the given size: foreground grey value inside the region, background outside.</summary>
+        public HImage RegionToBin(int foreground, int background, int width, int height)
+        {
+            ImageData d = new ImageData(width, height, "byte", 1);
+            float fg = d.Fit(foreground), bg = d.Fit(background);
+            for (int i = 0; i < d.Ch[0].Length; i++) { d.Ch[0][i] = bg; }
+            foreach (Run x in Reg.Clip(height, width).Runs) { for (int c = x.C1; c <= x.C2; c++) { d.Ch[0][x.R * width + c] = fg; } }
+            return new HImage(d);
+        }
+
+        /// <summary>Transforms each region with the matrix (pixel-centre convention of affine_trans_pixel), nearest neighbour.</summary>
+        public HRegion AffineTransRegion(HHomMat2D homMat2D, string interpolate)
+        {
+            HHomMat2D inv = homMat2D.HomMat2dInvert();
+            return Each(r =>
+            {
+                if (r.IsEmpty) { return r; }
+                int r1, c1, r2, c2;
+                r.BBox(out r1, out c1, out r2, out c2);
+                int w = c2 - c1 + 1, h = r2 - r1 + 1;
+                bool[] m = r.ToMask(r1, c1, w, h);
+                double tr1 = double.MaxValue, tc1 = double.MaxValue, tr2 = double.MinValue, tc2 = double.MinValue;
+                foreach (double[] p in new[] { new double[] { r1, c1 }, new double[] { r1, c2 }, new double[] { r2, c1 }, new double[] { r2, c2 } })
+                {
+                    double y, x;
+                    homMat2D.AffineTransPixel(p[0], p[1], out y, out x);
+                    tr1 = Math.Min(tr1, y); tr2 = Math.Max(tr2, y); tc1 = Math.Min(tc1, x); tc2 = Math.Max(tc2, x);
+                }
+                List<Run> o = new List<Run>();
+                for (int y = (int)Math.Floor(tr1) - 1; y <= (int)Math.Ceiling(tr2) + 1; y++)
+                {
+                    for (int x = (int)Math.Floor(tc1) - 1; x <= (int)Math.Ceiling(tc2) + 1; x++)
+                    {
+                        double sy, sx;
+                        inv.AffineTransPixel(y, x, out sy, out sx);
+                        int iy = (int)Math.Round(sy) - r1, ix = (int)Math.Round(sx) - c1;
+                        if (iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix]) { o.Add(new Run(y, x, x)); }
+                    }
+                }
+                return RegionData.Of(o);
+            });
+        }
+    }
+}

@@ -1,0 +1,241 @@
+// Replacement of HALCON's HTuple (namespace HalconDotNet), written for this project: a tuple of integers, doubles and strings.
+using System;
+using System.Globalization;
+using System.Linq;
+
+namespace HalconDotNet
+{
+    /// <summary>Element type of a tuple.</summary>
+    public enum HTupleType { INTEGER = 1, DOUBLE = 2, STRING = 4, MIXED = 8, LONG = 129, EMPTY = 15 }
+
+    /// <summary>A HALCON control tuple; elements are long, double or string.</summary>
+    public partial class HTuple
+    {
+        internal object[] V;
+
+        public HTuple() { V = new object[0]; }
+        public HTuple(int v) { V = new object[] { (long)v }; }
+        public HTuple(long v) { V = new object[] { v }; }
+        public HTuple(double v) { V = new object[] { v }; }
+        public HTuple(float v) { V = new object[] { (double)v }; }
+        public HTuple(bool v) { V = new object[] { v ? 1L : 0L }; }
+        public HTuple(string v) { V = new object[] { v }; }
+        public HTuple(HTuple t) { V = (object[])t.V.Clone(); }
+        public HTuple(params int[] v) { V = v.Select(x => (object)(long)x).ToArray(); }
+        public HTuple(params long[] v) { V = v.Select(x => (object)x).ToArray(); }
+        public HTuple(params double[] v) { V = v.Select(x => (object)x).ToArray(); }
+        public HTuple(params float[] v) { V = v.Select(x => (object)(double)x).ToArray(); }
+        public HTuple(params string[] v) { V = v.Select(x => (object)x).ToArray(); }
+        public HTuple(params HTuple[] v) { V = v.SelectMany(x => x.V).ToArray(); }
+        internal HTuple(object[] v, bool own) { V = v; }
+
+        public int Length { get { return V.Length; } }
+
+        public HTupleType Type
+        {
+            get
+            {
+                if (V.Length == 0) { return HTupleType.EMPTY; }
+                Type t = V[0].GetType();
+                if (V.Any(x => x.GetType() != t)) { return HTupleType.MIXED; }
+                return t == typeof(long) ? HTupleType.INTEGER : t == typeof(double) ? HTupleType.DOUBLE : HTupleType.STRING;
+            }
+        }
+
+        public HTupleElements this[int index]
+        {
+            get
+            {
+                if (index < 0 || index >= V.Length) { throw new HalconException("HTuple index " + index + " out of range"); }
+                return new HTupleElements(this, index);
+            }
+            set { Set(index, value.Values); }
+        }
+
+        internal void Set(int index, object[] vals)
+        {
+            if (index >= V.Length)
+            {
+                object[] n = new object[index + 1];
+                Array.Copy(V, n, V.Length);
+                for (int i = V.Length; i < index; i++) { n[i] = 0L; }
+                V = n;
+            }
+            V[index] = vals.Length > 0 ? vals[0] : 0L;
+        }
+
+        private object First
+        {
+            get
+            {
+                if (V.Length == 0) { throw new HalconException("HTuple is empty"); }
+                return V[0];
+            }
+        }
+
+        internal static double ToD(object o)
+        {
+            if (o is long) { return (long)o; }
+            if (o is double) { return (double)o; }
+            throw new HalconException("HTuple element is not a number: " + o);
+        }
+
+        internal static long ToL(object o)
+        {
+            if (o is double) { return (long)(double)o; }
+            if (o is long) { return (long)o; }
+            throw new HalconException("HTuple element is not a number: " + o);
+        }
+
+        internal static string ToS(object o)
+        {
+            if (o is string) { return (string)o; }
+            if (o is double) { return ((double)o).ToString(CultureInfo.InvariantCulture); }
+            return ((long)o).ToString(CultureInfo.InvariantCulture);
+        }
+
+        public int I { get { return (int)ToL(First); } set { V = new object[] { (long)value }; } }
+        public long L { get { return ToL(First); } set { V = new object[] { value }; } }
+        public double D { get { return ToD(First); } set { V = new object[] { value }; } }
+        public float F { get { return (float)ToD(First); } set { V = new object[] { (double)value }; } }
+        public string S { get { return ToS(First); } set { V = new object[] { value }; } }
+        public object O { get { return First; } }
+
+        public int[] IArr { get { return ToIArr(); } }
+        public double[] DArr { get { return ToDArr(); } }
+        public string[] SArr { get { return ToSArr(); } }
+        public int[] ToIArr() { return V.Select(x => (int)ToL(x)).ToArray(); }
+        public long[] ToLArr() { return V.Select(ToL).ToArray(); }
+        public double[] ToDArr() { return V.Select(ToD).ToArray(); }
+        public float[] ToFArr() { return V.Select(x => (float)ToD(x)).ToArray(); }
+        public string[] ToSArr() { return V.Select(ToS).ToArray(); }
+        public object[] ToOArr() { return (object[])V.Clone(); }
+        public string[] ToStringArray() { return V.Select(ToS).ToArray(); }
+
+        public HTuple Clone() { return new HTuple(this); }
+
+        public override string ToString()
+        {
+            if (V.Length == 1) { return ToS(V[0]); }
+            return "[" + string.Join(",", V.Select(x => x is string ? "\"" + x + "\"" : ToS(x))) + "]";
+        }
+
+        public HTuple TupleConcat(HTuple t) { return new HTuple(V.Concat(t.V).ToArray(), true); }
+        public HTuple TupleLength() { return new HTuple(V.Length); }
+        public HTuple TupleMax() { return new HTuple(new[] { V.OrderBy(ToD).Last() }, true); }
+        public HTuple TupleMin() { return new HTuple(new[] { V.OrderBy(ToD).First() }, true); }
+        public HTuple TupleRad() { return Map(x => ToD(x) * Math.PI / 180.0); }
+        public HTuple TupleDeg() { return Map(x => ToD(x) * 180.0 / Math.PI); }
+        public HTuple TupleAbs() { return Map(x => x is long ? (object)Math.Abs((long)x) : Math.Abs(ToD(x))); }
+        public HTuple TupleSum() { return V.All(x => x is long) ? new HTuple(V.Sum(x => (long)x)) : new HTuple(V.Sum(ToD)); }
+        public HTuple TupleMean() { return new HTuple(V.Average(ToD)); }
+
+        private HTuple Map(Func<object, object> f) { return new HTuple(V.Select(f).ToArray(), true); }
+
+        /// <summary>Elementwise operation; a one-element tuple is paired with every element of the other.</summary>
+        private static HTuple Op(HTuple a, HTuple b, Func<long, long, object> fi, Func<double, double, object> fd, bool strings)
+        {
+            int n = a.Length == 1 ? b.Length : b.Length == 1 ? a.Length : a.Length;
+            if (a.Length != b.Length && a.Length != 1 && b.Length != 1) { throw new HalconException("HTuple operands differ in length"); }
+            object[] r = new object[n];
+            for (int i = 0; i < n; i++)
+            {
+                object x = a.V[a.Length == 1 ? 0 : i], y = b.V[b.Length == 1 ? 0 : i];
+                if (strings && (x is string || y is string)) { r[i] = ToS(x) + ToS(y); }
+                else if (x is long && y is long) { r[i] = fi((long)x, (long)y); }
+                else { r[i] = fd(ToD(x), ToD(y)); }
+            }
+            return new HTuple(r, true);
+        }
+
+        public static HTuple operator +(HTuple a, HTuple b) { return Op(a, b, (x, y) => x + y, (x, y) => x + y, true); }
+        public static HTuple operator -(HTuple a, HTuple b) { return Op(a, b, (x, y) => x - y, (x, y) => x - y, false); }
+        public static HTuple operator *(HTuple a, HTuple b) { return Op(a, b, (x, y) => x * y, (x, y) => x * y, false); }
+        public static HTuple operator /(HTuple a, HTuple b) { return Op(a, b, (x, y) => x / y, (x, y) => x / y, false); }
+        public static HTuple operator -(HTuple a) { return a.Map(x => x is long ? (object)-(long)x : -ToD(x)); }
+
+        private static int Cmp(HTuple a, HTuple b)
+        {
+            for (int i = 0; i < Math.Min(a.Length, b.Length); i++)
+            {
+                object x = a.V[i], y = b.V[i];
+                int c = x is string || y is string ? string.CompareOrdinal(ToS(x), ToS(y)) : ToD(x).CompareTo(ToD(y));
+                if (c != 0) { return c; }
+            }
+            return a.Length.CompareTo(b.Length);
+        }
+
+        public static bool operator <(HTuple a, HTuple b) { return Cmp(a, b) < 0; }
+        public static bool operator >(HTuple a, HTuple b) { return Cmp(a, b) > 0; }
+        public static bool operator <=(HTuple a, HTuple b) { return Cmp(a, b) <= 0; }
+        public static bool operator >=(HTuple a, HTuple b) { return Cmp(a, b) >= 0; }
+
+        public static implicit operator HTuple(int v) { return new HTuple(v); }
+        public static implicit operator HTuple(long v) { return new HTuple(v); }
+        public static implicit operator HTuple(double v) { return new HTuple(v); }
+        public static implicit operator HTuple(float v) { return new HTuple(v); }
+        public static implicit operator HTuple(bool v) { return new HTuple(v); }
+        public static implicit operator HTuple(string v) { return new HTuple(v); }
+        public static implicit operator HTuple(int[] v) { return new HTuple(v); }
+        public static implicit operator HTuple(long[] v) { return new HTuple(v); }
+        public static implicit operator HTuple(double[] v) { return new HTuple(v); }
+        public static implicit operator HTuple(float[] v) { return new HTuple(v); }
+        public static implicit operator HTuple(string[] v) { return new HTuple(v); }
+        public static implicit operator HTuple(HTupleElements e) { return new HTuple(e.Values, true); }
+
+        public static implicit operator int(HTuple t) { return t.I; }
+        public static implicit operator long(HTuple t) { return t.L; }
+        public static implicit operator double(HTuple t) { return t.D; }
+        public static implicit operator float(HTuple t) { return t.F; }
+        public static implicit operator string(HTuple t) { return t.S; }
+        public static implicit operator bool(HTuple t) { return t.L != 0; }
+        public static implicit operator int[](HTuple t) { return t.ToIArr(); }
+        public static implicit operator long[](HTuple t) { return t.ToLArr(); }
+        public static implicit operator double[](HTuple t) { return t.ToDArr(); }
+        public static implicit operator string[](HTuple t) { return t.ToSArr(); }
+    }
+
+    /// <summary>Element(s) of a tuple picked by an index; reading converts, assigning through the tuple's indexer writes back.</summary>
+    public partial class HTupleElements
+    {
+        private readonly HTuple parent;
+        private readonly int index;
+        private readonly object[] own;
+
+        internal HTupleElements(HTuple parent, int index) { this.parent = parent; this.index = index; }
+        internal HTupleElements(object[] values) { own = values; }
+
+        internal object[] Values { get { return own ?? new[] { parent.V[index] }; } }
+        private object Value { get { object[] v = Values; if (v.Length == 0) { throw new HalconException("HTuple is empty"); } return v[0]; } }
+
+        public int Length { get { return Values.Length; } }
+        public int I { get { return (int)HTuple.ToL(Value); } set { Put(value); } }
+        public long L { get { return HTuple.ToL(Value); } set { Put(value); } }
+        public double D { get { return HTuple.ToD(Value); } set { Put(value); } }
+        public float F { get { return (float)HTuple.ToD(Value); } set { Put(value); } }
+        public string S { get { return HTuple.ToS(Value); } set { Put(value); } }
+        public object O { get { return Value; } }
+
+        private void Put(object v)
+        {
+            if (v is int) { v = (long)(int)v; }
+            else if (v is float) { v = (double)(float)v; }
+            if (own != null) { own[0] = v; } else { parent.V[index] = v; }
+        }
+
+        public override string ToString() { return HTuple.ToS(Value); }
+
+        public static implicit operator HTupleElements(int v) { return new HTupleElements(new object[] { (long)v }); }
+        public static implicit operator HTupleElements(long v) { return new HTupleElements(new object[] { v }); }
+        public static implicit operator HTupleElements(double v) { return new HTupleElements(new object[] { v }); }
+        public static implicit operator HTupleElements(float v) { return new HTupleElements(new object[] { (double)v }); }
+        public static implicit operator HTupleElements(string v) { return new HTupleElements(new object[] { v }); }
+        public static implicit operator HTupleElements(HTuple t) { return new HTupleElements((object[])t.V.Clone()); }
+
+        public static implicit operator int(HTupleElements e) { return e.I; }
+        public static implicit operator long(HTupleElements e) { return e.L; }
+        public static implicit operator double(HTupleElements e) { return e.D; }
+        public static implicit operator float(HTupleElements e) { return e.F; }
+        public static implicit operator string(HTupleElements e) { return e.S; }
+    }
+}

@@ -1,0 +1,103 @@
+// Part of the replacement of the HALCON .NET library (namespace HalconDotNet), written for this project: image pixels.
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace HalconDotNet
+{
+    /// <summary>One image: size, pixel type ("byte", "int2", "uint2", "int4", "real", "complex"), one float array per channel, domain.</summary>
+    internal sealed class ImageData
+    {
+        internal int Width, Height;
+        internal string Type;
+        internal float[][] Ch;
+        /// <summary>The domain; null is the full image.</summary>
+        internal RegionData Domain;
+        private IntPtr low;
+        private long lowSize;
+
+        internal ImageData(int w, int h, string type, int channels)
+        {
+            if (w <= 0 || h <= 0) { throw new HalconException("image size " + w + " x " + h + " is invalid"); }
+            Width = w; Height = h; Type = type;
+            int per = type == "complex" ? 2 : 1;
+            Ch = new float[channels][];
+            for (int i = 0; i < channels; i++) { Ch[i] = new float[w * h * per]; }
+        }
+
+        ~ImageData() { if (low != IntPtr.Zero) { LowMemory.Free(low, lowSize); } }
+
+        /// <summary>An image of the same size and domain with fresh channels.</summary>
+        internal ImageData Like(int channels = -1, string type = null)
+        {
+            return new ImageData(Width, Height, type ?? Type, channels < 0 ? Ch.Length : channels) { Domain = Domain };
+        }
+
+        internal ImageData Copy()
+        {
+            ImageData d = Like();
+            for (int i = 0; i < Ch.Length; i++) { Array.Copy(Ch[i], d.Ch[i], Ch[i].Length); }
+            return d;
+        }
+
+        internal RegionData FullDomain { get { return Domain ?? RegionData.Of(Enumerable.Range(0, Height).Select(r => new Run(r, 0, Width - 1))); } }
+
+        /// <summary>Rounds and saturates a value to the pixel type.</summary>
+        internal float Fit(double v)
+        {
+            switch (Type)
+            {
+                case "byte": return (float)Math.Max(0, Math.Min(255, Math.Round(v)));
+                case "int1": return (float)Math.Max(-128, Math.Min(127, Math.Round(v)));
+                case "uint2": return (float)Math.Max(0, Math.Min(65535, Math.Round(v)));
+                case "int2": return (float)Math.Max(-32768, Math.Min(32767, Math.Round(v)));
+                case "int4": return (float)Math.Round(v);
+                default: return (float)v;
+            }
+        }
+
+        internal static int Bytes(string type)
+        {
+            switch (type)
+            {
+                case "byte": case "int1": return 1;
+                case "int2": case "uint2": return 2;
+                case "complex": return 8;
+                default: return 4;
+            }
+        }
+
+        /// <summary>Low-address copy of the first channel in its pixel type; lives as long as the image.</summary>
+        internal IntPtr Pointer()
+        {
+            if (low != IntPtr.Zero) { return low; }
+            int b = Bytes(Type);
+            float[] c = Ch[0];
+            lowSize = (long)c.Length * (Type == "complex" ? 4 : b);
+            IntPtr p = LowMemory.Alloc(lowSize);
+            switch (Type)
+            {
+                case "byte": case "int1":
+                    byte[] bb = new byte[c.Length];
+                    for (int i = 0; i < c.Length; i++) { bb[i] = unchecked((byte)(int)c[i]); }
+                    Marshal.Copy(bb, 0, p, bb.Length);
+                    break;
+                case "int2": case "uint2":
+                    short[] s = new short[c.Length];
+                    for (int i = 0; i < c.Length; i++) { s[i] = unchecked((short)(int)c[i]); }
+                    Marshal.Copy(s, 0, p, s.Length);
+                    break;
+                case "int4":
+                    int[] n = new int[c.Length];
+                    for (int i = 0; i < c.Length; i++) { n[i] = (int)c[i]; }
+                    Marshal.Copy(n, 0, p, n.Length);
+                    break;
+                default:
+                    Marshal.Copy(c, 0, p, c.Length);
+                    break;
+            }
+            low = p;
+            return p;
+        }
+    }
+}
