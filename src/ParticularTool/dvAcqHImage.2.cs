@@ -30,8 +30,16 @@ namespace BelnoTor.ParticularTool
         private bool IsSltChanged;
         /// <summary>Camera mode (true) or image files (false).</summary>
         public bool IsCcdImage { get; set; }
-        /// <summary>Triggers the camera by a timer every TriInterval milliseconds.</summary>
-        public bool IsInnerTrigger { get; set; }
+        /// <summary>Triggers the camera by a timer every TriInterval milliseconds while set.</summary>
+        public bool IsInnerTrigger
+        {
+            get { return vTimerTrigger != null; }
+            set
+            {
+                TriggerTimerRelease();
+                if (value) { TriggerTimerInner(); }
+            }
+        }
         public int TriInterval = 1000;
         /// <summary>The image file the file sequence starts from.</summary>
         public string emuFilePath;

@@ -505,6 +505,7 @@ namespace BelnoTor.ParticularTool
         /// </summary>
         private void OnTriggerTimerMethold(Object obj)
         {
+            Trigger();
         }
 
         /// <summary>
@@ -574,6 +575,7 @@ namespace BelnoTor.ParticularTool
         {
             // Setting the event releases any Execute that is still waiting for a frame.
             this.GrabedImgEvent.Set();
+            TriggerTimerRelease();
 
             if (InData != null && this.toolInst.ContainsKey(InImage.ToolName))
             {

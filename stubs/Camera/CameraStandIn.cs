@@ -1,2 +1,64 @@
-// Stand-in for the camera device behind a camera tool (issue: camera mode); no real camera here.
-namespace BelnoTor.Camera { }
+// Plain stand-in for the camera device behind a camera tool (no real camera here): on Trigger(n) it raises
+// NewGrabNotifys[n] with a frame read from the image file that its ImageFile setting names.
+using System;
+using System.Xml;
+using BelnoTor.ToolBase;
+using HSCLASSLIBRARYLib;
+
+namespace BelnoTor.Camera
+{
+    /// <summary>A camera tool with one camera, published as 相机1, whose frames come from an image file.</summary>
+    public class CameraStandIn : DvAcBase
+    {
+        private readonly HSImage frame = new HSImage();
+        private CameraKey key;
+        private int lastWidth, lastHeight;
+
+        /// <summary>The image file every frame is read from.</summary>
+        public string ImageFile = string.Empty;
+
+        public CameraStandIn(ToolProperty tPy)
+        {
+            Name = tPy.ToolName;
+            ToolPty = tPy;
+            NewGrabNotifys.Add(null);
+        }
+
+        public override void LoadParameters(XmlNode xNode)
+        {
+            XmlAttribute a = xNode.Attributes["ImageFile"];
+            ImageFile = a == null ? string.Empty : a.Value;
+            bool ready = frame.Load(ImageFile);
+            key = new CameraKey(0, frame.Type == hsImageType.hsImage32bppRgb) { IsReady = ready };
+            SetResultData("相机1", key);
+        }
+
+        public override void SaveParameters(XmlElement xEl)
+        {
+            xEl.SetAttribute("ImageFile", ImageFile);
+        }
+
+        public override void Trigger(int no)
+        {
+            if (no >= NewGrabNotifys.Count || !frame.Load(ImageFile)) { return; }
+            RawBuffer buf = new RawBuffer
+            {
+                Index = no,
+                Width = frame.Width,
+                Height = frame.Height,
+                IsColor = key.IsColor,
+                SizeChanged = frame.Width != lastWidth || frame.Height != lastHeight,
+                ImageBuffer = new IntPtr(frame.RawImagePointer),
+            };
+            lastWidth = frame.Width;
+            lastHeight = frame.Height;
+            EventHandler<GrabNotifyEventArgs> grab = NewGrabNotifys[no];
+            if (grab != null) { grab(this, new GrabNotifyEventArgs(buf)); }
+        }
+
+        public override void Execute()
+        {
+            ToolPty.ToolState = key != null && key.IsReady;
+        }
+    }
+}

@@ -11,12 +11,7 @@ namespace HalconDotNet
         internal double[] M = { 1, 0, 0, 0, 1, 0 };
 
         public HHomMat2D() { }
-        public HHomMat2D(HTuple homMat2D) { M = homMat2D.ToDArr(); if (M.Length != 6) { throw new HalconException("HHomMat2D needs 6 values"); } }
         private HHomMat2D(double[] m) { M = m; }
-
-        public static implicit operator HTuple(HHomMat2D h) { return new HTuple(h.M); }
-
-        public void HomMat2dIdentity() { M = new double[] { 1, 0, 0, 0, 1, 0 }; }
 
         /// <summary>Rotation by angle2 - angle1 and translation that maps (row1, column1) onto (row2, column2).</summary>
         public void VectorAngleToRigid(double row1, double column1, double angle1, double row2, double column2, double angle2)

@@ -12,8 +12,6 @@ namespace HalconDotNet
     {
         public HImage() { }
         public HImage(HObject obj) : base(obj) { }
-        public HImage(string fileName) { ReadImage(fileName); }
-        public HImage(string type, int width, int height) { GenImageConst(type, width, height); }
         internal HImage(ImageData d) { Items.Add(d); }
 
         internal ImageData Img { get { return One<ImageData>("image"); } }
@@ -53,8 +51,6 @@ namespace HalconDotNet
             Items = new System.Collections.Generic.List<object> { d };
         }
 
-        public void GenImage1(HTuple type, HTuple width, HTuple height, IntPtr pixelPointer) { GenImage1(type.S, width.I, height.I, pixelPointer); }
-
         /// <summary>Copies an interleaved byte colour image ("rgb", "bgr", "rgbx", "bgrx", "xrgb", "xbgr") into a 3-channel image.</summary>
         public void GenImageInterleaved(IntPtr pixelPointer, string colorFormat, int originalWidth, int originalHeight, int alignment,
             string type, int imageWidth, int imageHeight, int startRow, int startColumn, int bitsPerChannel, int bitShift)
@@ -84,8 +80,6 @@ namespace HalconDotNet
             Items = new System.Collections.Generic.List<object> { new ImageData(width, height, type, 1) };
         }
 
-        public void GenImageConst(HTuple type, HTuple width, HTuple height) { GenImageConst(type.S, width.I, height.I); }
-
         /// <summary>Reads an image file: grey when all channels are equal, else three channels.</summary>
         public void ReadImage(string fileName)
         {
@@ -114,8 +108,6 @@ namespace HalconDotNet
                 Items = new System.Collections.Generic.List<object> { d };
             }
         }
-
-        public void ReadImage(HTuple fileName) { ReadImage(fileName.S); }
 
         public void GetImageSize(out int width, out int height) { ImageData d = Img; width = d.Width; height = d.Height; }
 

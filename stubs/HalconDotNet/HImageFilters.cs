@@ -17,10 +17,19 @@ namespace HalconDotNet
             for (int k = 0; k < s.Ch.Length; k++)
             {
                 float[] src = s.Ch[k], dst = d.Ch[k];
-                for (int i = 0; i < src.Length; i++) { dst[i] = d.Fit(src[i]); }
+                Array.Copy(src, dst, src.Length);
                 if (s.Domain != null && s.Domain.IsEmpty) { continue; }
                 f(k, src, dst, r1, r2, c1, c2);
-                for (int r = r1; r <= r2; r++) { for (int c = c1, o = r * s.Width; c <= c2; c++) { dst[o + c] = d.Fit(dst[o + c]); } }
+                if (d.Type == "real") { continue; }
+                bool isByte = d.Type == "byte";
+                for (int r = r1; r <= r2; r++)
+                {
+                    for (int c = c1, o = r * s.Width; c <= c2; c++)
+                    {
+                        float v = dst[o + c];
+                        dst[o + c] = !isByte ? d.Fit(v) : v <= 0 ? 0 : v >= 255 ? 255 : (float)Math.Round(v);
+                    }
+                }
             }
             return d;
         }
@@ -45,7 +54,7 @@ namespace HalconDotNet
         public HImage ReduceDomain(HRegion region)
         {
             RegionData r = region.Union1().Reg;
-            return Each(s => { ImageData d = s.Copy(); d.Domain = r.Clip(s.Height, s.Width); return d; });
+            return Each(s => s.WithDomain(r.Clip(s.Height, s.Width)));
         }
 
         public HRegion GetDomain() { return new HRegion(All<ImageData>("GetDomain").Select(s => s.FullDomain)); }
@@ -266,30 +275,50 @@ namespace HalconDotNet
             return Otsu(h);
         }
 
+        /// <summary>Copy of a channel with a border of m pixels, mirrored or repeating the edge pixel.</summary>
+        internal static float[] Pad(float[] src, int w, int h, int m, bool mirror)
+        {
+            int pw = w + 2 * m;
+            float[] p = new float[pw * (h + 2 * m)];
+            for (int r = -m; r < h + m; r++)
+            {
+                int sr = (mirror ? Mirror(r, h) : Clamp(r, h)) * w, o = (r + m) * pw + m;
+                Array.Copy(src, sr, p, o, w);
+                for (int c = 1; c <= m; c++)
+                {
+                    p[o - c] = src[sr + (mirror ? Mirror(-c, w) : 0)];
+                    p[o + w - 1 + c] = src[sr + (mirror ? Mirror(w - 1 + c, w) : w - 1)];
+                }
+            }
+            return p;
+        }
+
         /// <summary>Separable convolution with a symmetric kernel, mirrored at the image border.</summary>
         private HImage Convolve(double[] kr, double[] kc)
         {
-            int hr = kr.Length / 2, hc = kc.Length / 2;
+            int hr = kr.Length / 2, hc = kc.Length / 2, m = Math.Max(hr, hc);
             return Each(s => Apply(s, (k, src, dst, r1, r2, c1, c2) =>
             {
-                int w = s.Width, rr1 = Math.Max(0, r1 - hr), rr2 = Math.Min(s.Height - 1, r2 + hr);
-                float[] tmp = new float[src.Length];
-                for (int r = rr1; r <= rr2; r++)
+                int w = s.Width, pw = w + 2 * m;
+                float[] p = Pad(src, w, s.Height, m, true), tmp = new float[p.Length];
+                for (int r = r1 - hr + m; r <= r2 + hr + m; r++)
+                {
+                    for (int c = c1 + m; c <= c2 + m; c++)
+                    {
+                        double v = 0;
+                        for (int j = 0, o = r * pw + c - hc; j < kc.Length; j++) { v += kc[j] * p[o + j]; }
+                        tmp[r * pw + c] = (float)v;
+                    }
+                }
+                for (int r = r1; r <= r2; r++)
                 {
                     for (int c = c1; c <= c2; c++)
                     {
                         double v = 0;
-                        for (int j = -hc; j <= hc; j++) { v += kc[j + hc] * src[r * w + Mirror(c + j, w)]; }
-                        tmp[r * w + c] = (float)v;
+                        for (int j = 0, o = (r + m - hr) * pw + c + m; j < kr.Length; j++) { v += kr[j] * tmp[o + j * pw]; }
+                        dst[r * w + c] = (float)v;
                     }
                 }
-                Rows(s, r1, r2, c1, c2, i =>
-                {
-                    int r = i / w, c = i % w;
-                    double v = 0;
-                    for (int j = -hr; j <= hr; j++) { v += kr[j + hr] * tmp[Mirror(r + j, s.Height) * w + c]; }
-                    dst[i] = (float)v;
-                });
             }));
         }
 

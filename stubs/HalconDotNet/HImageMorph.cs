@@ -25,49 +25,51 @@ namespace HalconDotNet
             return Each(s => Apply(s, (k, src, dst, r1, r2, c1, c2) =>
             {
                 int w = s.Width, h = s.Height;
-                Dictionary<long, float[]> rows = new Dictionary<long, float[]>();
-                foreach (Run q in se.Runs)
+                float[] res = new float[src.Length];
+                for (int i = 0; i < res.Length; i++) { res[i] = float.NaN; }
+                foreach (IGrouping<long, Run> g in se.Runs.GroupBy(q => ((long)q.C1 << 32) ^ (uint)q.C2))
                 {
-                    long key = ((long)q.C1 << 32) ^ (uint)q.C2;
-                    if (!rows.ContainsKey(key)) { rows[key] = Slide(src, w, h, q.C1, q.C2, max); }
-                }
-                for (int r = r1; r <= r2; r++)
-                {
-                    for (int c = c1; c <= c2; c++)
+                    int[] dys = g.Select(q => q.R).ToArray();
+                    float[] hz = Slide(src, w, h, g.First().C1, g.First().C2, max, false);
+                    int d1 = dys[0], d2 = dys[dys.Length - 1];
+                    if (d2 - d1 == dys.Length - 1 && d1 <= 0 && d2 >= 0) { hz = Slide(hz, w, h, d1, d2, max, true); dys = new[] { 0 }; }
+                    foreach (int dy in dys)
                     {
-                        float v = float.NaN;
-                        foreach (Run q in se.Runs)
+                        for (int r = Math.Max(r1, -dy); r <= Math.Min(r2, h - 1 - dy); r++)
                         {
-                            int y = r + q.R;
-                            if (y < 0 || y >= h) { continue; }
-                            float t = rows[((long)q.C1 << 32) ^ (uint)q.C2][y * w + c];
-                            if (float.IsNaN(v) || (max ? t > v : t < v)) { v = float.IsNaN(t) ? v : t; }
+                            for (int c = c1, o = r * w, os = (r + dy) * w; c <= c2; c++)
+                            {
+                                float t = hz[os + c], v = res[o + c];
+                                if (float.IsNaN(v) || (max ? t > v : t < v)) { res[o + c] = t; }
+                            }
                         }
-                        dst[r * w + c] = float.IsNaN(v) ? src[r * w + c] : v;
                     }
                 }
+                for (int r = r1; r <= r2; r++) { for (int c = c1, o = r * w; c <= c2; c++) { dst[o + c] = float.IsNaN(res[o + c]) ? src[o + c] : res[o + c]; } }
             }));
         }
 
-        /// <summary>Row-wise running minimum/maximum over columns c+e1..c+e2 (monotonic queue); NaN where the window is empty.</summary>
-        private static float[] Slide(float[] src, int w, int h, int e1, int e2, bool max)
+        /// <summary>Running minimum/maximum over the window pos+e1..pos+e2 (clipped to the image) along rows or columns,
+        /// with a monotonic queue; the window must contain pos.</summary>
+        private static float[] Slide(float[] src, int w, int h, int e1, int e2, bool max, bool vertical)
         {
             float[] o = new float[w * h];
-            int[] dq = new int[w];
-            for (int r = 0; r < h; r++)
+            int n = vertical ? h : w, lines = vertical ? w : h, step = vertical ? w : 1;
+            int[] dq = new int[n];
+            for (int l = 0; l < lines; l++)
             {
-                int head = 0, tail = 0, next = 0, b = r * w;
-                for (int c = 0; c < w; c++)
+                int head = 0, tail = 0, next = 0, b = vertical ? l : l * w;
+                for (int c = 0; c < n; c++)
                 {
-                    int hi = Math.Min(w - 1, c + e2), lo = Math.Max(0, c + e1);
+                    int hi = Math.Min(n - 1, c + e2), lo = Math.Max(0, c + e1);
                     for (; next <= hi; next++)
                     {
-                        float v = src[b + next];
-                        while (tail > head && (max ? src[b + dq[tail - 1]] <= v : src[b + dq[tail - 1]] >= v)) { tail--; }
+                        float v = src[b + next * step];
+                        while (tail > head && (max ? src[b + dq[tail - 1] * step] <= v : src[b + dq[tail - 1] * step] >= v)) { tail--; }
                         dq[tail++] = next;
                     }
-                    while (head < tail && dq[head] < lo) { head++; }
-                    o[b + c] = head < tail && lo <= hi ? src[b + dq[head]] : float.NaN;
+                    while (dq[head] < lo) { head++; }
+                    o[b + c * step] = src[b + dq[head] * step];
                 }
             }
             return o;
@@ -106,20 +108,20 @@ namespace HalconDotNet
 
         private HImage Median(RegionData se, bool mirror)
         {
-            int n = (int)se.Area, rank = n / 2;
-            List<Run> runs = se.Runs;
+            int n = (int)se.Area, rank = n / 2, m = se.Runs.Max(q => Math.Max(Math.Abs(q.R), Math.Max(Math.Abs(q.C1), Math.Abs(q.C2))));
+            Run[] runs = se.Runs.ToArray();
             return Each(s => Apply(s, (k, src, dst, r1, r2, c1, c2) =>
             {
-                int w = s.Width, h = s.Height;
-                Func<int, int, int> map = mirror ? (Func<int, int, int>)Mirror : Clamp;
-                Func<int, int, float> at = (y, x) => src[map(y, h) * w + map(x, w)];
+                int w = s.Width, pw = w + 2 * m;
+                float[] p = Pad(src, w, s.Height, m, mirror);
+                int[] off = runs.Select(q => (q.R + m) * pw + m).ToArray();
                 if (s.Type != "byte")
                 {
                     float[] buf = new float[n];
                     Rows(s, r1, r2, c1, c2, i =>
                     {
-                        int j = 0, r = i / w, c = i % w;
-                        foreach (Run q in runs) { for (int x = q.C1; x <= q.C2; x++) { buf[j++] = at(r + q.R, c + x); } }
+                        int j = 0, b = (i / w) * pw + i % w;
+                        for (int q = 0; q < runs.Length; q++) { for (int x = runs[q].C1; x <= runs[q].C2; x++) { buf[j++] = p[b + off[q] + x]; } }
                         Array.Sort(buf);
                         dst[i] = buf[rank];
                     });
@@ -129,23 +131,24 @@ namespace HalconDotNet
                 for (int r = r1; r <= r2; r++)
                 {
                     Array.Clear(hist, 0, 256);
-                    foreach (Run q in runs) { for (int x = q.C1; x <= q.C2; x++) { hist[(int)at(r + q.R, c1 + x)]++; } }
-                    int m = 0, lt = 0;
-                    while (lt + hist[m] <= rank) { lt += hist[m]; m++; }
-                    for (int c = c1; c <= c2; c++)
+                    int b = r * pw + c1;
+                    for (int q = 0; q < runs.Length; q++) { for (int x = runs[q].C1; x <= runs[q].C2; x++) { hist[(int)p[b + off[q] + x]]++; } }
+                    int med = 0, lt = 0;
+                    while (lt + hist[med] <= rank) { lt += hist[med]; med++; }
+                    for (int c = c1; c <= c2; c++, b++)
                     {
                         if (c > c1)
                         {
-                            foreach (Run q in runs)
+                            for (int q = 0; q < runs.Length; q++)
                             {
-                                int ov = (int)at(r + q.R, c - 1 + q.C1), nv = (int)at(r + q.R, c + q.C2);
-                                hist[ov]--; if (ov < m) { lt--; }
-                                hist[nv]++; if (nv < m) { lt++; }
+                                int ov = (int)p[b + off[q] + runs[q].C1 - 1], nv = (int)p[b + off[q] + runs[q].C2];
+                                hist[ov]--; if (ov < med) { lt--; }
+                                hist[nv]++; if (nv < med) { lt++; }
                             }
-                            while (lt > rank) { m--; lt -= hist[m]; }
-                            while (lt + hist[m] <= rank) { lt += hist[m]; m++; }
+                            while (lt > rank) { med--; lt -= hist[med]; }
+                            while (lt + hist[med] <= rank) { lt += hist[med]; med++; }
                         }
-                        dst[r * w + c] = m;
+                        dst[r * w + c] = med;
                     }
                 }
             }));

@@ -29,7 +29,6 @@ namespace HalconDotNet
         public HObject Clone() { return new HObject(this); }
 
         public HObject ConcatObj(HObject other) { return new HObject(Items.Concat(other.Items)); }
-        public HObject CopyObj(int index, int num) { return new HObject(Items.Skip(index - 1).Take(num < 0 ? Items.Count : num)); }
 
         /// <summary>The items of the given kind; throws when the object holds none or another kind.</summary>
         internal List<T> All<T>(string op) where T : class

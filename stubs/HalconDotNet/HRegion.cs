@@ -25,8 +25,6 @@ namespace HalconDotNet
         public HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
         public HRegion ConcatObj(HRegion other) { return new HRegion(base.ConcatObj(other)); }
 
-        public void GenEmptyRegion() { Set(new RegionData()); }
-
         public void GenRectangle1(double row1, double column1, double row2, double column2)
         {
             int r1 = (int)Math.Round(row1), r2 = (int)Math.Round(row2), c1 = (int)Math.Round(column1), c2 = (int)Math.Round(column2);
@@ -63,7 +61,6 @@ namespace HalconDotNet
 
         public HRegion Connection() { return new HRegion(Regs.SelectMany(r => r.Components())); }
         public HRegion FillUp() { return Each(r => r.FillUp()); }
-        public HRegion MoveRegion(int row, int column) { return Each(r => r.Move(row, column)); }
 
         /// <summary>Mirrors at the middle row ("row") or column ("column") of an image of the given height or width.</summary>
         public HRegion MirrorRegion(string mode, int widthHeight)
@@ -89,7 +86,6 @@ namespace HalconDotNet
         public HRegion DilationRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Dilate(s)); }
         public HRegion ErosionRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Erode(s)); }
         public HRegion OpeningRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Erode(s).Dilate(s)); }
-        public HRegion ClosingRectangle1(int width, int height) { RegionData s = Rect(width, height); return Each(r => r.Dilate(s).Erode(s)); }
         public HRegion DilationCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Dilate(s)); }
         public HRegion ErosionCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Erode(s)); }
         public HRegion OpeningCircle(double radius) { RegionData s = Circle(radius); return Each(r => r.Erode(s).Dilate(s)); }
@@ -113,24 +109,11 @@ namespace HalconDotNet
             return (int)d.Area;
         }
 
-        public void SmallestRectangle1(out HTuple row1, out HTuple column1, out HTuple row2, out HTuple column2)
-        {
-            List<int[]> b = Regs.Select(r => { int a, c, d, e; r.BBox(out a, out c, out d, out e); return new[] { a, c, d, e }; }).ToList();
-            row1 = b.Select(x => x[0]).ToArray(); column1 = b.Select(x => x[1]).ToArray();
-            row2 = b.Select(x => x[2]).ToArray(); column2 = b.Select(x => x[3]).ToArray();
-        }
-
         public void SmallestRectangle2(out HTuple row, out HTuple column, out HTuple phi, out HTuple length1, out HTuple length2)
         {
             List<double[]> v = Regs.Select(r => { double a, b, c, d, e; Geometry.MinAreaRect(r.Hull(), out a, out b, out c, out d, out e); return new[] { a, b, c, d, e }; }).ToList();
             row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); phi = v.Select(x => x[2]).ToArray();
             length1 = v.Select(x => x[3]).ToArray(); length2 = v.Select(x => x[4]).ToArray();
-        }
-
-        public void SmallestCircle(out HTuple row, out HTuple column, out HTuple radius)
-        {
-            List<double[]> v = Regs.Select(r => { double a, b, c; Geometry.MinCircle(r.Hull(), out a, out b, out c); return new[] { a, b, c }; }).ToList();
-            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); radius = v.Select(x => x[2]).ToArray();
         }
 
         /// <summary>Largest inscribed circle of each region, from the distance transform.</summary>
@@ -140,29 +123,20 @@ namespace HalconDotNet
             row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); radius = v.Select(x => x[2]).ToArray();
         }
 
+        /// <summary>The biggest discrete circle that fits: centre at the first (upper left) pixel farthest from the outside,
+        /// radius just below the distance to the nearest outside pixel.</summary>
         private static double[] Inner(RegionData r)
         {
             if (r.IsEmpty) { return new double[3]; }
             int r0, c0, w, h;
             float[] d = r.Distance(out r0, out c0, out w, out h);
-            float max = d.Max();
-            // Centre of the first connected group of maxima, then the exact distance to the nearest outside pixel.
-            List<RegionData> tops = RegionData.FromMask(d.Select(x => x >= max - 1e-4f).ToArray(), w, h, r0, c0).Components();
-            double cr, cc;
-            tops[0].Center(out cr, out cc);
-            if (!r.Contains((int)Math.Round(cr), (int)Math.Round(cc))) { Run t = tops[0].Runs[0]; cr = t.R; cc = t.C1; }
-            double best = double.MaxValue;
-            foreach (Run x in r.Border().Dilate(Rect(3, 3)).Minus(r).Runs)
-            {
-                double dr = x.R - cr, dc = Math.Max(x.C1 - cc, Math.Max(0, cc - x.C2));
-                best = Math.Min(best, dr * dr + dc * dc);
-            }
-            return new[] { cr, cc, Math.Max(0, Math.Sqrt(best) - 1) };
+            int best = 0;
+            for (int i = 1; i < d.Length; i++) { if (d[i] > d[best]) { best = i; } }
+            double d2 = Math.Round((double)d[best] * d[best]);
+            return new double[] { r0 + best / w, c0 + best % w, Math.Sqrt(Math.Max(0, d2 - 1)) };
         }
 
         public HTuple Circularity() { return Feature("circularity"); }
-        public HTuple Roundness() { return Feature("roundness"); }
-        public HTuple Rectangularity() { return Feature("rectangularity"); }
 
         /// <summary>Regions whose features lie within [min, max]; "and" needs all features, "or" one.</summary>
         public HRegion SelectShape(HTuple features, string operation, HTuple min, HTuple max)
@@ -184,7 +158,7 @@ namespace HalconDotNet
             return l.Count == 0 ? new HRegion() : new HRegion(l.OrderByDescending(r => r.Area).First());
         }
 
-        public HTuple Feature(string name) { return new HTuple(Regs.Select(r => Feature(r, name)).ToArray()); }
+        internal HTuple Feature(string name) { return new HTuple(Regs.Select(r => Feature(r, name)).ToArray()); }
 
         internal static double Feature(RegionData r, string name)
         {
@@ -205,12 +179,6 @@ namespace HalconDotNet
                 case "column2": return c2;
                 case "width": return a == 0 ? 0 : c2 - c1 + 1;
                 case "height": return a == 0 ? 0 : r2 - r1 + 1;
-                case "ra": return 2 * Math.Sqrt(l1);
-                case "rb": return 2 * Math.Sqrt(l2);
-                case "phi": return phi;
-                case "anisometry": return l2 == 0 ? 0 : Math.Sqrt(l1 / l2);
-                case "outer_radius": { double x, y, rad; Geometry.MinCircle(r.Hull(), out x, out y, out rad); return rad; }
-                case "inner_radius": return Inner(r)[2];
                 case "circularity":
                     {
                         if (a == 0) { return 0; }
@@ -229,14 +197,6 @@ namespace HalconDotNet
                         if (a == 0) { return 0; }
                         RegionData q = RegionData.Rectangle2(rc, cc, phi, Math.Sqrt(3 * l1), Math.Sqrt(3 * l2));
                         return Math.Max(0, 1 - (r.Minus(q).Area + q.Minus(r).Area) / a);
-                    }
-                case "convexity":
-                    {
-                        List<double[]> hl = r.Hull();
-                        double ha = 0;
-                        for (int i = 0; i < hl.Count; i++) { double[] p = hl[i], n = hl[(i + 1) % hl.Count]; ha += p[0] * n[1] - n[0] * p[1]; }
-                        ha = Math.Abs(ha) / 2;
-                        return a == 0 ? 0 : Math.Min(1, a / Math.Max(a, ha));
                     }
                 default: throw new HalconException("shape feature " + name + " not supported");
             }

@@ -26,7 +26,6 @@ namespace HalconDotNet
         public HTuple(params double[] v) { V = v.Select(x => (object)x).ToArray(); }
         public HTuple(params float[] v) { V = v.Select(x => (object)(double)x).ToArray(); }
         public HTuple(params string[] v) { V = v.Select(x => (object)x).ToArray(); }
-        public HTuple(params HTuple[] v) { V = v.SelectMany(x => x.V).ToArray(); }
         internal HTuple(object[] v, bool own) { V = v; }
 
         public int Length { get { return V.Length; } }
@@ -101,18 +100,10 @@ namespace HalconDotNet
         public string S { get { return ToS(First); } set { V = new object[] { value }; } }
         public object O { get { return First; } }
 
-        public int[] IArr { get { return ToIArr(); } }
-        public double[] DArr { get { return ToDArr(); } }
-        public string[] SArr { get { return ToSArr(); } }
         public int[] ToIArr() { return V.Select(x => (int)ToL(x)).ToArray(); }
-        public long[] ToLArr() { return V.Select(ToL).ToArray(); }
         public double[] ToDArr() { return V.Select(ToD).ToArray(); }
-        public float[] ToFArr() { return V.Select(x => (float)ToD(x)).ToArray(); }
         public string[] ToSArr() { return V.Select(ToS).ToArray(); }
-        public object[] ToOArr() { return (object[])V.Clone(); }
         public string[] ToStringArray() { return V.Select(ToS).ToArray(); }
-
-        public HTuple Clone() { return new HTuple(this); }
 
         public override string ToString()
         {
@@ -121,14 +112,9 @@ namespace HalconDotNet
         }
 
         public HTuple TupleConcat(HTuple t) { return new HTuple(V.Concat(t.V).ToArray(), true); }
-        public HTuple TupleLength() { return new HTuple(V.Length); }
         public HTuple TupleMax() { return new HTuple(new[] { V.OrderBy(ToD).Last() }, true); }
-        public HTuple TupleMin() { return new HTuple(new[] { V.OrderBy(ToD).First() }, true); }
         public HTuple TupleRad() { return Map(x => ToD(x) * Math.PI / 180.0); }
         public HTuple TupleDeg() { return Map(x => ToD(x) * 180.0 / Math.PI); }
-        public HTuple TupleAbs() { return Map(x => x is long ? (object)Math.Abs((long)x) : Math.Abs(ToD(x))); }
-        public HTuple TupleSum() { return V.All(x => x is long) ? new HTuple(V.Sum(x => (long)x)) : new HTuple(V.Sum(ToD)); }
-        public HTuple TupleMean() { return new HTuple(V.Average(ToD)); }
 
         private HTuple Map(Func<object, object> f) { return new HTuple(V.Select(f).ToArray(), true); }
 
@@ -177,7 +163,6 @@ namespace HalconDotNet
         public static implicit operator HTuple(bool v) { return new HTuple(v); }
         public static implicit operator HTuple(string v) { return new HTuple(v); }
         public static implicit operator HTuple(int[] v) { return new HTuple(v); }
-        public static implicit operator HTuple(long[] v) { return new HTuple(v); }
         public static implicit operator HTuple(double[] v) { return new HTuple(v); }
         public static implicit operator HTuple(float[] v) { return new HTuple(v); }
         public static implicit operator HTuple(string[] v) { return new HTuple(v); }
@@ -190,7 +175,6 @@ namespace HalconDotNet
         public static implicit operator string(HTuple t) { return t.S; }
         public static implicit operator bool(HTuple t) { return t.L != 0; }
         public static implicit operator int[](HTuple t) { return t.ToIArr(); }
-        public static implicit operator long[](HTuple t) { return t.ToLArr(); }
         public static implicit operator double[](HTuple t) { return t.ToDArr(); }
         public static implicit operator string[](HTuple t) { return t.ToSArr(); }
     }
@@ -208,7 +192,6 @@ namespace HalconDotNet
         internal object[] Values { get { return own ?? new[] { parent.V[index] }; } }
         private object Value { get { object[] v = Values; if (v.Length == 0) { throw new HalconException("HTuple is empty"); } return v[0]; } }
 
-        public int Length { get { return Values.Length; } }
         public int I { get { return (int)HTuple.ToL(Value); } set { Put(value); } }
         public long L { get { return HTuple.ToL(Value); } set { Put(value); } }
         public double D { get { return HTuple.ToD(Value); } set { Put(value); } }

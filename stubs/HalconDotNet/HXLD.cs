@@ -43,8 +43,6 @@ namespace HalconDotNet
 
         private void Set(IEnumerable<ContourData> l) { Items = l.Cast<object>().ToList(); }
 
-        public void GenContourPolygonXld(HTuple row, HTuple col) { Set(new[] { new ContourData(row.ToDArr(), col.ToDArr()) }); }
-
         /// <summary>One cross per point: two arms of the given size, rotated by angle.</summary>
         public void GenCrossContourXld(HTuple row, HTuple col, HTuple size, HTuple angle)
         {
@@ -56,32 +54,5 @@ namespace HalconDotNet
             }).ToList());
         }
 
-        /// <summary>Circle arcs from startPhi to endPhi ("positive" counter-clockwise), a point every resolution pixels.</summary>
-        public void GenCircleContourXld(HTuple row, HTuple column, HTuple radius, HTuple startPhi, HTuple endPhi, HTuple pointOrder, HTuple resolution)
-        {
-            Set(Enumerable.Range(0, row.Length).Select(i =>
-            {
-                Func<HTuple, double> at = t => t[t.Length == 1 ? 0 : i].D;
-                double rad = at(radius), s = at(startPhi), e = at(endPhi), span = e - s;
-                bool pos = pointOrder.S != "negative";
-                if (pos && span <= 0) { span += 2 * Math.PI; }
-                if (!pos && span >= 0) { span -= 2 * Math.PI; }
-                int n = Math.Max(2, (int)Math.Ceiling(Math.Abs(span) * rad / Math.Max(0.01, resolution.D)) + 1);
-                ContourData d = new ContourData();
-                for (int k = 0; k < n; k++)
-                {
-                    double a = s + span * k / (n - 1);
-                    d.Row.Add(at(row) - rad * Math.Sin(a)); d.Col.Add(at(column) + rad * Math.Cos(a));
-                }
-                return d;
-            }).ToList());
-        }
-
-        public void GetContourXld(out HTuple row, out HTuple col)
-        {
-            List<ContourData> l = Conts;
-            if (l.Count != 1) { throw new HalconException("GetContourXld needs exactly one contour"); }
-            row = l[0].Row.ToArray(); col = l[0].Col.ToArray();
-        }
     }
 }

@@ -33,6 +33,14 @@ namespace HalconDotNet
             return new ImageData(Width, Height, type ?? Type, channels < 0 ? Ch.Length : channels) { Domain = Domain };
         }
 
+        /// <summary>The same pixels (shared, never changed after creation) with another domain.</summary>
+        internal ImageData WithDomain(RegionData domain)
+        {
+            ImageData d = (ImageData)MemberwiseClone();
+            d.low = IntPtr.Zero; d.Domain = domain;
+            return d;
+        }
+
         internal ImageData Copy()
         {
             ImageData d = Like();

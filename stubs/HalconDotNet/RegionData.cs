@@ -96,22 +96,6 @@ namespace HalconDotNet
             Moments(out a, out r, out c, out vrr, out vcc, out vrc);
         }
 
-        internal bool Contains(int r, int c)
-        {
-            int lo = 0, hi = Runs.Count - 1;
-            while (lo <= hi)
-            {
-                int m = (lo + hi) / 2;
-                Run x = Runs[m];
-                if (x.R < r || (x.R == r && x.C2 < c)) { lo = m + 1; }
-                else if (x.R > r || x.C1 > c) { hi = m - 1; }
-                else { return true; }
-            }
-            return false;
-        }
-
-        internal RegionData Move(int dr, int dc) { return new RegionData(Runs.Select(x => new Run(x.R + dr, x.C1 + dc, x.C2 + dc)).ToList()); }
-
         internal RegionData Clip(int h, int w)
         {
             return new RegionData(Runs.Where(x => x.R >= 0 && x.R < h && x.C2 >= 0 && x.C1 < w)
@@ -202,10 +186,10 @@ namespace HalconDotNet
             lo = Math.Max(lo, Math.Min(x1, x2)); hi = Math.Min(hi, Math.Max(x1, x2));
         }
 
-        /// <summary>Connected components (8- or 4-neighbourhood), ordered by their first run.</summary>
-        internal List<RegionData> Components(bool eight = true)
+        /// <summary>Connected components (8-neighbourhood), ordered by their first run.</summary>
+        internal List<RegionData> Components()
         {
-            int n = Runs.Count, g = eight ? 1 : 0;
+            int n = Runs.Count, pk = 0;
             int[] p = Enumerable.Range(0, n).ToArray();
             Func<int, int> find = null;
             find = i => { while (p[i] != i) { p[i] = p[p[i]]; i = p[i]; } return i; };
@@ -215,15 +199,13 @@ namespace HalconDotNet
                 if (i == 0 || Runs[i].R != Runs[i - 1].R)
                 {
                     prevStart = (i > 0 && Runs[i - 1].R == Runs[i].R - 1) ? rowStart : i;
-                    rowStart = i;
+                    rowStart = i; pk = prevStart;
                 }
-                for (int k = prevStart; k < rowStart; k++)
+                while (pk < rowStart && Runs[pk].C2 < Runs[i].C1 - 1) { pk++; }
+                for (int k = pk; k < rowStart && Runs[k].C1 <= Runs[i].C2 + 1; k++)
                 {
-                    if (Runs[k].C1 <= Runs[i].C2 + g && Runs[k].C2 >= Runs[i].C1 - g)
-                    {
-                        int a = find(k), b = find(i);
-                        if (a != b) { p[Math.Max(a, b)] = Math.Min(a, b); }
-                    }
+                    int a = find(k), b = find(i);
+                    if (a != b) { p[Math.Max(a, b)] = Math.Min(a, b); }
                 }
             }
             Dictionary<int, List<Run>> groups = new Dictionary<int, List<Run>>();

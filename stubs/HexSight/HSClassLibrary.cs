@@ -35,6 +35,12 @@ namespace HSCLASSLIBRARYLib
     {
         private readonly Dictionary<string, HSView> views = new Dictionary<string, HSView>();
 
+        /// <summary>The process has one database: the displays show its images.</summary>
+        public HSDatabase()
+        {
+            HSDISPLAYLib.HSDisplay.Database = this;
+        }
+
         public int Handle { get { return GetHashCode(); } }
 
         public HSView this[string viewName]
