@@ -1,5 +1,6 @@
 // Replacement of HALCON's HImage (namespace HalconDotNet), written for this project: creating, reading and accessing images.
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
@@ -20,35 +21,23 @@ namespace HalconDotNet
         internal HImage Each(Func<ImageData, ImageData> f) { return new HImage(new HObject(All<ImageData>("image").Select(f))); }
 
         public new HImage Clone() { return new HImage(this); }
-        public HImage SelectObj(int index) { return new HImage(base.SelectObj(index)); }
+        public new HImage SelectObj(int index) { return new HImage(base.SelectObj(index)); }
         public HImage ConcatObj(HImage other) { return new HImage(base.ConcatObj(other)); }
 
-        /// <summary>Copies a one-channel image of the given type from memory.</summary>
+        /// <summary>Copies a one-channel "byte" or "real" image from memory.</summary>
         public void GenImage1(string type, int width, int height, IntPtr pixelPointer)
         {
+            if (type != "byte" && type != "real") { throw new HalconException("GenImage1: pixel type " + type + " not supported"); }
             ImageData d = new ImageData(width, height, type, 1);
-            int n = width * height;
             float[] c = d.Ch[0];
-            switch (type)
+            if (type == "real") { Marshal.Copy(pixelPointer, c, 0, c.Length); }
+            else
             {
-                case "byte":
-                    byte[] b = new byte[n]; Marshal.Copy(pixelPointer, b, 0, n);
-                    for (int i = 0; i < n; i++) { c[i] = b[i]; }
-                    break;
-                case "int2": case "uint2":
-                    short[] s = new short[n]; Marshal.Copy(pixelPointer, s, 0, n);
-                    for (int i = 0; i < n; i++) { c[i] = type == "int2" ? s[i] : (float)(ushort)s[i]; }
-                    break;
-                case "int4":
-                    int[] k = new int[n]; Marshal.Copy(pixelPointer, k, 0, n);
-                    for (int i = 0; i < n; i++) { c[i] = k[i]; }
-                    break;
-                case "real":
-                    Marshal.Copy(pixelPointer, c, 0, n);
-                    break;
-                default: throw new HalconException("GenImage1: pixel type " + type + " not supported");
+                byte[] b = new byte[c.Length];
+                Marshal.Copy(pixelPointer, b, 0, b.Length);
+                for (int i = 0; i < b.Length; i++) { c[i] = b[i]; }
             }
-            Items = new System.Collections.Generic.List<object> { d };
+            Items = new List<object> { d };
         }
 
         /// <summary>Copies an interleaved byte colour image ("rgb", "bgr", "rgbx", "bgrx", "xrgb", "xbgr") into a 3-channel image.</summary>
@@ -72,12 +61,12 @@ namespace HalconDotNet
                     d.Ch[0][o] = src[s + ri]; d.Ch[1][o] = src[s + gi]; d.Ch[2][o] = src[s + bi];
                 }
             }
-            Items = new System.Collections.Generic.List<object> { d };
+            Items = new List<object> { d };
         }
 
         public void GenImageConst(string type, int width, int height)
         {
-            Items = new System.Collections.Generic.List<object> { new ImageData(width, height, type, 1) };
+            Items = new List<object> { new ImageData(width, height, type, 1) };
         }
 
         /// <summary>Reads an image file: grey when all channels are equal, else three channels.</summary>
@@ -105,7 +94,7 @@ namespace HalconDotNet
                     if (grey) { d.Ch[0][i] = px[4 * i]; continue; }
                     d.Ch[0][i] = px[4 * i + 2]; d.Ch[1][i] = px[4 * i + 1]; d.Ch[2][i] = px[4 * i];
                 }
-                Items = new System.Collections.Generic.List<object> { d };
+                Items = new List<object> { d };
             }
         }
 
@@ -113,7 +102,7 @@ namespace HalconDotNet
 
         public void GetImageSize(out HTuple width, out HTuple height)
         {
-            var l = All<ImageData>("GetImageSize");
+            List<ImageData> l = All<ImageData>("GetImageSize");
             width = new HTuple(l.Select(x => x.Width).ToArray());
             height = new HTuple(l.Select(x => x.Height).ToArray());
         }

@@ -120,6 +120,7 @@ namespace HalconDotNet
             });
         }
 
+        public HImage AccessChannel(int channel) { return Channel(channel - 1); }
         public HImage Decompose2(out HImage image2) { image2 = Channel(1); return Channel(0); }
         public HImage Decompose3(out HImage image2, out HImage image3) { image2 = Channel(1); image3 = Channel(2); return Channel(0); }
 
@@ -148,7 +149,7 @@ namespace HalconDotNet
                 if (r < 0 || r >= s.Height || c < 0 || c >= s.Width) { throw new HalconException("GetGrayval: point outside the image"); }
                 foreach (float[] ch in s.Ch) { v.Add(s.Type == "real" ? (object)(double)ch[r * s.Width + c] : (long)ch[r * s.Width + c]); }
             }
-            return new HTuple(v.ToArray(), true);
+            return HTuple.Wrap(v.ToArray());
         }
 
         /// <summary>Pixels of the region inside the image and domain, first channel.</summary>

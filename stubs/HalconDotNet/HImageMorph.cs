@@ -167,10 +167,10 @@ namespace HalconDotNet
                 int w = s.Width, h = s.Height;
                 foreach (Run x in d.Domain.Runs)
                 {
-                    for (int c = x.C1; c <= x.C2; c++)
+                    double y, xx;
+                    inv.AffineTransPixel(x.R, x.C1, out y, out xx);
+                    for (int c = x.C1; c <= x.C2; c++, y += inv.M[1], xx += inv.M[4])
                     {
-                        double y, xx;
-                        inv.AffineTransPixel(x.R, c, out y, out xx);
                         if (y < -0.5 || y > h - 0.5 || xx < -0.5 || xx > w - 0.5) { continue; }
                         for (int k = 0; k < s.Ch.Length; k++)
                         {

@@ -22,7 +22,7 @@ namespace HalconDotNet
         private void Set(RegionData d) { Items = new List<object> { d }; }
 
         public new HRegion Clone() { return new HRegion(this); }
-        public HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
+        public new HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
         public HRegion ConcatObj(HRegion other) { return new HRegion(base.ConcatObj(other)); }
 
         public void GenRectangle1(double row1, double column1, double row2, double column2)
@@ -173,10 +173,6 @@ namespace HalconDotNet
                 case "area": return a;
                 case "row": return rc;
                 case "column": return cc;
-                case "row1": return r1;
-                case "column1": return c1;
-                case "row2": return r2;
-                case "column2": return c2;
                 case "width": return a == 0 ? 0 : c2 - c1 + 1;
                 case "height": return a == 0 ? 0 : r2 - r1 + 1;
                 case "circularity":
@@ -231,14 +227,18 @@ namespace HalconDotNet
                     tr1 = Math.Min(tr1, y); tr2 = Math.Max(tr2, y); tc1 = Math.Min(tc1, x); tc2 = Math.Max(tc2, x);
                 }
                 List<Run> o = new List<Run>();
+                int x1 = (int)Math.Floor(tc1) - 1, x2 = (int)Math.Ceiling(tc2) + 1;
                 for (int y = (int)Math.Floor(tr1) - 1; y <= (int)Math.Ceiling(tr2) + 1; y++)
                 {
-                    for (int x = (int)Math.Floor(tc1) - 1; x <= (int)Math.Ceiling(tc2) + 1; x++)
+                    double sy, sx;
+                    inv.AffineTransPixel(y, x1, out sy, out sx);
+                    int start = int.MinValue;
+                    for (int x = x1; x <= x2 + 1; x++, sy += inv.M[1], sx += inv.M[4])
                     {
-                        double sy, sx;
-                        inv.AffineTransPixel(y, x, out sy, out sx);
                         int iy = (int)Math.Round(sy) - r1, ix = (int)Math.Round(sx) - c1;
-                        if (iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix]) { o.Add(new Run(y, x, x)); }
+                        bool inside = x <= x2 && iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
+                        if (inside && start == int.MinValue) { start = x; }
+                        else if (!inside && start != int.MinValue) { o.Add(new Run(y, start, x - 1)); start = int.MinValue; }
                     }
                 }
                 return RegionData.Of(o);

@@ -26,7 +26,7 @@ namespace HalconDotNet
         public HTuple(params double[] v) { V = v.Select(x => (object)x).ToArray(); }
         public HTuple(params float[] v) { V = v.Select(x => (object)(double)x).ToArray(); }
         public HTuple(params string[] v) { V = v.Select(x => (object)x).ToArray(); }
-        internal HTuple(object[] v, bool own) { V = v; }
+        internal static HTuple Wrap(object[] v) { return new HTuple { V = v }; }
 
         public int Length { get { return V.Length; } }
 
@@ -111,12 +111,12 @@ namespace HalconDotNet
             return "[" + string.Join(",", V.Select(x => x is string ? "\"" + x + "\"" : ToS(x))) + "]";
         }
 
-        public HTuple TupleConcat(HTuple t) { return new HTuple(V.Concat(t.V).ToArray(), true); }
-        public HTuple TupleMax() { return new HTuple(new[] { V.OrderBy(ToD).Last() }, true); }
+        public HTuple TupleConcat(HTuple t) { return Wrap(V.Concat(t.V).ToArray()); }
+        public HTuple TupleMax() { return Wrap(new[] { V.OrderBy(ToD).Last() }); }
         public HTuple TupleRad() { return Map(x => ToD(x) * Math.PI / 180.0); }
         public HTuple TupleDeg() { return Map(x => ToD(x) * 180.0 / Math.PI); }
 
-        private HTuple Map(Func<object, object> f) { return new HTuple(V.Select(f).ToArray(), true); }
+        private HTuple Map(Func<object, object> f) { return Wrap(V.Select(f).ToArray()); }
 
         /// <summary>Elementwise operation; a one-element tuple is paired with every element of the other.</summary>
         private static HTuple Op(HTuple a, HTuple b, Func<long, long, object> fi, Func<double, double, object> fd, bool strings)
@@ -131,7 +131,7 @@ namespace HalconDotNet
                 else if (x is long && y is long) { r[i] = fi((long)x, (long)y); }
                 else { r[i] = fd(ToD(x), ToD(y)); }
             }
-            return new HTuple(r, true);
+            return Wrap(r);
         }
 
         public static HTuple operator +(HTuple a, HTuple b) { return Op(a, b, (x, y) => x + y, (x, y) => x + y, true); }
@@ -166,7 +166,7 @@ namespace HalconDotNet
         public static implicit operator HTuple(double[] v) { return new HTuple(v); }
         public static implicit operator HTuple(float[] v) { return new HTuple(v); }
         public static implicit operator HTuple(string[] v) { return new HTuple(v); }
-        public static implicit operator HTuple(HTupleElements e) { return new HTuple(e.Values, true); }
+        public static implicit operator HTuple(HTupleElements e) { return Wrap(e.Values); }
 
         public static implicit operator int(HTuple t) { return t.I; }
         public static implicit operator long(HTuple t) { return t.L; }
@@ -177,48 +177,5 @@ namespace HalconDotNet
         public static implicit operator int[](HTuple t) { return t.ToIArr(); }
         public static implicit operator double[](HTuple t) { return t.ToDArr(); }
         public static implicit operator string[](HTuple t) { return t.ToSArr(); }
-    }
-
-    /// <summary>Element(s) of a tuple picked by an index; reading converts, assigning through the tuple's indexer writes back.</summary>
-    public partial class HTupleElements
-    {
-        private readonly HTuple parent;
-        private readonly int index;
-        private readonly object[] own;
-
-        internal HTupleElements(HTuple parent, int index) { this.parent = parent; this.index = index; }
-        internal HTupleElements(object[] values) { own = values; }
-
-        internal object[] Values { get { return own ?? new[] { parent.V[index] }; } }
-        private object Value { get { object[] v = Values; if (v.Length == 0) { throw new HalconException("HTuple is empty"); } return v[0]; } }
-
-        public int I { get { return (int)HTuple.ToL(Value); } set { Put(value); } }
-        public long L { get { return HTuple.ToL(Value); } set { Put(value); } }
-        public double D { get { return HTuple.ToD(Value); } set { Put(value); } }
-        public float F { get { return (float)HTuple.ToD(Value); } set { Put(value); } }
-        public string S { get { return HTuple.ToS(Value); } set { Put(value); } }
-        public object O { get { return Value; } }
-
-        private void Put(object v)
-        {
-            if (v is int) { v = (long)(int)v; }
-            else if (v is float) { v = (double)(float)v; }
-            if (own != null) { own[0] = v; } else { parent.V[index] = v; }
-        }
-
-        public override string ToString() { return HTuple.ToS(Value); }
-
-        public static implicit operator HTupleElements(int v) { return new HTupleElements(new object[] { (long)v }); }
-        public static implicit operator HTupleElements(long v) { return new HTupleElements(new object[] { v }); }
-        public static implicit operator HTupleElements(double v) { return new HTupleElements(new object[] { v }); }
-        public static implicit operator HTupleElements(float v) { return new HTupleElements(new object[] { (double)v }); }
-        public static implicit operator HTupleElements(string v) { return new HTupleElements(new object[] { v }); }
-        public static implicit operator HTupleElements(HTuple t) { return new HTupleElements((object[])t.V.Clone()); }
-
-        public static implicit operator int(HTupleElements e) { return e.I; }
-        public static implicit operator long(HTupleElements e) { return e.L; }
-        public static implicit operator double(HTupleElements e) { return e.D; }
-        public static implicit operator float(HTupleElements e) { return e.F; }
-        public static implicit operator string(HTupleElements e) { return e.S; }
     }
 }

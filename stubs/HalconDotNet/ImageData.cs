@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace HalconDotNet
 {
-    /// <summary>One image: size, pixel type ("byte", "int2", "uint2", "int4", "real", "complex"), one float array per channel, domain.</summary>
+    /// <summary>One image: size, pixel type ("byte", "real", "complex", ...), one float array per channel (complex: 2 per pixel), domain.</summary>
     internal sealed class ImageData
     {
         internal int Width, Height;
@@ -56,54 +56,28 @@ namespace HalconDotNet
             switch (Type)
             {
                 case "byte": return (float)Math.Max(0, Math.Min(255, Math.Round(v)));
-                case "int1": return (float)Math.Max(-128, Math.Min(127, Math.Round(v)));
-                case "uint2": return (float)Math.Max(0, Math.Min(65535, Math.Round(v)));
                 case "int2": return (float)Math.Max(-32768, Math.Min(32767, Math.Round(v)));
+                case "uint2": return (float)Math.Max(0, Math.Min(65535, Math.Round(v)));
                 case "int4": return (float)Math.Round(v);
                 default: return (float)v;
             }
         }
 
-        internal static int Bytes(string type)
-        {
-            switch (type)
-            {
-                case "byte": case "int1": return 1;
-                case "int2": case "uint2": return 2;
-                case "complex": return 8;
-                default: return 4;
-            }
-        }
-
-        /// <summary>Low-address copy of the first channel in its pixel type; lives as long as the image.</summary>
+        /// <summary>Low-address copy of the first channel ("byte" as bytes, else as floats); lives as long as the image.</summary>
         internal IntPtr Pointer()
         {
             if (low != IntPtr.Zero) { return low; }
-            int b = Bytes(Type);
             float[] c = Ch[0];
-            lowSize = (long)c.Length * (Type == "complex" ? 4 : b);
+            bool bytes = Type == "byte";
+            lowSize = (long)c.Length * (bytes ? 1 : 4);
             IntPtr p = LowMemory.Alloc(lowSize);
-            switch (Type)
+            if (bytes)
             {
-                case "byte": case "int1":
-                    byte[] bb = new byte[c.Length];
-                    for (int i = 0; i < c.Length; i++) { bb[i] = unchecked((byte)(int)c[i]); }
-                    Marshal.Copy(bb, 0, p, bb.Length);
-                    break;
-                case "int2": case "uint2":
-                    short[] s = new short[c.Length];
-                    for (int i = 0; i < c.Length; i++) { s[i] = unchecked((short)(int)c[i]); }
-                    Marshal.Copy(s, 0, p, s.Length);
-                    break;
-                case "int4":
-                    int[] n = new int[c.Length];
-                    for (int i = 0; i < c.Length; i++) { n[i] = (int)c[i]; }
-                    Marshal.Copy(n, 0, p, n.Length);
-                    break;
-                default:
-                    Marshal.Copy(c, 0, p, c.Length);
-                    break;
+                byte[] b = new byte[c.Length];
+                for (int i = 0; i < c.Length; i++) { b[i] = (byte)c[i]; }
+                Marshal.Copy(b, 0, p, b.Length);
             }
+            else { Marshal.Copy(c, 0, p, c.Length); }
             low = p;
             return p;
         }
