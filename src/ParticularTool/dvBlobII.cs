@@ -98,7 +98,7 @@ namespace BelnoTor.ParticularTool
             InRoi = new HRegion();
             SpDefect = new List<PointF4>();
             OutXld = new HXLD();
-            RoiEY = RoiType.RectEnum;
+            RoiEY = RoiType.Rectangle;
             base.IniToolRoiData();
             OpenningCircle = 2.5;
             AreaLmtUp = 1000;
@@ -128,11 +128,11 @@ namespace BelnoTor.ParticularTool
 
            
             InitialValue = 2;
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.P2F));
-            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.Single));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
+            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.Float));
             SetResultData(PropertyRst.总面积.ToString(), 0.0f);
         }
 
@@ -553,6 +553,7 @@ namespace BelnoTor.ParticularTool
                     IsInvert = dvT.IsInvert;
                     IsProcessEnable = dvT.IsProcessEnable;
                     IsGrayOpening = dvT.IsGrayOpening;
+                    IsGrayClosing = dvT.IsGrayClosing; IsFastThre = dvT.IsFastThre; FastThresh = dvT.FastThresh;
                     IsScaleImage = dvT.IsScaleImage;
                     IsUseMedian = dvT.IsUseMedian;
                     IsErosionRect = dvT.IsErosionRect;
@@ -652,7 +653,7 @@ namespace BelnoTor.ParticularTool
             // RoiType is read before the other attributes, so the ROI arrays have the right layout
             // before the RoiPty child is loaded. The constructor has already built the rectangle
             // layout.
-            if (RoiEY != RoiType.RectEnum)
+            if (RoiEY != RoiType.Rectangle)
             {
                 IniToolRoiData();
             }

@@ -168,7 +168,7 @@ namespace BelnoTor.ToolBase
 
         public PointF4() { }
 
-        public PointF4(float x, float y, float z, float r) : base(x, y, r)
+        public PointF4(float x, float y, float r, float z) : base(x, y, r)
         {
             Z = z;
         }

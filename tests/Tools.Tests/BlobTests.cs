@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using BelnoTor.ParticularTool;
+using BelnoTor.ToolBase;
+using BelnoTor.ToolHost;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class BlobTests
+    {
+        /// <summary>Three bright discs on 30 at distance 50 from (100, 80): east r=12, south r=9, west r=6.</summary>
+        private static Job Blobs(string roi)
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "discs.png");
+            Func<int, int, int, int, int, bool> disc = (x, y, cx, cy, r) => (x - cx) * (x - cx) + (y - cy) * (y - cy) <= r * r;
+            JobFixture.SaveGrey(img, 200, 160, (x, y) => disc(x, y, 150, 80, 12) || disc(x, y, 100, 130, 9) || disc(x, y, 50, 80, 6) ? 220 : 30);
+            return JobFixture.Load(dir, img, "<dvBlobII Name=\"Blob\" TlName=\"Acq\" RstName=\"采集图像II\" DetectionNumber=\"3\" TolerCount=\"2\" " + roi + "</dvBlobII>");
+        }
+
+        private static float Slot(DvTsBase t, dvBlobII.PropertyRst key, int i)
+        {
+            return (float)((Dictionary<string, object>)t.ResultDataDict[key.ToString()])[i.ToString()];
+        }
+
+        [Fact]
+        public void ReportsThreeDiscsLargestFirstAndJudgesByTolerCount()
+        {
+            Job job = Blobs("RoiType=\"0\"><RoiPty><Roi0 Offset=\"100\" /><Roi1 Offset=\"80\" /><Roi2 Offset=\"0\" /><Roi3 Offset=\"200\" /><Roi4 Offset=\"160\" /></RoiPty>");
+            dvBlobII blob = (dvBlobII)job["Blob"];
+            job.Run();
+            Assert.Equal(3, blob.ResultDataDict["缺陷个数"]);
+            float[][] expect = { new[] { 150f, 80f, 452f }, new[] { 100f, 130f, 254f }, new[] { 50f, 80f, 113f } };
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心X, i), expect[i][0] - 2, expect[i][0] + 2);
+                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心Y, i), expect[i][1] - 2, expect[i][1] + 2);
+                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.缺陷面积, i), expect[i][2] * 0.85f, expect[i][2] * 1.15f);
+            }
+            Assert.False(blob.ToolPty.ToolState);
+            blob.TolerCount = 3;
+            job.Run();
+            Assert.True(blob.ToolPty.ToolState);
+            blob.IsStateInverse = true;
+            job.Run();
+            Assert.False(blob.ToolPty.ToolState);
+        }
+
+        [Fact]
+        public void RingSectorTurnsClockwiseAndRoundTripsThroughSave()
+        {
+            // Centre (100, 80), angle 90 (clockwise: downwards), radius 50, sweep 90, ring width 30: the south disc only.
+            Job job = Blobs("RoiType=\"1\"><RoiPty><Roi0 Offset=\"100\" /><Roi1 Offset=\"80\" /><Roi2 Offset=\"90\" /><Roi3 Offset=\"50\" /><Roi4 Offset=\"90\" /><Roi5 Offset=\"30\" /></RoiPty>");
+            string saved = Path.Combine(DvTsBase.sFilePath, "saved.xml");
+            job.Save(saved);
+            job = new Job(saved);
+            DvTsBase blob = job["Blob"];
+            job.Run();
+            Assert.Equal(1, blob.ResultDataDict["缺陷个数"]);
+            Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心Y, 0), 128f, 132f);
+            Assert.True(blob.ToolPty.ToolState);
+        }
+    }
+}
