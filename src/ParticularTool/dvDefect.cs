@@ -102,7 +102,7 @@ namespace BelnoTor.ParticularTool
             SpDefect = new List<PointF3>();
             OutXld = new HXLD();
 
-            RoiEY = RoiType.矩形;
+            RoiEY = RoiType.Rectangle;
             base.IniToolRoiData();
 
             #region 相关属性赋值
@@ -139,16 +139,15 @@ namespace BelnoTor.ParticularTool
             base.ResultDataDictIni();
             //公共属性
             SetResultData(PropertyNames[(int)PropertyRst.判定值], false);
-            // The defect-count slot holds DetectionNumber, which limits how many defects
-            // SelectResult writes into the per-defect arrays.
+            // The defect-count slot holds DetectionNumber until a run writes the number found.
             SetResultData(PropertyNames[(int)PropertyRst.缺陷个数], DetectionNumber);
             //自定义属性
             InitialValue = 2;//区域标志位从2起，0代表区域，1代表坐标
             #region 测量相关结果属性赋值
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.二维数组));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
             #endregion
         }
 
@@ -169,10 +168,10 @@ namespace BelnoTor.ParticularTool
                 DetectionNumber = num;
                 SetResultData(PropertyNames[(int)PropertyRst.缺陷个数], DetectionNumber);//实际检测个数由运行之后自动更新
                 #region 测量相关结果属性赋值
-                SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.一维数组));
-                SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.一维数组));
-                SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.一维数组));
-                SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.二维数组));
+                SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+                SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+                SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+                SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
                 #endregion
             }
         }
@@ -588,6 +587,7 @@ namespace BelnoTor.ParticularTool
             // FoundNumber limits both the result arrays and the markers drawn, but not the pass or
             // fail verdict.
             FoundNumber = Math.Min(DetectionNumber, SpDefect.Count);
+            SetResultData(PropertyNames[(int)PropertyRst.缺陷个数], FoundNumber);
             for (int i = 0; i < FoundNumber; i++)
             {
                 GenText += SpDefect[i].ToString() + ",";
@@ -709,6 +709,7 @@ namespace BelnoTor.ParticularTool
                     hvCutEdge = dk.hvCutEdge;
                     EdgeValue = dk.EdgeValue;
                     IsMdnRect = dk.IsMdnRect;
+                    iMdnRect = dk.iMdnRect;
                     IsFilterEdge = dk.IsFilterEdge;
                     dbAlpha = dk.dbAlpha;
                     int lLen = dk.RoiPty.Length;
@@ -747,6 +748,7 @@ namespace BelnoTor.ParticularTool
             xEl.SetAttribute("hvCutEdge", hvCutEdge.ToString());
             xEl.SetAttribute("EdgeValue", EdgeValue.ToString());
             xEl.SetAttribute("IsMdnRect", IsMdnRect.ToString());
+            xEl.SetAttribute("iMdnRect", iMdnRect.ToString());
             xEl.SetAttribute("IsFilterEdge", IsFilterEdge.ToString());
             // dbAlpha is saved with two decimals, so 1.234 is reloaded as 1.23.
             xEl.SetAttribute("dbAlpha", dbAlpha.ToString("0.00"));
@@ -811,6 +813,9 @@ namespace BelnoTor.ParticularTool
                         break;
                     case "IsMdnRect":
                         IsMdnRect = Convert.ToBoolean(xNode.Attributes[i].Value);
+                        break;
+                    case "iMdnRect":
+                        iMdnRect = Convert.ToInt32(xNode.Attributes[i].Value);
                         break;
                     case "dbAlpha":
                         dbAlpha = Convert.ToDouble(xNode.Attributes[i].Value);
