@@ -27,9 +27,12 @@ namespace BelnoTor.ToolBase
             Tool = tool;
             Size = new Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
-            SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 360 };
-            split.Panel1.Controls.Add(Settings);
-            split.Panel2.Controls.Add(Display);
+            TableLayoutPanel split = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 2 };
+            split.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 380));
+            split.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            split.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
+            split.Controls.Add(Settings, 0, 0);
+            split.Controls.Add(Display, 1, 0);
             Button btnTest = new Button { Text = "测试", AutoSize = true };
             Button btnOk = new Button { Text = "确定", AutoSize = true, DialogResult = DialogResult.OK };
             FlowLayoutPanel bottom = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
@@ -67,7 +70,7 @@ namespace BelnoTor.ToolBase
         protected void AddRoi()
         {
             DvHsBase hs = (DvHsBase)Tool;
-            roiControl = new ucRectRoi { Size = new Size(320, 150), PtyX = hs.RoiPty, Offset = hs.RoiOffset, toolInst = hs.toolInst };
+            roiControl = new ucRectRoi { Size = new Size(320, 30 * hs.RoiLength), PtyX = hs.RoiPty, Offset = hs.RoiOffset, toolInst = hs.toolInst };
             roiControl.RefreshNumericUC();
             roiControl.RefreshRoiValueChangedNotify += (s, e) =>
             {
@@ -134,8 +137,8 @@ namespace BelnoTor.ToolBase
 
         private static GroupBox Group(string title, Control content)
         {
-            GroupBox g = new GroupBox { Text = title, AutoSize = true, MinimumSize = new Size(330, 0), Padding = new Padding(6, 16, 6, 6) };
-            content.Dock = DockStyle.Fill;
+            GroupBox g = new GroupBox { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(330, 0) };
+            content.Location = new Point(6, 18);
             g.Controls.Add(content);
             return g;
         }

@@ -14,7 +14,7 @@ namespace BelnoTor.ToolBase
     public class ucRectRoi : UserControl
     {
         private static readonly string[] RowNames = { "X", "Y", "角度", "宽/半径", "高/扫角", "环宽" };
-        private readonly TableLayoutPanel table = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 3, AutoScroll = true };
+        private readonly FlowLayoutPanel table = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
         private bool refreshing;
 
         public PropertyPath[] PtyX { get; set; }
@@ -51,9 +51,11 @@ namespace BelnoTor.ToolBase
                     }
                 };
                 string quote = PtyX != null && i < PtyX.Length && !PtyX[i].IsNull ? PtyX[i].Context : "-";
-                table.Controls.Add(new Label { Text = RowNames[Math.Min(i, RowNames.Length - 1)], AutoSize = true, Anchor = AnchorStyles.Left }, 0, i);
-                table.Controls.Add(new Label { Text = quote, AutoSize = true, Anchor = AnchorStyles.Left }, 1, i);
-                table.Controls.Add(nud, 2, i);
+                FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, WrapContents = false, Margin = Padding.Empty };
+                row.Controls.Add(new Label { Text = RowNames[Math.Min(i, RowNames.Length - 1)], Width = 60, TextAlign = ContentAlignment.MiddleLeft });
+                row.Controls.Add(new Label { Text = quote, Width = 120, TextAlign = ContentAlignment.MiddleLeft });
+                row.Controls.Add(nud);
+                table.Controls.Add(row);
             }
             table.ResumeLayout();
             refreshing = false;
