@@ -1,0 +1,29 @@
+using System.IO;
+using System.Runtime.InteropServices;
+using BelnoTor.ParticularTool;
+using BelnoTor.ToolHost;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class CameraTests
+    {
+        [Fact]
+        public void CameraModeHandsTheGrabbedFrameToTheNextTool()
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "frame.png");
+            JobFixture.SaveGrey(img, 50, 20, (x, y) => x * 5);
+            File.WriteAllText(Path.Combine(dir, "job.xml"), "<Job><CameraStandIn Name=\"Cam\" ImageFile=\"frame.png\" />"
+                + "<dvAcqHImage Name=\"Acq\" IsCcdImage=\"True\" TlName=\"Cam\" RstName=\"相机1\" />"
+                + "<dvBlobII Name=\"Blob\" TlName=\"Acq\" RstName=\"采集图像II\" /></Job>");
+            Job job = new Job(Path.Combine(dir, "job.xml"));
+            job.Run();
+            Assert.True(job["Acq"].ToolPty.ToolState);
+            dvBlobII next = (dvBlobII)job["Blob"];
+            Assert.Equal(new[] { 50, 20 }, new[] { next.hsImage.Width, next.hsImage.Height });
+            byte[] row = new byte[50];
+            Marshal.Copy(new System.IntPtr(next.hsImage.RawImagePointer + 50 * 7), row, 0, 50);
+            for (int x = 0; x < 50; x++) { Assert.Equal(x * 5, row[x]); }
+        }
+    }
+}
