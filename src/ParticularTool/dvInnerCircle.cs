@@ -57,7 +57,7 @@ namespace BelnoTor.ParticularTool
             InCircle = new List<CircleBase>();
             OutXld = new HXLD();
 
-            RoiEY = RoiType.矩形;
+            RoiEY = RoiType.Rectangle;
             IniToolRoiData();
 
             iAdd2D = 0;
@@ -88,10 +88,10 @@ namespace BelnoTor.ParticularTool
             // InitialValue is set before the per-instance dictionaries are generated below, so it
             // takes effect on them.
             InitialValue = 2;
-            base.SetResultData(PropertyRst.内接圆半径.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心X.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心Y.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心XY.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.坐标类型));
+            base.SetResultData(PropertyRst.内接圆半径.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心X.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心Y.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心XY.ToString(), (Dictionary<string, object>)GenInstanceDict(QuoteType.Point));
         }
         /// <summary>
         /// Falls back to a full initialisation when no result dictionary exists yet; otherwise it
@@ -105,10 +105,10 @@ namespace BelnoTor.ParticularTool
                 return;
             }
             base.SetResultData(PropertyRst.检测个数.ToString(), DetectionNumber);
-            base.SetResultData(PropertyRst.内接圆半径.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心X.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心Y.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.单个值));
-            base.SetResultData(PropertyRst.中心XY.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.坐标类型));
+            base.SetResultData(PropertyRst.内接圆半径.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心X.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心Y.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.Float));
+            base.SetResultData(PropertyRst.中心XY.ToString(), (Dictionary<string, object>)base.GenInstanceDict(QuoteType.Point));
         }
         public void RefreshToolInImage()
         {

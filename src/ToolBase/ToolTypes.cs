@@ -32,6 +32,12 @@ namespace BelnoTor.ToolBase
         Ring,
     }
 
+    /// <summary>Marker group on a display.</summary>
+    public enum cGroup
+    {
+        ROOT,
+    }
+
     /// <summary>Name, group and last pass flag of a tool.</summary>
     public class ToolProperty
     {
