@@ -17,5 +17,12 @@ namespace BelnoTor.ParticularTool
             int n = tool.DetectionNumber;
             FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
         }
+
+        /// <summary>Redraws through the tool's own AddRstMarkers(), which first clears its previous markers.</summary>
+        protected override void RunTool()
+        {
+            base.RunTool();
+            ((dvInnerCircle)Tool).AddRstMarkers();
+        }
     }
 }

@@ -213,7 +213,7 @@ namespace BelnoTor.ParticularTool
             InRoi = new HRegion();
             InCircle = new List<CircleBase>();
             OutXld = new HXLD();
-            RoiEY = RoiType.Wheel;
+            RoiEY = RoiType.Rectangle;
             IniToolRoiData();
 
             iAdd2D = 0;
@@ -246,7 +246,7 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyRst.区域面积.ToString(), GenInstanceDict(QuoteType.Float));
             SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
             SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point2));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
         }
         /// <summary>
         /// 检测数量改变时，重新划分结果的大小
@@ -264,7 +264,7 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyRst.区域面积.ToString(), GenInstanceDict(QuoteType.Float));
             SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
             SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point2));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
         }
         /// <summary>
         /// 刷新工具的输入图像

@@ -1,0 +1,28 @@
+using BelnoTor.ToolBase;
+
+namespace BelnoTor.ParticularTool
+{
+    /// <summary>Property dialog of dvRgnFx.</summary>
+    public class FrmRgnFx : FrmToolDlg
+    {
+        public FrmRgnFx(dvRgnFx tool) : base(tool)
+        {
+            tool.hsDisplay = Display;
+            AddInput();
+            AddRoi();
+            AddGroup("预处理", "IsUseEntireImage", "IsInvert", "IsProcessEnable", "IsScaleImage", "fMult2D", "iAdd2D", "IsGrayOpening", "OpeningSize", "OpeningSizeY",
+                "IsGrayClosing", "ClosingSize", "ClosingSizeY", "IsUseMedian", "MedianSize", "MedianSizeY", "IsErosionRect", "ErosionSize", "ErosionSizeY",
+                "IsDilationRect", "DilationSize", "DilationSizeY");
+            AddGroup("区域", "IsLight", "ThresholdValue", "AreaLmtDn1", "AreaLmtUp1", "OpenningCircle", "AreaLmtDn2", "AreaLmtUp2", "DetectionNumber");
+            int n = tool.DetectionNumber;
+            FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
+        }
+
+        /// <summary>Redraws through the tool's own AddRstMarkers(), which first clears its previous markers.</summary>
+        protected override void RunTool()
+        {
+            base.RunTool();
+            ((dvRgnFx)Tool).AddRstMarkers();
+        }
+    }
+}

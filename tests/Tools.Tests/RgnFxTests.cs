@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.IO;
+using BelnoTor.ParticularTool;
+using BelnoTor.ToolHost;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class RgnFxTests
+    {
+        private const string Tool = "<dvRgnFx Name=\"R\" TlName=\"Acq\" RstName=\"采集图像II\" IsUseEntireImage=\"True\" AreaLmtDn1=\"5\" AreaLmtUp1=\"20\" "
+            + "OpenningCircle=\"5\" AreaLmtDn2=\"50\" AreaLmtUp2=\"200\" DetectionNumber=\"2\" />";
+
+        /// <summary>3x3 dark dots every step rows: five in a left column, four lower down in a right column.</summary>
+        private static Job Dots(int step)
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "dots.png");
+            JobFixture.SaveGrey(img, 200, 200, (x, y) =>
+            {
+                int y0 = x < 100 ? 20 : 100, n = x < 100 ? 5 : 4;
+                return x % 100 >= 49 && x % 100 <= 51 && y >= y0 && y < y0 + n * step && (y - y0) % step < 3 ? 40 : 200;
+            });
+            return JobFixture.Load(dir, img, Tool);
+        }
+
+        private static object Slot(dvRgnFx t, string key, string idx) { return ((Dictionary<string, object>)t.ResultDataDict[key])[idx]; }
+
+        [Fact]
+        public void CloseDotsMergeIntoTwoRegionsLeftFirst()
+        {
+            Job job = Dots(6);
+            dvRgnFx t = (dvRgnFx)job["R"];
+            job.Run();
+            Assert.True(t.ToolPty.ToolState);
+            Assert.Equal(2, t.FoundNumber);
+            // Column of n dots dilated by 2 rows above and below: (6n + 1) rows of 3 pixels.
+            Assert.Equal(new object[] { 93f, 75f }, new[] { Slot(t, "区域面积", "0"), Slot(t, "区域面积", "1") });
+            Assert.Equal(new object[] { 50f, 150f }, new[] { Slot(t, "中心X", "0"), Slot(t, "中心X", "1") });
+
+            job = Dots(9);
+            t = (dvRgnFx)job["R"];
+            job.Run();
+            Assert.False(t.ToolPty.ToolState);
+            Assert.Equal(0f, Slot(t, "区域面积", "0"));
+        }
+
+        [Fact]
+        public void SaveThenLoadKeepsTheSettings()
+        {
+            Job job = Dots(6);
+            dvRgnFx t = (dvRgnFx)job["R"];
+            t.IsProcessEnable = t.IsLight = true;
+            t.MedianSizeY = 7;
+            t.ThresholdValue = 90;
+            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
+            job.Save(a);
+            new Job(a).Save(b);
+            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
+        }
+    }
+}
