@@ -80,7 +80,7 @@ namespace BelnoTor.ParticularTool
             InRoi = new HRegion();
             SpDefect = new List<CircleBase>();
             OutXld = new HXLD();
-            RoiEY = RoiType.RectRoi;
+            RoiEY = RoiType.Rectangle;
             IniToolRoiData();
             iAdd2D = 0;
             fMult2D = 1;
@@ -104,10 +104,10 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyNames[0], false);
             SetResultData(PropertyNames[1], DetectionNumber);
             InitialValue = 2;
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.PointF2D));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
         }
 
         /// <summary>
@@ -121,10 +121,10 @@ namespace BelnoTor.ParticularTool
                 InitializeResultData();
                 return;
             }
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.float1D));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.PointF2D));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
         }
 
         public void RefreshToolInImage()

@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using System.IO;
+using BelnoTor.ParticularTool;
+using BelnoTor.ToolHost;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class ShapeDefectTests
+    {
+        /// <summary>A dark 200 x 120 plate, with or without a 20 x 15 notch cut into its upper edge.</summary>
+        private static Job Plate(bool notch)
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "plate.png");
+            JobFixture.SaveGrey(img, 320, 240, (x, y) => x >= 60 && x < 260 && y >= 60 && y < 180 && !(notch && x >= 150 && x < 170 && y < 75) ? 40 : 200);
+            return JobFixture.Load(dir, img, "<dvShapeDefect Name=\"S\" TlName=\"Acq\" RstName=\"采集图像II\" IsUseEntireImage=\"True\" ThresholdIn=\"100\" />");
+        }
+
+        private static float Slot(dvShapeDefect t, string key) { return (float)((Dictionary<string, object>)t.ResultDataDict[key])["0"]; }
+
+        [Fact]
+        public void NotchIsOneDefectAndFailsWithEveryThresholdType()
+        {
+            Job job = Plate(true);
+            dvShapeDefect t = (dvShapeDefect)job["S"];
+            foreach (dvShapeDefect.ThresholdType type in new[] { dvShapeDefect.ThresholdType.最大分割, dvShapeDefect.ThresholdType.平滑Histo, dvShapeDefect.ThresholdType.快速 })
+            {
+                t.eThreshType = type;
+                // The fast threshold keeps 0..ThresholdIn when IsLight is set.
+                t.IsLight = type == dvShapeDefect.ThresholdType.快速;
+                job.Run();
+                Assert.False(t.ToolPty.ToolState);
+                Assert.Equal(1, t.FoundNumber);
+                Assert.InRange(Slot(t, "中心X"), 159, 161);
+                Assert.InRange(Slot(t, "中心Y"), 66, 70);
+                Assert.InRange(Slot(t, "缺陷面积"), 260, 300);
+            }
+
+            job = Plate(false);
+            job.Run();
+            Assert.True(job["S"].ToolPty.ToolState);
+            Assert.Equal(0, job["S"].FoundNumber);
+        }
+
+        [Fact]
+        public void SaveThenLoadKeepsTheSettings()
+        {
+            Job job = Plate(false);
+            dvShapeDefect t = (dvShapeDefect)job["S"];
+            t.eThreshType = dvShapeDefect.ThresholdType.平滑Histo;
+            t.IsInvert = t.IsLight = true;
+            t.ClosingSize = 42.5;
+            t.AreaLmtUp = 777;
+            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
+            job.Save(a);
+            new Job(a).Save(b);
+            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
+        }
+    }
+}
