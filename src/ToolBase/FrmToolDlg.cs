@@ -187,7 +187,7 @@ namespace BelnoTor.ToolBase
             else
             {
                 bool whole = type == typeof(int) || type == typeof(short) || type == typeof(long);
-                NumericUpDown nud = new NumericUpDown { Minimum = -1000000, Maximum = 1000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
+                NumericUpDown nud = new NumericUpDown { Minimum = -1000000000, Maximum = 1000000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
                 nud.Value = Convert.ToDecimal(get());
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;
