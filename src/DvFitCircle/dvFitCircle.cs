@@ -11,8 +11,6 @@ using HalconDotNet;
 
 using BelnoTor.ToolBase;
 
-using BelnoTor.CamBase;
-
 namespace BelnoTor.DvFitCircle
 {
     /// <summary>
@@ -28,7 +26,7 @@ namespace BelnoTor.DvFitCircle
         {
             /// <summary>
             /// PropertyNames follows the declaration order here, and InitializeResultData addresses
-            /// the first two entries by index, so do not reorder or insert members.
+            /// the first entry by index, so do not reorder or insert members.
             /// </summary>
             判定值,           //0
             半径,             //1
@@ -91,6 +89,7 @@ namespace BelnoTor.DvFitCircle
         #region property
 
         private string GenText = string.Empty;
+        private PointF3 fitCir;
         /// <summary>
         /// 图像显示容器，
         /// 主程序的显示控件，图像在这个控件上显示
@@ -154,8 +153,9 @@ namespace BelnoTor.DvFitCircle
             RoiEY = RoiType.Rectangle;//ROI
             IniToolRoiData();
             eColor = Color.LimeGreen;
-            eGrayType = MToGrayType.eGray;
+            eGrayType = MToGrayType.GrayScale;
             IsShowTxt = false;
+            Threshold = 30; dbSigma = 1.0; sPolarity = "all"; sSelect = "first";
         }
 
         /// <summary>
@@ -166,15 +166,14 @@ namespace BelnoTor.DvFitCircle
             ResultDataDictIni();
 
             SetResultData(PropertyNames[0], false);
-            SetResultData(PropertyNames[1], DetectionNumber);
-            // InitialValue is set between the two fixed entries and the per-instance ones, before
+            // InitialValue is set between the fixed entry and the per-instance ones, before
             // GenInstanceDict is called.
             InitialValue = 2;
-            SetResultData(PropertyRst.半径.ToString(), GenInstanceDict(QuoteType.FLOAT));
-            SetResultData(PropertyRst.X.ToString(), GenInstanceDict(QuoteType.FLOAT));
-            SetResultData(PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.FLOAT));
-            SetResultData(PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.POINT));
-            SetResultData(PropertyRst.得分.ToString(), GenInstanceDict(QuoteType.FLOAT));
+            SetResultData(PropertyRst.半径.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.Point));
+            SetResultData(PropertyRst.得分.ToString(), GenInstanceDict(QuoteType.Float));
         }
         public void RefreshToolInImage()
         {
@@ -247,10 +246,12 @@ namespace BelnoTor.DvFitCircle
                     ImageToWorld(ref  prgY, ref  prgX);
                     WrldPnts.Add(new PointF2(prgY, prgX));
                 }
+                SetCircleResult(WrldPnts, MeasNCsucceed);
             }
             catch (HalconException hex)
             {
                 Console.WriteLine(Name + " 边缘取点 " + hex.Message);
+                SetCircleResult(new List<PointF2>(), false);
             }
             return MeasNCsucceed;
         }
@@ -291,6 +292,42 @@ namespace BelnoTor.DvFitCircle
             }
 
             return MeasCount;
+        }
+
+        /// <summary>
+        /// 最小二乘拟合圆，写出半径、X、Y、XY、得分和 FoundNumber
+        /// </summary>
+        void SetCircleResult(List<PointF2> pts, bool isAll)
+        {
+            float[] c = isAll ? FitCircle(pts) : null;
+            FoundNumber = c == null ? 0 : 1;
+            c = c ?? new[] { InvalidValue, InvalidValue, InvalidValue };
+            fitCir = new PointF3(c[0], c[1], c[2]);
+            SetResultData(PropertyRst.半径.ToString(), 0, c[2]);
+            SetResultData(PropertyRst.X.ToString(), 0, c[0]);
+            SetResultData(PropertyRst.Y.ToString(), 0, c[1]);
+            SetResultData(PropertyRst.XY.ToString(), 0, new PointF2(c[0], c[1]));
+            SetResultData(PropertyRst.得分.ToString(), 0, (float)pts.Count / (MultRoi.Count + 1));
+            GenText = FoundNumber > 0 ? string.Format("半径 {0:F3}  X {1:F3}  Y {2:F3}", c[2], c[0], c[1]) : "未拟合到圆";
+        }
+
+        /// <summary>
+        /// 代数最小二乘圆: X, Y, 半径; 少于3点或共线时为 null
+        /// </summary>
+        static float[] FitCircle(List<PointF2> pts)
+        {
+            int n = pts.Count;
+            double mx = 0, my = 0, suu = 0, svv = 0, suv = 0, bu = 0, bv = 0;
+            foreach (PointF2 p in pts) { mx += p.X / n; my += p.Y / n; }
+            foreach (PointF2 p in pts)
+            {
+                double u = p.X - mx, v = p.Y - my;
+                suu += u * u; svv += v * v; suv += u * v; bu += u * (u * u + v * v) / 2; bv += v * (u * u + v * v) / 2;
+            }
+            double det = suu * svv - suv * suv;
+            if (n < 3 || Math.Abs(det) < 1e-9 * (suu + svv) * (suu + svv)) { return null; }
+            double uc = (bu * svv - bv * suv) / det, vc = (bv * suu - bu * suv) / det;
+            return new[] { (float)(mx + uc), (float)(my + vc), (float)Math.Sqrt(uc * uc + vc * vc + (suu + svv) / n) };
         }
 
         public float[] GenMultRoiBase(float[] _roi)
@@ -367,16 +404,16 @@ namespace BelnoTor.DvFitCircle
                 //根据灰度化类型取灰度
                 switch (eGrayType)
                 {
-                    case MToGrayType.eGray:
+                    case MToGrayType.GrayScale:
                         hoImage = hoImage.Rgb1ToGray();
                         break;
-                    case MToGrayType.eGreen:
+                    case MToGrayType.Red:
                         hoImage = hoImage.Decompose2(out hoGreen);
                         break;
-                    case MToGrayType.eBlue:
+                    case MToGrayType.Green:
                         hoImage.Decompose3(out hoImage, out hoBlue);
                         break;
-                    case MToGrayType.eRed:
+                    case MToGrayType.Blue:
                         hoImage.Decompose3(out hoGreen, out hoImage);
                         break;
                     default:
@@ -437,6 +474,19 @@ namespace BelnoTor.DvFitCircle
                 iDisplay.AddRectangleMarker(Name + "Roi", Row, Column, Row2, Column2, false);
                 iDisplay.set_MarkerColor(Name + "Roi", hsColor.hsRed);
                 iDisplay.set_MarkerGroup(Name + "Roi", (short)EMarkGrp.RunTool);
+            }
+            if (FoundNumber > 0)
+            {
+                float x = fitCir.X, y = fitCir.Y;
+                WorldToImage(ref x, ref y);
+                iDisplay.AddCircularArcMarker(iColorName, x, y, fitCir.R / AveragePixelW, 0, 0, 360);
+                iDisplay.AddPointMarker(iNumberName, x, y);
+                if (IsShowTxt) { iDisplay.AddLabelMarker(Name + "Txt", x, y, GenText); }
+                foreach (string m in new[] { iColorName, iNumberName, Name + "Txt" })
+                {
+                    iDisplay.set_MarkerColor(m, (hsColor)ColorTranslator.ToOle(eColor));
+                    iDisplay.set_MarkerGroup(m, (short)EMarkGrp.RunTool);
+                }
             }
         }
         #endregion
@@ -505,6 +555,7 @@ namespace BelnoTor.DvFitCircle
                 return;
             }
             GenImageFromHs();//if no inPut  there is a error
+            MeasurePos();
             ProcessImage();
             //以上判断有没有输入图像
 
@@ -564,6 +615,9 @@ namespace BelnoTor.DvFitCircle
                     Threshold = drt.Threshold;
                     sSelect = drt.sSelect;
                     sPolarity = drt.sPolarity;
+                    RoiNum = drt.RoiNum;
+                    MultRoi = new Dictionary<string, float[]>();
+                    foreach (var kv in drt.MultRoi) { MultRoi[kv.Key] = (float[])kv.Value.Clone(); }
                     // The copy loop runs over the source tool's ROI count, so this tool's RoiPty
                     // and RoiOffset must be at least that long.
                     int Len = drt.RoiPty.Length;
@@ -605,6 +659,13 @@ namespace BelnoTor.DvFitCircle
             XmlElement xElf = xEl.OwnerDocument.CreateElement("RoiPty");
             xEl.AppendChild(xElf);
             ucRectRoi.SaveParameters(xElf, RoiPty, RoiOffset);
+            foreach (var kv in MultRoi)
+            {
+                XmlElement xElm = xEl.OwnerDocument.CreateElement("MultRoi");
+                xElm.SetAttribute("Key", kv.Key);
+                xElm.SetAttribute("Roi", string.Join(" ", Array.ConvertAll(kv.Value, f => f.ToString("R"))));
+                xEl.AppendChild(xElm);
+            }
         }
         /// <summary>
         /// 从tool组合的xml 节点中逐个读取对应的ToolId即可
@@ -631,6 +692,11 @@ namespace BelnoTor.DvFitCircle
                     case "eColor": eColor = Color.FromArgb(Convert.ToInt32(xNode.Attributes[i].Value)); break;
                     case "eGrayType": eGrayType = (MToGrayType)Convert.ToInt32(xNode.Attributes[i].Value); break;
                     case "IsShowTxt": IsShowTxt = Convert.ToBoolean(xNode.Attributes[i].Value); break;
+                    case "Threshold": Threshold = Convert.ToByte(xNode.Attributes[i].Value); break;
+                    case "Sigma": dbSigma = Convert.ToDouble(xNode.Attributes[i].Value); break;
+                    case "sPolarity": sPolarity = xNode.Attributes[i].Value; break;
+                    case "sSelect": sSelect = xNode.Attributes[i].Value; break;
+                    case "RoiNum": RoiNum = Convert.ToInt32(xNode.Attributes[i].Value); break;
                     default:
                         break;
                 }
@@ -642,6 +708,10 @@ namespace BelnoTor.DvFitCircle
                 if (xNt.Name.StartsWith("RoiPty"))
                 {
                     ucRectRoi.LoadParameters(xNt, RoiPty, RoiOffset);
+                }
+                else if (xNt.Name == "MultRoi")
+                {
+                    MultRoi[xNt.Attributes["Key"].Value] = Array.ConvertAll(xNt.Attributes["Roi"].Value.Split(' '), float.Parse);
                 }
             }
             // The input image and result set are rebuilt after loading, in the same order

@@ -124,6 +124,14 @@ namespace BelnoTor.ToolBase
             TransformRotated(x - ox, y - oy, 0, 0, -angle, ref rx, ref ry);
         }
 
+        /// <summary>The inverse of CoordinateImgToWorld for a region: its X, Y and rotation given in the frame pos (X, Y, rotation) become image values.</summary>
+        public static void CoordinateWldToImg(float[] pos, ref float[] roi)
+        {
+            float x = 0, y = 0;
+            TransformRotated(roi[0], roi[1], 0, 0, pos[2], ref x, ref y);
+            roi[0] = pos[0] + x; roi[1] = pos[1] + y; roi[2] += pos[2];
+        }
+
         /// <summary>Intersection of the line through (x1, y1), (x2, y2) with the line through (x3, y3), (x4, y4).</summary>
         public static bool TwoLineIntersecte(float x1, float y1, float x2, float y2, float x3, float y3, float x4, float y4, ref float x, ref float y)
         {

@@ -32,6 +32,21 @@ namespace BelnoTor.ToolBase
         Ring,
     }
 
+    /// <summary>Channel a colour image is turned into grey by.</summary>
+    public enum MToGrayType
+    {
+        GrayScale,
+        Red,
+        Green,
+        Blue,
+    }
+
+    /// <summary>Marker groups on a display.</summary>
+    public enum EMarkGrp
+    {
+        RunTool = 1,
+    }
+
     /// <summary>Name, group and last pass flag of a tool.</summary>
     public class ToolProperty
     {
