@@ -186,8 +186,8 @@ namespace BelnoTor.ToolBase
             }
             else
             {
-                bool whole = type == typeof(int) || type == typeof(short) || type == typeof(long);
-                NumericUpDown nud = new NumericUpDown { Minimum = -1000000000, Maximum = 1000000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
+                bool whole = type == typeof(int) || type == typeof(short) || type == typeof(long) || type == typeof(byte);
+                NumericUpDown nud = new NumericUpDown { Minimum = type == typeof(byte) ? 0 : -1000000000, Maximum = type == typeof(byte) ? 255 : 1000000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
                 nud.Value = Convert.ToDecimal(get());
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;
