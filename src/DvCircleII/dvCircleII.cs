@@ -239,7 +239,7 @@ namespace BelnoTor.DvCircleII
             hoGreen = new HImage();
             hoBlue = new HImage();
 
-            RoiEY = RoiType.RectRoi;
+            RoiEY = RoiType.Rectangle;
 
             IniToolRoiData();
             //图像处理参数
@@ -259,8 +259,8 @@ namespace BelnoTor.DvCircleII
             ExpectRadius = 10;
             MgyScore = 0.3f;
             eColor = Color.LimeGreen;
-            eMTransition = MTransition.All;
-            eGrayType = MToGrayType.GrayScale;
+            eMTransition = MTransition.all;
+            eGrayType = MToGrayType.Gray;
 
             IsProcessEnable = false;
             IsShowTxt = false;
@@ -281,11 +281,11 @@ namespace BelnoTor.DvCircleII
             // built.
             InitialValue = 2;
             //----------------- 具体传递出去的参数
-            this.SetResultData(PropertyRst.半径.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心X.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心Y.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心XY.ToString(), this.GenInstanceDict(QuoteType.IN_F2_ARRAY));
-            this.SetResultData(PropertyRst.得分.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
+            this.SetResultData(PropertyRst.半径.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心X.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心Y.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心XY.ToString(), this.GenInstanceDict(QuoteType.Point));
+            this.SetResultData(PropertyRst.得分.ToString(), this.GenInstanceDict(QuoteType.Float));
             this.SetResultData(PropertyRst.圆心度.ToString(), 0f);
             // Roundness and maximum deviation are only given start values here and are never
             // written by the detection.
@@ -305,11 +305,11 @@ namespace BelnoTor.DvCircleII
             }
             this.SetResultData(PropertyRst.检测个数.ToString(), DetectionNumber);
             //----------------- 具体传递出去的参数
-            this.SetResultData(PropertyRst.半径.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心X.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心Y.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
-            this.SetResultData(PropertyRst.中心XY.ToString(), this.GenInstanceDict(QuoteType.IN_F2_ARRAY));
-            this.SetResultData(PropertyRst.得分.ToString(), this.GenInstanceDict(QuoteType.IN_FLOAT_DATA));
+            this.SetResultData(PropertyRst.半径.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心X.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心Y.ToString(), this.GenInstanceDict(QuoteType.Float));
+            this.SetResultData(PropertyRst.中心XY.ToString(), this.GenInstanceDict(QuoteType.Point));
+            this.SetResultData(PropertyRst.得分.ToString(), this.GenInstanceDict(QuoteType.Float));
 
         }
         /// <summary>
@@ -381,7 +381,7 @@ namespace BelnoTor.DvCircleII
                 // outputs are only used as scratch images.
                 switch (eGrayType)
                 {
-                    case MToGrayType.GrayScale: hoInImg = hoInImg.Rgb1ToGray(); break; //第一个转化
+                    case MToGrayType.Gray: hoInImg = hoInImg.Rgb1ToGray(); break; //第一个转化
                     case MToGrayType.Red: hoInImg = hoInImg.Decompose2(out hoGreen); break; //红 通道
                     case MToGrayType.Green: hoInImg.Decompose3(out hoInImg, out hoBlue); break; //绿 通道                        
                     case MToGrayType.Blue: hoInImg.Decompose3(out hoGreen, out hoInImg); break; //蓝 通道
@@ -459,7 +459,7 @@ namespace BelnoTor.DvCircleII
 
                 //Step 1
                 //Rect 2的角度与 原始 相反， 此处计算需 反过来 
-                Single tY = hv_InH.I - RoiTool[1];
+                Single tY = hv_InH.I - 1 - RoiTool[1];
                 Single tX = RoiTool[0];
                 Single tRad = RoiTool[3];
                 // Start and end angles in radians are the ROI angle minus and plus half the arc
@@ -496,10 +496,10 @@ namespace BelnoTor.DvCircleII
                 score = this.MgyCircle.GetMetrologyObjectResult(hv_Error, "all", "result_type", "score");
 
                 // Flips each found centre row back into the bottom-origin frame used by the ROI
-                // and display. Example: height 480 and a metrology row of 100 give Yc = 380.
+                // and display. Example: height 480 and a metrology row of 100 give Yc = 379.
                 for (int i = 0; i < Yc.Length; i++) //需变一下 方向
                 {
-                    Yc[i] = hv_InH - Yc[i];
+                    Yc[i] = hv_InH - 1 - Yc[i];
                 }
 
             }

@@ -77,7 +77,8 @@ namespace BelnoTor.ToolBase
             Settings.Controls.Add(Group("检测区域", roiControl));
         }
 
-        private void ShowRoi()
+        /// <summary>Draws the ROI on the display: a rectangle, or an arc for a ring.</summary>
+        protected virtual void ShowRoi()
         {
             DvHsBase hs = Tool as DvHsBase;
             if (hs == null || roiControl == null) { return; }

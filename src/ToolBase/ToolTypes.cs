@@ -32,6 +32,23 @@ namespace BelnoTor.ToolBase
         Ring,
     }
 
+    /// <summary>Which grey image a tool takes from a colour image.</summary>
+    public enum MToGrayType
+    {
+        Gray,
+        Red,
+        Green,
+        Blue,
+    }
+
+    /// <summary>Edge polarity of a measurement; the names are HALCON's measure_transition values.</summary>
+    public enum MTransition
+    {
+        all,
+        positive,
+        negative,
+    }
+
     /// <summary>Name, group and last pass flag of a tool.</summary>
     public class ToolProperty
     {
