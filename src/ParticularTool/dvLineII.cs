@@ -261,18 +261,18 @@ namespace BelnoTor.ParticularTool
                         hoInImg = hoInImg.Rgb1ToGray();
                         break;
 
-                    case MToGrayType.red:
+                    case MToGrayType.Red:
                         // Decompose2 returns the first channel, red, and the second goes to
                         // hoGreen. Green and blue use Decompose3 and keep only the wanted output
                         // in hoInImg.
                         hoInImg = hoInImg.Decompose2(out hoGreen);
                         break;
 
-                    case MToGrayType.green:
+                    case MToGrayType.Green:
                         hoInImg.Decompose3(out hoInImg, out hoBlue);
                         break;
 
-                    case MToGrayType.blue:
+                    case MToGrayType.Blue:
                         hoInImg.Decompose3(out hoGreen, out hoInImg);
                         break;
                 }
@@ -368,9 +368,9 @@ namespace BelnoTor.ParticularTool
                 {
                     GetToolRoiBase();
                     // Tool ROI coordinates run Y upward from the image bottom, while HALCON rows
-                    // run downward. The ROI centre row is therefore height minus Y, which matches
+                    // run downward. The ROI centre row is therefore height - 1 - Y, which matches
                     // the image mirrored by rows below.
-                    RoiY = height.D - RoiTool[1];
+                    RoiY = height.D - 1 - RoiTool[1];
                     RoiX = RoiTool[0];
                     RoiA = Math.PI * RoiTool[2] / 180;
                     RoiW = RoiTool[3] * 0.5f;
@@ -397,7 +397,7 @@ namespace BelnoTor.ParticularTool
                 HalconDotNet.HOperatorSet.GetImageSize(hoRstImg, out width2, out height2);
                 // HomMat2DTranslate maps cropped-image coordinates back to the mirrored full
                 // image, keeping the angle. The results at 421, 422 and 428 depend on it.
-                HomMat2DTranslate.VectorAngleToRigid((height2 - 2) * 0.5, (width2 - 2) * 0.5, RoiA, RoiY, RoiX, RoiA);
+                HomMat2DTranslate.VectorAngleToRigid((height2 - 1) * 0.5, (width2 - 1) * 0.5, RoiA, RoiY, RoiX, RoiA);
                 // HomMat2DTranslate2 maps the other way, from the full mirrored image into the
                 // cropped image. It is used for the ROI region and for the centre of the measuring
                 // line.
@@ -483,17 +483,17 @@ namespace BelnoTor.ParticularTool
                     HomMat2DTranslate.AffineTransPixel((double)LineParam[(0)], (double)LineParam[(1)], out TagR1, out TagC1);
                     HomMat2DTranslate.AffineTransPixel((double)LineParam[(2)], (double)LineParam[(3)], out TagR2, out TagC2);
                     // Rows are mapped back to the full mirrored image and then flipped with height
-                    // minus row, which returns Y to the tool's upward frame. X is the column
+                    // - 1 - row, which returns Y to the tool's upward frame. X is the column
                     // unchanged.
-                    LineParam[(0)] = (HTupleElements)(height - TagR1);
+                    LineParam[(0)] = (HTupleElements)(height - 1 - TagR1);
                     LineParam[(1)] = (HTupleElements)TagC1;
-                    LineParam[(2)] = (HTupleElements)(height - TagR2);
+                    LineParam[(2)] = (HTupleElements)(height - 1 - TagR2);
                     LineParam[(3)] = (HTupleElements)TagC2;
                     double TagX, TagY;
                     HomMat2DTranslate.AffineTransPixel((double)msRow2[idx].F, (double)msCol2[idx].F, out TagY, out TagX);
                     // The deviation point is stored as (X, Y) in the same Y-up image frame as the
                     // line ends, before any world conversion.
-                    DistPnt = new PointF2((float)TagX, height[0].F - (float)TagY);
+                    DistPnt = new PointF2((float)TagX, height[0].F - 1 - (float)TagY);
                 }
 
             }

@@ -108,7 +108,7 @@ namespace BelnoTor.ToolBase
         }
 
         /// <summary>Rotates (x, y) about (cx, cy) by angle degrees.</summary>
-        public static void TransformRotated(float x, float y, float cx, float cy, float angle, ref float rx, ref float ry)
+        public static void TransformRotated(double x, double y, double cx, double cy, double angle, ref float rx, ref float ry)
         {
             double a = rad(angle), dx = x - cx, dy = y - cy;
             rx = (float)(cx + dx * Math.Cos(a) - dy * Math.Sin(a));

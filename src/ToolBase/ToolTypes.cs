@@ -49,6 +49,13 @@ namespace BelnoTor.ToolBase
         negative,
     }
 
+    /// <summary>Marker groups on a display.</summary>
+    public enum GroupType
+    {
+        /// <summary>Markers of the results found.</summary>
+        Fond = 6,
+    }
+
     /// <summary>Name, group and last pass flag of a tool.</summary>
     public class ToolProperty
     {

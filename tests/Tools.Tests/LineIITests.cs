@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using BelnoTor.ToolBase;
+using BelnoTor.ToolHost;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class LineIITests
+    {
+        /// <summary>An image with a straight dark-to-light edge through (x0, y0) at angle a degrees (X right, Y down), 1 pixel wide ramp.</summary>
+        public static string EdgeImage(string dir, double x0, double y0, double a)
+        {
+            string img = Path.Combine(dir, "edge.png");
+            double s = Math.Sin(a * Math.PI / 180), c = Math.Cos(a * Math.PI / 180);
+            JobFixture.SaveGrey(img, 240, 180, (x, y) => (int)Math.Round(40 + 160 * Math.Max(0, Math.Min(1, -(x - x0) * s + (y - y0) * c + 0.5))));
+            return img;
+        }
+
+        /// <summary>The dvLineII element of a job: ROI centre, angle, width 100, height 40.</summary>
+        public static string LineTool(double x, double y, double a)
+        {
+            return "<dvLineII Name=\"L\" TlName=\"Acq\" RstName=\"采集图像II\"><RoiPty><Roi0 Offset=\"" + x + "\" /><Roi1 Offset=\"" + y + "\" /><Roi2 Offset=\""
+                + a + "\" /><Roi3 Offset=\"100\" /><Roi4 Offset=\"40\" /></RoiPty></dvLineII>";
+        }
+
+        [Theory]
+        [InlineData(20)]
+        [InlineData(-35)]
+        public void FindsTheEdgeAtItsAngleWithEndsOnIt(double a)
+        {
+            string dir = JobFixture.NewFolder();
+            Job job = JobFixture.Load(dir, EdgeImage(dir, 117.3, 92.6, a), LineTool(120, 90, a));
+            job.Run();
+            DvTsBase l = job["L"];
+            Assert.True(l.ToolPty.ToolState);
+            Assert.InRange((float)l.ResultDataDict["角度"], a - 0.5, a + 0.5);
+            double s = Math.Sin(a * Math.PI / 180), c = Math.Cos(a * Math.PI / 180);
+            foreach (string end in new[] { "起点XY", "末端XY" })
+            {
+                PointF2 p = (PointF2)l.ResultDataDict[end];
+                Assert.InRange(-(p.X - 117.3) * s + (p.Y - 92.6) * c, -1, 1);
+            }
+        }
+    }
+}
