@@ -3,6 +3,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using BelnoTor.ToolHost;
+using Xunit;
+
+// Jobs share the tool registry and the current directory: run the tests one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BelnoTor.Tests
 {
