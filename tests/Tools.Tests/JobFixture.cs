@@ -3,10 +3,9 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using BelnoTor.ToolHost;
-using Xunit;
 
-// Jobs share the tool registry and the current directory: run the tests one after the other.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
+// Jobs share the static tool registry and the current folder, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace BelnoTor.Tests
 {
