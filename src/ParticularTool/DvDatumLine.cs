@@ -398,6 +398,7 @@ namespace BelnoTor.ParticularTool
             xAt.SetAttribute("RstName", InImage.ResultName);
             xAt.SetAttribute("InstTxt", InImage.InstanceTxt);
             xAt.SetAttribute("Offset", Offset.ToString());
+            xAt.SetAttribute("LenRate", LenRate.ToString());
             xAt.SetAttribute("IsByLine", IsByLine.ToString());
             xAt.SetAttribute("IsByTwoPnt", IsByTwoPnt.ToString());
             xAt.SetAttribute("IsToEdge", IsToEdge.ToString());
@@ -450,8 +451,6 @@ namespace BelnoTor.ParticularTool
                             case "Offset":
                                 Offset = Convert.ToSingle(xn.Attributes[i].Value);
                                 break;
-                            // LenRate is read here but SaveParameters never writes it, so it keeps
-                            // its default of 1 after a save and load round trip.
                             case "LenRate":
                                 LenRate = Convert.ToSingle(xn.Attributes[i].Value);
                                 break;

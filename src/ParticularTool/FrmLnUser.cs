@@ -8,6 +8,8 @@ namespace BelnoTor.ParticularTool
 {
     public partial class FrmLnUser : Form
     {
+        private DvDatumLine dvTool;
+
         public FrmLnUser(DvDatumLine _tool)
         {
             InitializeComponent();

@@ -65,6 +65,13 @@ namespace BelnoTor.ToolBase
             ResultDataDict[key] = value;
         }
 
+        /// <summary>The result of that name, or null.</summary>
+        public object GetResultData(string key)
+        {
+            object v;
+            return ResultDataDict != null && ResultDataDict.TryGetValue(key, out v) ? v : null;
+        }
+
         /// <summary>Writes the slot idx of a result made by GenInstanceDict.</summary>
         public void SetResultData(string key, int idx, object value)
         {

@@ -144,6 +144,12 @@ namespace BelnoTor.ToolBase
             return v;
         }
 
+        /// <summary>The referenced result (or the fixed Value) as a number; 0 where there is none.</summary>
+        public float ValueF(Dictionary<string, DvTsBase> toolInst)
+        {
+            return Convert.ToSingle(ValueObj(toolInst));
+        }
+
         public override string ToString()
         {
             return Context;
