@@ -65,6 +65,13 @@ namespace BelnoTor.ToolBase
             ResultDataDict[key] = value;
         }
 
+        /// <summary>The result of that name, or null.</summary>
+        public object GetResultData(string key)
+        {
+            object v;
+            return ResultDataDict != null && ResultDataDict.TryGetValue(key, out v) ? v : null;
+        }
+
         /// <summary>Writes the slot idx of a result made by GenInstanceDict.</summary>
         public void SetResultData(string key, int idx, object value)
         {
@@ -108,7 +115,7 @@ namespace BelnoTor.ToolBase
         }
 
         /// <summary>Rotates (x, y) about (cx, cy) by angle degrees.</summary>
-        public static void TransformRotated(float x, float y, float cx, float cy, float angle, ref float rx, ref float ry)
+        public static void TransformRotated(double x, double y, double cx, double cy, double angle, ref float rx, ref float ry)
         {
             double a = rad(angle), dx = x - cx, dy = y - cy;
             rx = (float)(cx + dx * Math.Cos(a) - dy * Math.Sin(a));

@@ -53,6 +53,21 @@ namespace BelnoTor.ToolBase
         RunTool = 1,
     }
 
+    /// <summary>Edge polarity of a measurement; the names are HALCON's measure_transition values.</summary>
+    public enum MTransition
+    {
+        all,
+        positive,
+        negative,
+    }
+
+    /// <summary>Marker groups on a display.</summary>
+    public enum GroupType
+    {
+        /// <summary>Markers of the results found.</summary>
+        Fond = 6,
+    }
+
     /// <summary>Name, group and last pass flag of a tool.</summary>
     public class ToolProperty
     {
@@ -139,6 +154,12 @@ namespace BelnoTor.ToolBase
                 return slots.TryGetValue(InstanceTxt, out s) ? s : null;
             }
             return v;
+        }
+
+        /// <summary>The referenced result (or the fixed Value) as a number; 0 where there is none.</summary>
+        public float ValueF(Dictionary<string, DvTsBase> toolInst)
+        {
+            return Convert.ToSingle(ValueObj(toolInst));
         }
 
         public override string ToString()
