@@ -113,6 +113,7 @@ namespace BelnoTor.ParticularTool
             this.tabControl1.SelectedIndex = 0;
             this.tabControl1.Size = new System.Drawing.Size(352, 519);
             this.tabControl1.TabIndex = 37;
+            this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
             // 
             // tpgInput
             // 
@@ -149,6 +150,7 @@ namespace BelnoTor.ParticularTool
             this.ucRectRoi1.SltIdx = 0;
             this.ucRectRoi1.TabIndex = 33;
             this.ucRectRoi1.toolInst = null;
+            this.ucRectRoi1.RefreshRoiValueChangedNotify += new System.EventHandler<BelnoTor.ToolBase.RefreshRoiValueChangedArgs>(this.OnNumericValueChange);
             // 
             // btnRoiDefault
             // 

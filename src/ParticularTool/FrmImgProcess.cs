@@ -87,6 +87,7 @@ namespace BelnoTor.ParticularTool
             // PointMarkToToolPosition index into both arrays, so they are empty until this has
             // run.
             InitializeDisplayRoi();
+            AddRegionMarker();
 
             ShowHDisplay();
 
@@ -281,9 +282,9 @@ namespace BelnoTor.ParticularTool
             if (NoCur >= 0 && dvTool.ProcList.Count > NoCur)
             {
                 var procTmp = (ProcBase)dvTool.ProcList[NoCur];
+                procTmp.Operate = this.cbxOperateType.SelectedIndex;
                 dvTool.GenOperateVal(procTmp, this.tbxVal1.Text, this.tbxVal2.Text);
                 procTmp.Description = this.tbxDesc.Text;
-                procTmp.Operate = this.cbxOperateType.SelectedIndex;
                 procTmp.IsEnable = this.chkIsEnable.Checked;
                 dvTool.ProcList[NoCur] = procTmp;
             }

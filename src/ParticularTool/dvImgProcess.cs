@@ -33,7 +33,7 @@ namespace BelnoTor.ParticularTool
         public HSDatabase hsDbs;
 
         #region HSVision Image
-        public static HSImage ouImage;
+        public HSImage ouImage;
         public HImage hoInImg, hoRstImg;
 
         public HalconDotNet.HRegion OutRoi, InRoi;
@@ -78,7 +78,7 @@ namespace BelnoTor.ParticularTool
             OutRoi = new HRegion();//设置输出区域
             InRoi = new HRegion();//输入区域
             OutXld = new HXLD();
-            RoiEY = RoiType.Rectangle1;
+            RoiEY = RoiType.Rectangle;
             IniToolRoiData();
 
             ProcList = new List<Object>();
@@ -130,7 +130,7 @@ namespace BelnoTor.ParticularTool
             {
                 hsDbs.AddView(OutImageKey.ViewName);
             }
-            HSCLASSLIBRARYLib.hsImageType IType = HSCLASSLIBRARYLib.hsImageType.hsImage8bppGreyScale;
+            HSCLASSLIBRARYLib.hsImageType IType = HSCLASSLIBRARYLib.hsImageType.hsImage8bpp;
 
             // Any existing image with the same name is removed first, so that reloading does not
             // leave a second image under that name.
@@ -226,6 +226,7 @@ namespace BelnoTor.ParticularTool
             // Undoes the row mirror applied in ExecuteImageOperate, so the published image has the
             // same orientation as the input.
             hoInImg = hoInImg.MirrorImage("row");
+            OutImageKey.hImage = hoInImg;
             //输出变量
             string tps;
             int Width, Height;
@@ -290,11 +291,8 @@ namespace BelnoTor.ParticularTool
             }
             catch (Exception ex)
             {
-                DvBase.WriteLineLogErr(Name + ex.Message);
+                WriteLineLogErr(Name + ex.Message);
             }
-            // The clone is stored even when an operation threw, in which case it holds the image
-            // as it was after the last step that succeeded.
-            OutImageKey.hImage = hoInImg.Clone();
         }
         /// <summary>
         /// 执行具体图像处理

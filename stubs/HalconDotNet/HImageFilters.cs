@@ -186,11 +186,11 @@ namespace HalconDotNet
             min = a.D; max = b.D; range = c.D;
         }
 
-        /// <summary>Copy of the image with every region painted in its mean grey value.</summary>
+        /// <summary>An image of the same size with every region painted in its mean grey value, 0 elsewhere.</summary>
         public HImage RegionToMean(HRegion regions)
         {
             ImageData s = Img;
-            ImageData d = s.Copy();
+            ImageData d = s.Like();
             foreach (RegionData r in regions.Regs)
             {
                 RegionData q = r.Clip(s.Height, s.Width);

@@ -1,0 +1,82 @@
+using System;
+using System.IO;
+using System.Runtime.InteropServices;
+using System.Xml;
+using BelnoTor.ToolBase;
+using BelnoTor.ToolHost;
+using HalconDotNet;
+using HSCLASSLIBRARYLib;
+using Xunit;
+
+namespace BelnoTor.Tests
+{
+    public class ImgProcessTests
+    {
+        private static string Proc(string name, bool entire, string roi, string steps)
+        {
+            return "<dvImgProcess Name=\"" + name + "\" TlName=\"Acq\" RstName=\"采集图像II\" IsUseEntireImage=\"" + entire + "\"><RoiPty>" + roi
+                + "</RoiPty><ProcData>" + steps + "</ProcData></dvImgProcess>";
+        }
+
+        /// <summary>The published image, HALCON and HexSight forms, must hold want(x, y) at every pixel.</summary>
+        private static void AssertPublished(DvTsBase tool, int w, int h, Func<int, int, int> want)
+        {
+            ImageKey key = (ImageKey)tool.ResultDataDict["预处理图像"];
+            HSImage hs = (HSImage)key.oImage;
+            Assert.Equal(new[] { w, h, w, h }, new[] { key.Width, key.Height, hs.Width, hs.Height });
+            for (int y = 0; y < h; y++)
+            {
+                for (int x = 0; x < w; x++)
+                {
+                    Assert.Equal(want(x, y), ((HImage)key.hImage).GetGrayval(y, x).I);
+                    Assert.Equal(want(x, y), Marshal.ReadByte(new IntPtr(hs.RawImagePointer + y * w + x)));
+                }
+            }
+        }
+
+        [Fact]
+        public void BinarisingPaintsThePixelsWithinTheLimitsInTheirMeanAndTheRestBlack()
+        {
+            string dir = JobFixture.NewFolder();
+            Func<int, int, int> grey = (x, y) => y < 8 ? 100 : x < 20 ? 20 : x < 40 ? 100 : 200;
+            JobFixture.SaveGrey(Path.Combine(dir, "a.png"), 60, 30, grey);
+            Job job = JobFixture.Load(dir, Path.Combine(dir, "a.png"), Proc("Proc", true, "",
+                "<pb0 IsEnable=\"True\" Operate=\"9\" Val1=\"50\" Val2=\"150\" Description=\"\" />"));
+            job.Run();
+            Assert.True(job["Proc"].ToolPty.ToolState);
+            // Region within 50..150 in its mean grey (all 100 here), 0 elsewhere.
+            AssertPublished(job["Proc"], 60, 30, (x, y) => grey(x, y) >= 50 && grey(x, y) <= 150 ? 100 : 0);
+        }
+
+        [Fact]
+        public void CropsToTheRoiFillsHolesAndKeepsItsStepsThroughSaveLoadAndCopy()
+        {
+            string dir = JobFixture.NewFolder();
+            // Dark ring round (30, 20), radius 4..8, on grey 200.
+            JobFixture.SaveGrey(Path.Combine(dir, "a.png"), 60, 40, (x, y) =>
+            {
+                double d = Math.Sqrt((x - 30) * (x - 30) + (y - 20) * (y - 20));
+                return d > 4 && d <= 8 ? 20 : 200;
+            });
+            string roi = "<Roi0 Offset=\"30\" /><Roi1 Offset=\"20\" /><Roi2 Offset=\"0\" /><Roi3 Offset=\"30\" /><Roi4 Offset=\"20\" />";
+            Job job = JobFixture.Load(dir, Path.Combine(dir, "a.png"), Proc("Proc", false, roi,
+                "<pb0 IsEnable=\"False\" Operate=\"0\" Val1=\"5\" Val2=\"3\" Description=\"off\" />"
+                + "<pb1 IsEnable=\"True\" Operate=\"10\" Val1=\"0\" Val2=\"100\" Description=\"fill\" />")
+                + Proc("Copy", true, "", ""));
+            job.Run();
+            // Rows 10..30, columns 15..45 of the input; the filled disc (255) round the hole's centre (15, 10).
+            AssertPublished(job["Proc"], 31, 21, (x, y) => Math.Sqrt((x - 15) * (x - 15) + (y - 10) * (y - 10)) <= 8 ? 255 : 0);
+
+            job["Copy"].DuplicateTool("Proc");
+            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
+            job.Save(saved);
+            new Job(saved).Save(again);
+            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
+            XmlDocument doc = new XmlDocument();
+            doc.Load(saved);
+            XmlNodeList tools = doc.DocumentElement.ChildNodes;
+            Assert.Equal(tools[1].InnerXml, tools[2].InnerXml);
+            Assert.Contains("<pb1 IsEnable=\"True\" Val1=\"0\" Val2=\"100\" Operate=\"10\" Description=\"fill\" />", tools[1].InnerXml);
+        }
+    }
+}
