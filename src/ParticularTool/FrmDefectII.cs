@@ -322,6 +322,7 @@ namespace BelnoTor.ParticularTool
             // Whole-image mode is written from the checkbox here too, so a value never confirmed
             // through a click still reaches the tool.
             dvTool.IsUseEntireImage = chkUseEntireImage.Checked;
+            dvTool.IsInvert = chkIsInvert;
             //缺陷尺寸
             double td;
             // An unparsable text box keeps the tool's previous value instead of failing.

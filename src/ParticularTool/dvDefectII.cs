@@ -202,7 +202,7 @@ namespace BelnoTor.ParticularTool
             InRoi = new HRegion();
             SpDefect = new List<PointF4>();
             OutXld = new HXLD();
-            RoiEY = RoiType.RoiInRect1;
+            RoiEY = RoiType.Rectangle;
             base.IniToolRoiData();
             this.DilationSize = 40;
             this.OpenningCircle = 0.5;
@@ -234,11 +234,11 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyNames[0], false);
             SetResultData(PropertyNames[1], DetectionNumber);
             InitialValue = 2;
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.一维点数组));
-            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.一维数组));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
+            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.Float));
         }
         /// <summary>
         /// Initialize data
@@ -251,11 +251,11 @@ namespace BelnoTor.ParticularTool
             { InitializeResultData(); return; }
 
             SetResultData(PropertyNames[1], DetectionNumber);
-            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.一维数组));
-            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.一维点数组));
-            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.一维数组));
+            SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.中心XY.ToString(), GenInstanceDict(QuoteType.Point));
+            SetResultData(PropertyRst.缺陷圆度.ToString(), GenInstanceDict(QuoteType.Float));
         }
         /// <summary>
         /// InImage 刷新赋值
@@ -438,6 +438,7 @@ namespace BelnoTor.ParticularTool
             // Only the first DetectionNumber defects are reported and drawn. Example: 7 found with
             // DetectionNumber 5 gives 5.
             FoundNumber = Math.Min(DetectionNumber, SpDefect.Count);
+            SetResultData(PropertyNames[1], FoundNumber);
             for (int i = 0; i < FoundNumber; i++)
             {
                 GenText += SpDefect[i].ToString() + ",";
@@ -590,6 +591,7 @@ namespace BelnoTor.ParticularTool
                     IsLightRgn = DvDef.IsLightRgn;
                     IsLightRst = DvDef.IsLightRst;
                     ThresholdRgn = DvDef.ThresholdRgn;
+                    ThresholdRst = DvDef.ThresholdRst;
                     DilationSize = DvDef.DilationSize;
                     eColor = DvDef.eColor;
                     DetectionNumber = DvDef.DetectionNumber;
@@ -685,6 +687,7 @@ namespace BelnoTor.ParticularTool
                     // precision are rounded on load.
                     case "DilationSize": DilationSize = Convert.ToSingle(xNode.Attributes[i].Value); break;
                     case "ThresholdRst": ThresholdRst = Convert.ToInt32(xNode.Attributes[i].Value); break;
+                    case "DetectionNumber": DetectionNumber = Convert.ToInt32(xNode.Attributes[i].Value); break;
                     case "OpenningCircle": OpenningCircle = Convert.ToSingle(xNode.Attributes[i].Value); break;
                     case "AreaLmtUp": AreaLmtUp = Convert.ToSingle(xNode.Attributes[i].Value); break;
                     case "AreaLmtDn": AreaLmtDn = Convert.ToSingle(xNode.Attributes[i].Value); break;

@@ -168,7 +168,7 @@ namespace BelnoTor.ToolBase
 
         public PointF4() { }
 
-        public PointF4(float x, float y, float z, float r) : base(x, y, r)
+        public PointF4(float x, float y, float r, float z) : base(x, y, r)
         {
             Z = z;
         }
@@ -218,5 +218,12 @@ namespace BelnoTor.ToolBase
             Idx = idx;
             Value = value;
         }
+    }
+
+    /// <summary>Marker groups of a tool's result markers on a display.</summary>
+    public enum ePartInstMarkerGroup
+    {
+        /// <summary>The group the dialogs clear before showing new results.</summary>
+        Default = 6,
     }
 }
