@@ -261,4 +261,11 @@ namespace BelnoTor.ToolBase
             Value = value;
         }
     }
+
+    /// <summary>Marker groups of a tool's result markers on a display.</summary>
+    public enum ePartInstMarkerGroup
+    {
+        /// <summary>The group the dialogs clear before showing new results.</summary>
+        Default = 6,
+    }
 }
