@@ -272,7 +272,7 @@ namespace BelnoTor.ParticularTool
             hoSymbolRgn = new HRegion();
             hv_CodeHandle = new HBarCode();
             //* ROI            
-            RoiEY = RoiType.一组;
+            RoiEY = RoiType.Rectangle;
             // ROI data must exist before RoiTool is read in ReadBarCode or TrainBarcode.
             IniToolRoiData();
 
@@ -329,12 +329,12 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyNames[1], GenText);
             SetResultData(PropertyNames[2], DetectionNumber);
 
-            SetResultData(PropertyRst.X.ToString(), GenInstanceDict(QuoteType.数值数组));
-            SetResultData(PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.数值数组));
-            SetResultData(PropertyRst.角度.ToString(), GenInstanceDict(QuoteType.数值数组));
-            SetResultData(PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.结构体数组));
-            SetResultData(PropertyRst.内容.ToString(), GenInstanceDict(QuoteType.字符串数组));
-            SetResultData(PropertyRst.用户判断.ToString(), GenInstanceDict(QuoteType.布尔数组));
+            SetResultData(PropertyRst.X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.角度.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.Point));
+            SetResultData(PropertyRst.内容.ToString(), GenInstanceDict(QuoteType.String));
+            SetResultData(PropertyRst.用户判断.ToString(), GenInstanceDict(QuoteType.Bool));
 
         }
 
@@ -379,6 +379,7 @@ namespace BelnoTor.ParticularTool
             {
                 
               GenImageFromHs();
+              hoRstImg = hoInImg;
               ProcessImage();
             }
         }

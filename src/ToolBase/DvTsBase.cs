@@ -22,7 +22,7 @@ namespace BelnoTor.ToolBase
         public ToolProperty ToolPty;
         public Dictionary<string, object> ResultDataDict;
         public readonly Stopwatch swh = new Stopwatch();
-        public long EspTime;
+        public float EspTime;
         public string FormText;
         public bool IsRefreshMarker;
         /// <summary>Number of instances (result slots) the tool reports.</summary>

@@ -27,7 +27,7 @@ namespace BelnoTor.ToolBase
             Tool = tool;
             Size = new Size(1000, 700);
             StartPosition = FormStartPosition.CenterScreen;
-            SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, SplitterDistance = 360 };
+            SplitContainer split = new SplitContainer { Dock = DockStyle.Fill, FixedPanel = FixedPanel.Panel1 };
             split.Panel1.Controls.Add(Settings);
             split.Panel2.Controls.Add(Display);
             Button btnTest = new Button { Text = "测试", AutoSize = true };
@@ -39,7 +39,7 @@ namespace BelnoTor.ToolBase
             AcceptButton = btnOk;
             btnTest.Click += (s, e) => RunTool();
             Display.RectangleMarkerChange += OnRoiMarkerChange;
-            Load += (s, e) => { Text = Tool.FormText; ShowInputImage(); };
+            Load += (s, e) => { Text = Tool.FormText; split.SplitterDistance = 360; ShowInputImage(); };
         }
 
         /// <summary>The input image choice: the images the other tools publish.</summary>
@@ -184,7 +184,7 @@ namespace BelnoTor.ToolBase
             else
             {
                 bool whole = type == typeof(int) || type == typeof(short) || type == typeof(long);
-                NumericUpDown nud = new NumericUpDown { Minimum = -1000000, Maximum = 1000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
+                NumericUpDown nud = new NumericUpDown { Minimum = -1000000000, Maximum = 1000000000, DecimalPlaces = whole ? 0 : 3, Width = 100 };
                 nud.Value = Convert.ToDecimal(get());
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;

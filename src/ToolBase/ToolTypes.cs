@@ -219,4 +219,23 @@ namespace BelnoTor.ToolBase
             Value = value;
         }
     }
+
+    /// <summary>Marker groups of the code tools on a display.</summary>
+    public enum Mkname
+    {
+        条形码,
+    }
+
+    /// <summary>One instance of a tool's result (its index, position and state, e.g. a decoded text), sorted by position.</summary>
+    public class RdBase
+    {
+        public int Idx;
+        public float X, Y;
+        public object State;
+
+        public RdBase(int idx, float x, float y, object state)
+        {
+            Idx = idx; X = x; Y = y; State = state;
+        }
+    }
 }

@@ -4,6 +4,9 @@ using System.Drawing.Imaging;
 using System.IO;
 using BelnoTor.ToolHost;
 
+// Jobs share the static tool registry and the current folder, so tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace BelnoTor.Tests
 {
     /// <summary>Writes generated images and a job file into a fresh folder and runs it through ToolHost's Job.</summary>
