@@ -8,8 +8,6 @@ using BelnoTor.GlobalConstant;
 using HalconDotNet;
 using HSCLASSLIBRARYLib;
 using HSDISPLAYLib;
-using BelnoTor.SystemCmpts;
-using BelnoTor.ProcessDlg;
 using System.Drawing.Design;
 
 
@@ -132,7 +130,7 @@ namespace BelnoTor.ParticularTool
             if (!IsUseEntireImage)
             {//使用ROI
                 base.GetToolRoiBase();//获取Roi参数
-                hvRow = InH.D - RoiTool[1];
+                hvRow = isMirror ? InH.D - RoiTool[1] : RoiTool[1];
                 hvCol = RoiTool[0];
                 hvPhi = Math.PI * RoiTool[2] / 180;
                 Width = RoiTool[3] / 2;

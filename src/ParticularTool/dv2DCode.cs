@@ -291,10 +291,10 @@ namespace BelnoTor.ParticularTool
             SetResultData(PropertyNames[(int)PropertyRst.判定值], false);
             SetResultData(PropertyNames[(int)PropertyRst.识别结果], GenText);
             SetResultData(dv2DCode.PropertyRst.识别个数.ToString(), DetectionNumber);
-            SetResultData(dv2DCode.PropertyRst.X.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(dv2DCode.PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(dv2DCode.PropertyRst.角度.ToString(), GenInstanceDict(QuoteType.Single));
-            SetResultData(dv2DCode.PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.PointF));
+            SetResultData(dv2DCode.PropertyRst.X.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(dv2DCode.PropertyRst.Y.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(dv2DCode.PropertyRst.角度.ToString(), GenInstanceDict(QuoteType.Float));
+            SetResultData(dv2DCode.PropertyRst.XY.ToString(), GenInstanceDict(QuoteType.Point));
             SetResultData(dv2DCode.PropertyRst.内容.ToString(), GenInstanceDict(QuoteType.String));
             SetResultData(dv2DCode.PropertyRst.用户判断.ToString(), GenInstanceDict(QuoteType.Bool));
         }
@@ -357,6 +357,7 @@ namespace BelnoTor.ParticularTool
             if (hsImage != null)
             {
                 GenImageFromHs();
+                GenRstImage();
                 ProcessImage();
             }
         }

@@ -94,14 +94,14 @@ namespace HalconDotNet
         /// left, max are found (0: all) or the deadline passes; the view read may have its columns mirrored or its grey values inverted.
         /// locate gives the symbol of a result in view coordinates, with Text null where it is to be left out.</summary>
         internal static void ReadAll(byte[] g, int w, int h, DecodingOptions opt, bool mirror, bool invert, int max, DateTime deadline,
-            Func<Result, byte[], CodeSymbol> locate, List<CodeSymbol> found)
+            Func<Result, byte[], CodeSymbol> locate, List<CodeSymbol> found, bool windows = false)
         {
             BarcodeReaderGeneric rd = new BarcodeReaderGeneric { Options = opt };
             for (int n = 0; n < 64 && (max <= 0 || found.Count < max) && DateTime.Now < deadline; n++)
             {
                 byte[] v = new byte[g.Length];
                 for (int i = 0; i < g.Length; i++) { byte x = g[mirror ? i - i % w + w - 1 - i % w : i]; v[i] = invert ? (byte)(255 - x) : x; }
-                Result r = rd.Decode(new RGBLuminanceSource(v, w, h, RGBLuminanceSource.BitmapFormat.Gray8));
+                Result r = Decode(rd, v, w, h, windows);
                 if (r == null) { return; }
                 CodeSymbol s = locate(r, v);
                 if (mirror)
@@ -118,6 +118,22 @@ namespace HalconDotNet
                 }
                 if (s.Text != null) { found.Add(s); }
             }
+        }
+
+        /// <summary>Decodes the view; where that fails and windows is set, each of 3 x 3 overlapping half-size windows in turn (for
+        /// readers that look for the symbol around the middle, as ZXing.Net's Data Matrix and Aztec readers do).</summary>
+        private static Result Decode(BarcodeReaderGeneric rd, byte[] v, int w, int h, bool windows)
+        {
+            Result r = rd.Decode(new RGBLuminanceSource(v, w, h, RGBLuminanceSource.BitmapFormat.Gray8));
+            for (int k = 0; r == null && windows && k < 9; k++)
+            {
+                int ww = w / 2, wh = h / 2, x0 = k % 3 * ww / 2, y0 = k / 3 * wh / 2;
+                byte[] s = new byte[ww * wh];
+                for (int y = 0; y < wh; y++) { Array.Copy(v, (y0 + y) * w + x0, s, y * ww, ww); }
+                r = rd.Decode(new RGBLuminanceSource(s, ww, wh, RGBLuminanceSource.BitmapFormat.Gray8));
+                if (r != null) { r = new Result(r.Text, r.RawBytes, r.ResultPoints.Select(p => p == null ? null : new ResultPoint(p.X + x0, p.Y + y0)).ToArray(), r.BarcodeFormat); }
+            }
+            return r;
         }
 
         internal static byte[] Grey(ImageData d) { return d.Ch[0].Select(x => (byte)Math.Max(0, Math.Min(255, Math.Round(x)))).ToArray(); }

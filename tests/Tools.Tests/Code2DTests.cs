@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using System.IO;
+using BelnoTor.ToolHost;
+using Xunit;
+using ZXing;
+
+namespace BelnoTor.Tests
+{
+    public class Code2DTests
+    {
+        [Theory]
+        [InlineData(BarcodeFormat.DATA_MATRIX, "DM-2024")]
+        [InlineData(BarcodeFormat.QR_CODE, "QR 12345")]
+        public void AutoFindsTheTypeReadsTheCodeAndJudgesItsLength(BarcodeFormat f, string text)
+        {
+            string dir = JobFixture.NewFolder(), image = Path.Combine(dir, "code.png");
+            float[] c = BarCodeTests.SaveCodes(image, 240, 200, f, 5, text, 70, 30)[0];
+            Job job = JobFixture.Load(dir, image, "<dv2DCode Name=\"Code\" TlName=\"Acq\" RstName=\"采集图像II\" CodeType=\"auto\">"
+                + BarCodeTests.Roi(240, 200) + "</dv2DCode>");
+            job.Run();
+            var code = (BelnoTor.ParticularTool.dv2DCode)job["Code"];
+            Assert.True(code.ToolPty.ToolState);
+            Assert.Equal(text, ((Dictionary<string, object>)code.ResultDataDict["内容"])["0"]);
+            Assert.InRange((float)((Dictionary<string, object>)code.ResultDataDict["X"])["0"], c[0] - 3, c[0] + 3);
+            Assert.InRange((float)((Dictionary<string, object>)code.ResultDataDict["Y"])["0"], c[1] - 3, c[1] + 3);
+
+            code.IsJudgeLen = true;
+            code.JudgeLen = text.Length + 1;
+            job.Run();
+            Assert.False(code.ToolPty.ToolState);
+
+            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
+            job.Save(saved);
+            new Job(saved).Save(again);
+            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
+        }
+    }
+}
