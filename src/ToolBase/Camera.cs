@@ -16,6 +16,11 @@ namespace BelnoTor.Camera
             No = no;
             IsColor = isColor;
         }
+
+        public override string ToString()
+        {
+            return "camera " + No + (IsColor ? " colour" : " grey") + (IsReady ? " ready" : "");
+        }
     }
 
     /// <summary>One grabbed frame: a pixel buffer or an array, its size and format.</summary>
