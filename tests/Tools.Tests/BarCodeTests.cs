@@ -45,26 +45,19 @@ namespace BelnoTor.Tests
             job.Run();
             dvBarCode bar = (dvBarCode)job["Bar"];
             Assert.True(bar.ToolPty.ToolState);
-            var text = (Dictionary<string, object>)bar.ResultDataDict["内容"];
-            var x = (Dictionary<string, object>)bar.ResultDataDict["X"];
-            var y = (Dictionary<string, object>)bar.ResultDataDict["Y"];
-            Assert.Equal(new object[] { "LEFT-1", "RIGHT-2" }, new[] { text["0"], text["1"] });
+            Assert.Equal(new object[] { "LEFT-1", "RIGHT-2" }, new[] { JobFixture.Slot(bar, "内容", 0), JobFixture.Slot(bar, "内容", 1) });
             for (int i = 0; i < 2; i++)
             {
-                Assert.InRange((float)x[i.ToString()], c[1 - i][0] - 3, c[1 - i][0] + 3);
-                Assert.InRange((float)y[i.ToString()], c[1 - i][1] - 3, c[1 - i][1] + 3);
+                Assert.InRange((float)JobFixture.Slot(bar, "X", i), c[1 - i][0] - 3, c[1 - i][0] + 3);
+                Assert.InRange((float)JobFixture.Slot(bar, "Y", i), c[1 - i][1] - 3, c[1 - i][1] + 3);
             }
 
             bar.IsJudgeTxt = true;
             bar.JudgeContext = "OTHER";
             job.Run();
             Assert.False(bar.ToolPty.ToolState);
-            Assert.Equal(false, ((Dictionary<string, object>)bar.ResultDataDict["用户判断"])["0"]);
-
-            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
-            job.Save(saved);
-            new Job(saved).Save(again);
-            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
+            Assert.Equal(false, JobFixture.Slot(bar, "用户判断", 0));
+            JobFixture.SaveLoadSave(job);
         }
 
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolBase;
@@ -19,11 +18,6 @@ namespace BelnoTor.Tests
             return JobFixture.Load(dir, img, "<dvBlobII Name=\"Blob\" TlName=\"Acq\" RstName=\"采集图像II\" DetectionNumber=\"3\" TolerCount=\"2\" " + roi + "</dvBlobII>");
         }
 
-        private static float Slot(DvTsBase t, dvBlobII.PropertyRst key, int i)
-        {
-            return (float)((Dictionary<string, object>)t.ResultDataDict[key.ToString()])[i.ToString()];
-        }
-
         [Fact]
         public void ReportsThreeDiscsLargestFirstAndJudgesByTolerCount()
         {
@@ -34,9 +28,9 @@ namespace BelnoTor.Tests
             float[][] expect = { new[] { 150f, 80f, 452f }, new[] { 100f, 130f, 254f }, new[] { 50f, 80f, 113f } };
             for (int i = 0; i < 3; i++)
             {
-                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心X, i), expect[i][0] - 2, expect[i][0] + 2);
-                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心Y, i), expect[i][1] - 2, expect[i][1] + 2);
-                Assert.InRange(Slot(blob, dvBlobII.PropertyRst.缺陷面积, i), expect[i][2] * 0.85f, expect[i][2] * 1.15f);
+                Assert.InRange((float)JobFixture.Slot(blob, "中心X", i), expect[i][0] - 2, expect[i][0] + 2);
+                Assert.InRange((float)JobFixture.Slot(blob, "中心Y", i), expect[i][1] - 2, expect[i][1] + 2);
+                Assert.InRange((float)JobFixture.Slot(blob, "缺陷面积", i), expect[i][2] * 0.85f, expect[i][2] * 1.15f);
             }
             Assert.False(blob.ToolPty.ToolState);
             blob.TolerCount = 3;
@@ -58,7 +52,7 @@ namespace BelnoTor.Tests
             DvTsBase blob = job["Blob"];
             job.Run();
             Assert.Equal(1, blob.ResultDataDict["缺陷个数"]);
-            Assert.InRange(Slot(blob, dvBlobII.PropertyRst.中心Y, 0), 128f, 132f);
+            Assert.InRange((float)JobFixture.Slot(blob, "中心Y", 0), 128f, 132f);
             Assert.True(blob.ToolPty.ToolState);
         }
     }

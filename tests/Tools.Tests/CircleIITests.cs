@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
@@ -19,21 +18,19 @@ namespace BelnoTor.Tests
             return job;
         }
 
-        private static float Slot(DvTsBase t, string key) { return (float)((Dictionary<string, object>)t.ResultDataDict[key])["0"]; }
-
         [Fact]
         public void FindsTheDiscAroundTheRoiAndNothingOnEmptyBackground()
         {
             DvTsBase c = Run(125, 95, 30)["C"];
             Assert.True(c.ToolPty.ToolState);
-            Assert.InRange(Slot(c, "中心X"), 130.9f, 131.9f);
-            Assert.InRange(Slot(c, "中心Y"), 88.2f, 89.2f);
-            Assert.InRange(Slot(c, "半径"), 36.8f, 37.8f);
+            Assert.InRange((float)JobFixture.Slot(c, "中心X", 0), 130.9f, 131.9f);
+            Assert.InRange((float)JobFixture.Slot(c, "中心Y", 0), 88.2f, 89.2f);
+            Assert.InRange((float)JobFixture.Slot(c, "半径", 0), 36.8f, 37.8f);
 
             c = Run(200, 40, 20)["C"];
             Assert.False(c.ToolPty.ToolState);
             Assert.Equal(0, c.FoundNumber);
-            Assert.Equal(DvTsBase.InvalidValue, Slot(c, "半径"));
+            Assert.Equal(DvTsBase.InvalidValue, (float)JobFixture.Slot(c, "半径", 0));
         }
 
         [Fact]
@@ -48,11 +45,7 @@ namespace BelnoTor.Tests
         public void SavedSettingsLoadBackUnchanged()
         {
             Job job = Run(125, 95, 30, "eMTransition=\"1\" NumMeasure=\"24\" IsInvert=\"True\" SampLen1=\"25\" MgyScore=\"0.5\" DetectionNumber=\"2\"");
-            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
-            job.Save(a);
-            new Job(a).Save(b);
-            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
-            Assert.Contains("NumMeasure=\"24\"", File.ReadAllText(b));
+            Assert.Contains("NumMeasure=\"24\"", JobFixture.SaveLoadSave(job).OuterXml);
         }
     }
 }

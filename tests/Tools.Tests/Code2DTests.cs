@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ToolHost;
 using Xunit;
@@ -20,19 +19,16 @@ namespace BelnoTor.Tests
             job.Run();
             var code = (BelnoTor.ParticularTool.dv2DCode)job["Code"];
             Assert.True(code.ToolPty.ToolState);
-            Assert.Equal(text, ((Dictionary<string, object>)code.ResultDataDict["内容"])["0"]);
-            Assert.InRange((float)((Dictionary<string, object>)code.ResultDataDict["X"])["0"], c[0] - 3, c[0] + 3);
-            Assert.InRange((float)((Dictionary<string, object>)code.ResultDataDict["Y"])["0"], c[1] - 3, c[1] + 3);
+            Assert.Equal(text, JobFixture.Slot(code, "内容", 0));
+            Assert.InRange((float)JobFixture.Slot(code, "X", 0), c[0] - 3, c[0] + 3);
+            Assert.InRange((float)JobFixture.Slot(code, "Y", 0), c[1] - 3, c[1] + 3);
 
             code.IsJudgeLen = true;
             code.JudgeLen = text.Length + 1;
             job.Run();
             Assert.False(code.ToolPty.ToolState);
 
-            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
-            job.Save(saved);
-            new Job(saved).Save(again);
-            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
+            JobFixture.SaveLoadSave(job);
         }
     }
 }

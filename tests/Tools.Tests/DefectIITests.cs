@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Xml;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
 using Xunit;
@@ -24,8 +21,6 @@ namespace BelnoTor.Tests
             return job["Defect"];
         }
 
-        private static float Slot(DvTsBase t, string key, int i) { return (float)((Dictionary<string, object>)t.ResultDataDict[key])[i.ToString()]; }
-
         [Fact]
         public void ReportsTheDarkSpotsLargestFirstAndFailsOnThem()
         {
@@ -35,9 +30,9 @@ namespace BelnoTor.Tests
             float[] want = { 55, 40, 81, 20, 15, 29 };
             for (int i = 0; i < 2; i++)
             {
-                Assert.InRange(Slot(t, "中心X", i), want[3 * i] - 1, want[3 * i] + 1);
-                Assert.InRange(Slot(t, "中心Y", i), want[3 * i + 1] - 1, want[3 * i + 1] + 1);
-                Assert.Equal(want[3 * i + 2], Slot(t, "缺陷面积", i));
+                Assert.InRange((float)JobFixture.Slot(t, "中心X", i), want[3 * i] - 1, want[3 * i] + 1);
+                Assert.InRange((float)JobFixture.Slot(t, "中心Y", i), want[3 * i + 1] - 1, want[3 * i + 1] + 1);
+                Assert.Equal(want[3 * i + 2], (float)JobFixture.Slot(t, "缺陷面积", i));
             }
 
             t = Run(false);
@@ -55,17 +50,9 @@ namespace BelnoTor.Tests
                 + "<RoiPty><Roi0 Offset=\"20\" /><Roi1 Offset=\"15\" /><Roi2 Offset=\"0\" /><Roi3 Offset=\"30\" /><Roi4 Offset=\"20\" /></RoiPty></dvDefectII>"
                 + "<dvDefectII Name=\"Copy\" />");
             job["Copy"].DuplicateTool("Defect");
-            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
-            job.Save(saved);
-            new Job(saved).Save(again);
-            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
-            XmlDocument doc = new XmlDocument();
-            doc.Load(saved);
-            XmlNodeList tools = doc.DocumentElement.ChildNodes;
-            ((XmlElement)tools[1]).RemoveAttribute("Name");
-            ((XmlElement)tools[2]).RemoveAttribute("Name");
-            Assert.Equal(tools[1].OuterXml, tools[2].OuterXml);
-            Assert.Contains("DetectionNumber=\"3\"", tools[1].OuterXml);
+            var doc = JobFixture.SaveLoadSave(job);
+            JobFixture.AssertCopySaved(doc, 1, 2);
+            Assert.Contains("DetectionNumber=\"3\"", doc.DocumentElement.ChildNodes[1].OuterXml);
         }
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Xml;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolHost;
 using Xunit;
@@ -32,8 +30,8 @@ namespace BelnoTor.Tests
             job.Run();
             Assert.False(def.ToolPty.ToolState);
             Assert.Equal(1, def.ResultDataDict["缺陷个数"]);
-            Assert.InRange((float)((Dictionary<string, object>)def.ResultDataDict["中心X"])["0"], 70f, 80f);
-            Assert.InRange((float)((Dictionary<string, object>)def.ResultDataDict["中心Y"])["0"], 52f, 59f);
+            Assert.InRange((float)JobFixture.Slot(def, "中心X", 0), 70f, 80f);
+            Assert.InRange((float)JobFixture.Slot(def, "中心Y", 0), 52f, 59f);
             job.Run();
             Assert.True(def.ToolPty.ToolState);
             Assert.Equal(0, def.ResultDataDict["缺陷个数"]);
@@ -42,15 +40,11 @@ namespace BelnoTor.Tests
         [Fact]
         public void SettingsRoundTripThroughSave()
         {
-            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "a.png"), first = Path.Combine(dir, "1.xml"), second = Path.Combine(dir, "2.xml");
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "a.png");
             Save(img, false);
-            JobFixture.Load(dir, img, Tool).Save(first);
-            Job job = new Job(first);
+            Job job = JobFixture.Load(dir, img, Tool);
             Assert.Equal(7, ((dvDefect)job["Def"]).iMdnRect);
-            job.Save(second);
-            XmlDocument a = new XmlDocument(), b = new XmlDocument();
-            a.Load(first); b.Load(second);
-            Assert.Equal(a.SelectSingleNode("//dvDefect").OuterXml, b.SelectSingleNode("//dvDefect").OuterXml);
+            Assert.Contains("iMdnRect=\"7\"", JobFixture.SaveLoadSave(job).SelectSingleNode("//dvDefect").OuterXml);
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.DvFitCircle;
 using BelnoTor.ToolBase;
@@ -26,8 +25,6 @@ namespace BelnoTor.Tests
             return JobFixture.Load(dir, img, xml + "</dvFitCircle>");
         }
 
-        private static float Slot(DvTsBase t, string key) { return (float)((Dictionary<string, object>)t.ResultDataDict[key])["0"]; }
-
         [Fact]
         public void DiscCentreAndRadiusFromThreeRectangles()
         {
@@ -36,10 +33,10 @@ namespace BelnoTor.Tests
             DvTsBase fit = job["Fit"];
             Assert.True(fit.ToolPty.ToolState);
             Assert.Equal(1, fit.FoundNumber);
-            Assert.InRange(Slot(fit, "X"), Cx - 1, Cx + 1);
-            Assert.InRange(Slot(fit, "Y"), Cy - 1, Cy + 1);
-            Assert.InRange(Slot(fit, "半径"), R - 1, R + 1);
-            Assert.Equal(1f, Slot(fit, "得分"));
+            Assert.InRange((float)JobFixture.Slot(fit, "X", 0), Cx - 1, Cx + 1);
+            Assert.InRange((float)JobFixture.Slot(fit, "Y", 0), Cy - 1, Cy + 1);
+            Assert.InRange((float)JobFixture.Slot(fit, "半径", 0), R - 1, R + 1);
+            Assert.Equal(1f, (float)JobFixture.Slot(fit, "得分", 0));
         }
 
         [Fact]
@@ -51,7 +48,7 @@ namespace BelnoTor.Tests
             DvTsBase fit = job["Fit"];
             Assert.False(fit.ToolPty.ToolState);
             Assert.Equal(0, fit.FoundNumber);
-            Assert.Equal(DvTsBase.InvalidValue, Slot(fit, "半径"));
+            Assert.Equal(DvTsBase.InvalidValue, (float)JobFixture.Slot(fit, "半径", 0));
         }
 
         [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Xml;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
 using HalconDotNet;
@@ -68,15 +67,9 @@ namespace BelnoTor.Tests
             AssertPublished(job["Proc"], 31, 21, (x, y) => Math.Sqrt((x - 15) * (x - 15) + (y - 10) * (y - 10)) <= 8 ? 255 : 0);
 
             job["Copy"].DuplicateTool("Proc");
-            string saved = Path.Combine(dir, "saved.xml"), again = Path.Combine(dir, "again.xml");
-            job.Save(saved);
-            new Job(saved).Save(again);
-            Assert.Equal(File.ReadAllText(saved), File.ReadAllText(again));
-            XmlDocument doc = new XmlDocument();
-            doc.Load(saved);
-            XmlNodeList tools = doc.DocumentElement.ChildNodes;
-            Assert.Equal(tools[1].InnerXml, tools[2].InnerXml);
-            Assert.Contains("<pb1 IsEnable=\"True\" Val1=\"0\" Val2=\"100\" Operate=\"10\" Description=\"fill\" />", tools[1].InnerXml);
+            var doc = JobFixture.SaveLoadSave(job);
+            JobFixture.AssertCopySaved(doc, 1, 2);
+            Assert.Contains("<pb1 IsEnable=\"True\" Val1=\"0\" Val2=\"100\" Operate=\"10\" Description=\"fill\" />", doc.DocumentElement.ChildNodes[1].InnerXml);
         }
     }
 }

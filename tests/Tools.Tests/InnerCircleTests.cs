@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolHost;
@@ -18,8 +17,7 @@ namespace BelnoTor.Tests
 
         private static float[] Radii(dvInnerCircle ic)
         {
-            Dictionary<string, object> r = (Dictionary<string, object>)ic.ResultDataDict["内接圆半径"];
-            return new[] { (float)r["0"], (float)r["1"] };
+            return new[] { (float)JobFixture.Slot(ic, "内接圆半径", 0), (float)JobFixture.Slot(ic, "内接圆半径", 1) };
         }
 
         [Fact]
@@ -35,7 +33,7 @@ namespace BelnoTor.Tests
             ic.eSort = dvInnerCircle.SortType.中心X;
             job.Run();
             Assert.InRange(Radii(ic)[0], 39, 41);
-            Assert.InRange((float)((Dictionary<string, object>)ic.ResultDataDict["中心X"])["0"], 69, 70);
+            Assert.InRange((float)JobFixture.Slot(ic, "中心X", 0), 69, 70);
 
             ic.RadiusLmtUp = 30;
             job.Run();
@@ -52,10 +50,7 @@ namespace BelnoTor.Tests
         public void SaveThenLoadKeepsTheSettings()
         {
             Job job = Squares("eSort=\"1\" IsLight=\"True\" ThresholdValue=\"90\" RadiusLmtUp=\"55.5\" OpenningCircle=\"2.5\" IsShowTxt=\"True\" eColor=\"-65536\"");
-            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
-            job.Save(a);
-            new Job(a).Save(b);
-            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
+            JobFixture.SaveLoadSave(job);
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolHost;
@@ -23,8 +22,6 @@ namespace BelnoTor.Tests
             return JobFixture.Load(dir, img, Tool);
         }
 
-        private static object Slot(dvRgnFx t, string key, string idx) { return ((Dictionary<string, object>)t.ResultDataDict[key])[idx]; }
-
         [Fact]
         public void CloseDotsMergeIntoTwoRegionsLeftFirst()
         {
@@ -34,14 +31,14 @@ namespace BelnoTor.Tests
             Assert.True(t.ToolPty.ToolState);
             Assert.Equal(2, t.FoundNumber);
             // Column of n dots dilated by 2 rows above and below: (6n + 1) rows of 3 pixels.
-            Assert.Equal(new object[] { 93f, 75f }, new[] { Slot(t, "区域面积", "0"), Slot(t, "区域面积", "1") });
-            Assert.Equal(new object[] { 50f, 150f }, new[] { Slot(t, "中心X", "0"), Slot(t, "中心X", "1") });
+            Assert.Equal(new object[] { 93f, 75f }, new[] { JobFixture.Slot(t, "区域面积", 0), JobFixture.Slot(t, "区域面积", 1) });
+            Assert.Equal(new object[] { 50f, 150f }, new[] { JobFixture.Slot(t, "中心X", 0), JobFixture.Slot(t, "中心X", 1) });
 
             job = Dots(9);
             t = (dvRgnFx)job["R"];
             job.Run();
             Assert.False(t.ToolPty.ToolState);
-            Assert.Equal(0f, Slot(t, "区域面积", "0"));
+            Assert.Equal(0f, JobFixture.Slot(t, "区域面积", 0));
         }
 
         [Fact]
@@ -52,10 +49,7 @@ namespace BelnoTor.Tests
             t.IsProcessEnable = t.IsLight = true;
             t.MedianSizeY = 7;
             t.ThresholdValue = 90;
-            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
-            job.Save(a);
-            new Job(a).Save(b);
-            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
+            JobFixture.SaveLoadSave(job);
         }
     }
 }

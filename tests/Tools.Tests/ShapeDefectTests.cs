@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolHost;
@@ -16,8 +15,6 @@ namespace BelnoTor.Tests
             return JobFixture.Load(dir, img, "<dvShapeDefect Name=\"S\" TlName=\"Acq\" RstName=\"采集图像II\" IsUseEntireImage=\"True\" ThresholdIn=\"100\" />");
         }
 
-        private static float Slot(dvShapeDefect t, string key) { return (float)((Dictionary<string, object>)t.ResultDataDict[key])["0"]; }
-
         [Fact]
         public void NotchIsOneDefectAndFailsWithEveryThresholdType()
         {
@@ -31,9 +28,9 @@ namespace BelnoTor.Tests
                 job.Run();
                 Assert.False(t.ToolPty.ToolState);
                 Assert.Equal(1, t.FoundNumber);
-                Assert.InRange(Slot(t, "中心X"), 159, 161);
-                Assert.InRange(Slot(t, "中心Y"), 66, 70);
-                Assert.InRange(Slot(t, "缺陷面积"), 260, 300);
+                Assert.InRange((float)JobFixture.Slot(t, "中心X", 0), 159, 161);
+                Assert.InRange((float)JobFixture.Slot(t, "中心Y", 0), 66, 70);
+                Assert.InRange((float)JobFixture.Slot(t, "缺陷面积", 0), 260, 300);
             }
 
             job = Plate(false);
@@ -51,10 +48,7 @@ namespace BelnoTor.Tests
             t.IsInvert = t.IsLight = true;
             t.ClosingSize = 42.5;
             t.AreaLmtUp = 777;
-            string dir = JobFixture.NewFolder(), a = Path.Combine(dir, "a.xml"), b = Path.Combine(dir, "b.xml");
-            job.Save(a);
-            new Job(a).Save(b);
-            Assert.Equal(File.ReadAllText(a), File.ReadAllText(b));
+            JobFixture.SaveLoadSave(job);
         }
     }
 }
