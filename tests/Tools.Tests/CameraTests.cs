@@ -1,6 +1,8 @@
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Threading;
 using BelnoTor.ParticularTool;
+using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
 using Xunit;
 
@@ -24,6 +26,23 @@ namespace BelnoTor.Tests
             byte[] row = new byte[50];
             Marshal.Copy(new System.IntPtr(next.hsImage.RawImagePointer + 50 * 7), row, 0, 50);
             for (int x = 0; x < 50; x++) { Assert.Equal(x * 5, row[x]); }
+        }
+
+        [Fact]
+        public void InnerTriggerGrabsUntilReleased()
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "frame.png");
+            JobFixture.SaveGrey(img, 30, 10, (x, y) => 90);
+            File.WriteAllText(Path.Combine(dir, "job.xml"), "<Job><CameraStandIn Name=\"Cam\" ImageFile=\"frame.png\" />"
+                + "<dvAcqHImage Name=\"Acq\" IsCcdImage=\"True\" TlName=\"Cam\" RstName=\"相机1\" /></Job>");
+            dvAcqHImage acq = (dvAcqHImage)new Job(Path.Combine(dir, "job.xml"))["Acq"];
+            ImageKey key = (ImageKey)acq.ResultDataDict["采集图像II"];
+            acq.TriInterval = 50;
+            acq.IsInnerTrigger = true;
+            Thread.Sleep(1500);
+            Assert.Equal(new[] { 30, 10 }, new[] { key.Width, key.Height });
+            acq.Release();
+            Assert.False(acq.IsInnerTrigger);
         }
     }
 }
