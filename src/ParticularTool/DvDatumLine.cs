@@ -380,6 +380,9 @@ namespace BelnoTor.ParticularTool
                     IsByLine = sTP.IsByLine;
                     IsToEdge = sTP.IsToEdge;
                     IsByTwoPnt = sTP.IsByTwoPnt;
+                    InImage = sTP.InImage.Clone();
+                    LenRate = sTP.LenRate;
+                    eColor = sTP.eColor;
                 }
                 // An unmatched or wrong-typed source leaves the current settings, but the image
                 // binding and result data are still rebuilt below.

@@ -9,12 +9,12 @@ namespace BelnoTor.Tests
     public class DatumLineTests
     {
         [Fact]
-        public void PointAndLineAngleGiveAParallelLineShiftedByTheDeviationThatSurvivesSaveAndLoad()
+        public void PointAndLineAngleGiveAParallelLineShiftedByTheDeviationThatSurvivesSaveLoadAndCopy()
         {
             string dir = JobFixture.NewFolder();
             Job job = JobFixture.Load(dir, LineIITests.EdgeImage(dir, 117.3, 92.6, 20), LineIITests.LineTool(120, 90, 20)
                 + "<DvDatumLine Name=\"D\"><Datum TlName=\"Acq\" RstName=\"采集图像II\" Offset=\"180\" LenRate=\"1.5\" IsByLine=\"False\" IsByTwoPnt=\"False\" />"
-                + "<PtyPnt1 TlName=\"L\" RstName=\"中点XY\" Value=\"0,0\" /><PtyAngle TlName=\"L\" RstName=\"角度\" Value=\"0\" /><PtyDevia Value=\"12.5\" /></DvDatumLine>");
+                + "<PtyPnt1 TlName=\"L\" RstName=\"中点XY\" Value=\"0,0\" /><PtyAngle TlName=\"L\" RstName=\"角度\" Value=\"0\" /><PtyDevia Value=\"12.5\" /></DvDatumLine><DvDatumLine Name=\"C\" />");
             job.Run();
             DvTsBase l = job["L"], d = job["D"];
             PointF2 m = (PointF2)l.ResultDataDict["中点XY"];
@@ -33,6 +33,10 @@ namespace BelnoTor.Tests
             Assert.Equal(line.ToString(), loaded["D"].ResultDataDict["基准线"].ToString());
             loaded.Save(again);
             Assert.Contains("LenRate=\"1.5\"", File.ReadAllText(again));
+            // The copy takes every setting: it draws the same line.
+            loaded["C"].DuplicateTool("D");
+            loaded.Run();
+            Assert.Equal(line.ToString(), loaded["C"].ResultDataDict["基准线"].ToString());
         }
     }
 }
