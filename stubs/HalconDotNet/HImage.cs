@@ -20,10 +20,6 @@ namespace HalconDotNet
         /// <summary>Applies f to every image of the tuple.</summary>
         internal HImage Each(Func<ImageData, ImageData> f) { return new HImage(new HObject(All<ImageData>("image").Select(f))); }
 
-        public new HImage Clone() { return new HImage(this); }
-        public new HImage SelectObj(int index) { return new HImage(base.SelectObj(index)); }
-        public HImage ConcatObj(HImage other) { return new HImage(base.ConcatObj(other)); }
-
         /// <summary>Copies a one-channel "byte" or "real" image from memory.</summary>
         public void GenImage1(string type, int width, int height, IntPtr pixelPointer)
         {
@@ -114,15 +110,5 @@ namespace HalconDotNet
             type = d.Type; width = d.Width; height = d.Height;
             return d.Pointer();
         }
-
-        public IntPtr GetImagePointer1(out HTuple type, out HTuple width, out HTuple height)
-        {
-            string t; int w, h;
-            IntPtr p = GetImagePointer1(out t, out w, out h);
-            type = t; width = w; height = h;
-            return p;
-        }
-
-        public HTuple CountChannels() { return new HTuple(All<ImageData>("CountChannels").Select(x => x.Ch.Length).ToArray()); }
     }
 }

@@ -120,7 +120,6 @@ namespace HalconDotNet
             });
         }
 
-        public HImage AccessChannel(int channel) { return Channel(channel - 1); }
         public HImage Decompose2(out HImage image2) { image2 = Channel(1); return Channel(0); }
         public HImage Decompose3(out HImage image2, out HImage image3) { image2 = Channel(1); image3 = Channel(2); return Channel(0); }
 

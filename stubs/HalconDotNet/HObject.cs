@@ -15,20 +15,7 @@ namespace HalconDotNet
         internal HObject(IEnumerable<object> items) { Items = new List<object>(items); }
 
         public bool IsInitialized() { return Items.Count > 0; }
-        public int CountObj() { return Items.Count; }
-        public void GenEmptyObj() { Items = new List<object>(); }
         public virtual void Dispose() { Items = new List<object>(); }
-
-        public HObject SelectObj(int index)
-        {
-            if (index < 1 || index > Items.Count) { throw new HalconException("SelectObj: index " + index + " out of range"); }
-            return new HObject(new[] { Items[index - 1] });
-        }
-
-        /// <summary>A new object referring to the same iconic items.</summary>
-        public HObject Clone() { return new HObject(this); }
-
-        public HObject ConcatObj(HObject other) { return new HObject(Items.Concat(other.Items)); }
 
         /// <summary>The items of the given kind; throws when the object holds none or another kind.</summary>
         internal List<T> All<T>(string op) where T : class

@@ -9,7 +9,6 @@ namespace HalconDotNet
     public partial class HRegion : HObject
     {
         public HRegion() { }
-        public HRegion(HObject obj) : base(obj) { }
         public HRegion(double row1, double column1, double row2, double column2) { GenRectangle1(row1, column1, row2, column2); }
         public HRegion(double row, double column, double radius) { GenCircle(row, column, radius); }
         internal HRegion(RegionData d) { Items.Add(d); }
@@ -20,10 +19,6 @@ namespace HalconDotNet
 
         private HRegion Each(Func<RegionData, RegionData> f) { return new HRegion(Regs.Select(f)); }
         private void Set(RegionData d) { Items = new List<object> { d }; }
-
-        public new HRegion Clone() { return new HRegion(this); }
-        public new HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
-        public HRegion ConcatObj(HRegion other) { return new HRegion(base.ConcatObj(other)); }
 
         public void GenRectangle1(double row1, double column1, double row2, double column2)
         {
@@ -56,7 +51,6 @@ namespace HalconDotNet
 
         public HRegion Union1() { return new HRegion(Regs.Aggregate(new RegionData(), (a, b) => a.Union(b))); }
         public HRegion Union2(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Union(o)); }
-        public HRegion Intersection(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Intersect(o)); }
         public HRegion Difference(HRegion sub) { RegionData o = sub.Union1().Reg; return Each(r => r.Minus(o)); }
 
         public HRegion Connection() { return new HRegion(Regs.SelectMany(r => r.Components())); }

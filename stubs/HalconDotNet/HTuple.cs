@@ -18,13 +18,11 @@ namespace HalconDotNet
         public HTuple(long v) { V = new object[] { v }; }
         public HTuple(double v) { V = new object[] { v }; }
         public HTuple(float v) { V = new object[] { (double)v }; }
-        public HTuple(bool v) { V = new object[] { v ? 1L : 0L }; }
         public HTuple(string v) { V = new object[] { v }; }
         public HTuple(HTuple t) { V = (object[])t.V.Clone(); }
         public HTuple(params int[] v) { V = v.Select(x => (object)(long)x).ToArray(); }
         public HTuple(params long[] v) { V = v.Select(x => (object)x).ToArray(); }
         public HTuple(params double[] v) { V = v.Select(x => (object)x).ToArray(); }
-        public HTuple(params float[] v) { V = v.Select(x => (object)(double)x).ToArray(); }
         public HTuple(params string[] v) { V = v.Select(x => (object)x).ToArray(); }
         internal static HTuple Wrap(object[] v) { return new HTuple { V = v }; }
 
@@ -96,7 +94,6 @@ namespace HalconDotNet
         public int I { get { return (int)ToL(First); } set { V = new object[] { (long)value }; } }
         public long L { get { return ToL(First); } set { V = new object[] { value }; } }
         public double D { get { return ToD(First); } set { V = new object[] { value }; } }
-        public float F { get { return (float)ToD(First); } set { V = new object[] { (double)value }; } }
         public string S { get { return ToS(First); } set { V = new object[] { value }; } }
         public object O { get { return First; } }
 
@@ -114,7 +111,6 @@ namespace HalconDotNet
         public HTuple TupleConcat(HTuple t) { return Wrap(V.Concat(t.V).ToArray()); }
         public HTuple TupleMax() { return Wrap(new[] { V.OrderBy(ToD).Last() }); }
         public HTuple TupleRad() { return Map(x => ToD(x) * Math.PI / 180.0); }
-        public HTuple TupleDeg() { return Map(x => ToD(x) * 180.0 / Math.PI); }
 
         private HTuple Map(Func<object, object> f) { return Wrap(V.Select(f).ToArray()); }
 
@@ -138,7 +134,6 @@ namespace HalconDotNet
         public static HTuple operator -(HTuple a, HTuple b) { return Op(a, b, (x, y) => x - y, (x, y) => x - y, false); }
         public static HTuple operator *(HTuple a, HTuple b) { return Op(a, b, (x, y) => x * y, (x, y) => x * y, false); }
         public static HTuple operator /(HTuple a, HTuple b) { return Op(a, b, (x, y) => x / y, (x, y) => x / y, false); }
-        public static HTuple operator -(HTuple a) { return a.Map(x => x is long ? (object)-(long)x : -ToD(x)); }
 
         private static int Cmp(HTuple a, HTuple b)
         {
@@ -151,31 +146,19 @@ namespace HalconDotNet
             return a.Length.CompareTo(b.Length);
         }
 
-        public static bool operator <(HTuple a, HTuple b) { return Cmp(a, b) < 0; }
-        public static bool operator >(HTuple a, HTuple b) { return Cmp(a, b) > 0; }
         public static bool operator <=(HTuple a, HTuple b) { return Cmp(a, b) <= 0; }
         public static bool operator >=(HTuple a, HTuple b) { return Cmp(a, b) >= 0; }
 
         public static implicit operator HTuple(int v) { return new HTuple(v); }
-        public static implicit operator HTuple(long v) { return new HTuple(v); }
         public static implicit operator HTuple(double v) { return new HTuple(v); }
         public static implicit operator HTuple(float v) { return new HTuple(v); }
-        public static implicit operator HTuple(bool v) { return new HTuple(v); }
         public static implicit operator HTuple(string v) { return new HTuple(v); }
         public static implicit operator HTuple(int[] v) { return new HTuple(v); }
         public static implicit operator HTuple(double[] v) { return new HTuple(v); }
-        public static implicit operator HTuple(float[] v) { return new HTuple(v); }
-        public static implicit operator HTuple(string[] v) { return new HTuple(v); }
         public static implicit operator HTuple(HTupleElements e) { return Wrap(e.Values); }
 
         public static implicit operator int(HTuple t) { return t.I; }
-        public static implicit operator long(HTuple t) { return t.L; }
         public static implicit operator double(HTuple t) { return t.D; }
-        public static implicit operator float(HTuple t) { return t.F; }
         public static implicit operator string(HTuple t) { return t.S; }
-        public static implicit operator bool(HTuple t) { return t.L != 0; }
-        public static implicit operator int[](HTuple t) { return t.ToIArr(); }
-        public static implicit operator double[](HTuple t) { return t.ToDArr(); }
-        public static implicit operator string[](HTuple t) { return t.ToSArr(); }
     }
 }

@@ -15,7 +15,6 @@ namespace HalconDotNet
         private object Value { get { object[] v = Values; if (v.Length == 0) { throw new HalconException("HTuple is empty"); } return v[0]; } }
 
         public int I { get { return (int)HTuple.ToL(Value); } set { Put(value); } }
-        public long L { get { return HTuple.ToL(Value); } set { Put(value); } }
         public double D { get { return HTuple.ToD(Value); } set { Put(value); } }
         public float F { get { return (float)HTuple.ToD(Value); } set { Put(value); } }
         public string S { get { return HTuple.ToS(Value); } set { Put(value); } }
@@ -31,16 +30,11 @@ namespace HalconDotNet
         public override string ToString() { return HTuple.ToS(Value); }
 
         public static implicit operator HTupleElements(int v) { return new HTupleElements(new object[] { (long)v }); }
-        public static implicit operator HTupleElements(long v) { return new HTupleElements(new object[] { v }); }
         public static implicit operator HTupleElements(double v) { return new HTupleElements(new object[] { v }); }
-        public static implicit operator HTupleElements(float v) { return new HTupleElements(new object[] { (double)v }); }
-        public static implicit operator HTupleElements(string v) { return new HTupleElements(new object[] { v }); }
         public static implicit operator HTupleElements(HTuple t) { return new HTupleElements((object[])t.V.Clone()); }
 
         public static implicit operator int(HTupleElements e) { return e.I; }
-        public static implicit operator long(HTupleElements e) { return e.L; }
         public static implicit operator double(HTupleElements e) { return e.D; }
-        public static implicit operator float(HTupleElements e) { return e.F; }
         public static implicit operator string(HTupleElements e) { return e.S; }
     }
 }

@@ -9,7 +9,6 @@ namespace HalconDotNet
     public partial class HXLD : HObject
     {
         public HXLD() { }
-        public HXLD(HObject obj) : base(obj) { }
         internal HXLD(IEnumerable<ContourData> l) : base(l.Cast<object>()) { }
 
         internal List<ContourData> Conts { get { return All<ContourData>("contour"); } }

@@ -9,7 +9,6 @@ namespace HalconDotNet
     public partial class HXLDCont : HXLD
     {
         public HXLDCont() { }
-        public HXLDCont(HObject obj) : base(obj) { }
         internal HXLDCont(IEnumerable<ContourData> l) : base(l) { }
 
         /// <summary>One cross per point: two arms of the given size, rotated by angle.</summary>

@@ -6,7 +6,6 @@ namespace HalconDotNet
     /// <summary>Thrown by an operator that fails, as HALCON does.</summary>
     public partial class HalconException : Exception
     {
-        public HalconException() { }
         public HalconException(string message) : base(message) { }
         public HalconException(string message, Exception inner) : base(message, inner) { }
     }
