@@ -136,8 +136,6 @@ namespace HalconDotNet
             return r;
         }
 
-        internal static byte[] Grey(ImageData d) { return d.Ch[0].Select(x => (byte)Math.Max(0, Math.Min(255, Math.Round(x)))).ToArray(); }
-
         internal static RegionData LineRegion(double[] l)
         {
             int n = (int)Math.Ceiling(Math.Max(Math.Abs(l[2] - l[0]), Math.Abs(l[3] - l[1]))) + 1;
@@ -257,7 +255,7 @@ namespace HalconDotNet
             bool check = Par.TryGetValue("check_char", out cc) && cc.Length > 0 && cc.V[0].Equals("present");
             Func<BarcodeFormat[], DecodingOptions> opt = fs => new DecodingOptions { TryHarder = true, PossibleFormats = fs, AssumeCode39CheckDigit = check, AssumeMSICheckDigit = check };
             Found = new List<CodeSymbol>();
-            ReadAll(Grey(d), d.Width, d.Height, opt(f), false, false, (int)Num("stop_after_result_num", 0), DateTime.MaxValue,
+            ReadAll(d.Bytes(), d.Width, d.Height, opt(f), false, false, (int)Num("stop_after_result_num", 0), DateTime.MaxValue,
                 (r, v) => Locate(r, v, d.Width, d.Height, new BarcodeReaderGeneric { Options = opt(new[] { r.BarcodeFormat }) }), Found);
             if (Par.ContainsKey("train") && Found.Count > 0)
             {

@@ -80,7 +80,7 @@ namespace HalconDotNet
             Found = new List<CodeSymbol>();
             if (Types[type] == 0) { return Found; }
             DecodingOptions opt = new DecodingOptions { TryHarder = true, PossibleFormats = new[] { Types[type] }, AssumeGS1 = type.StartsWith("GS1") };
-            byte[] g = Grey(d);
+            byte[] g = d.Bytes();
             foreach (bool inv in new[] { false, true }.Where(x => pol == "any" || (pol == "light_on_dark") == x))
             {
                 foreach (bool mir in new[] { false, true })

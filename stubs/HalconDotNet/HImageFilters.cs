@@ -48,6 +48,14 @@ namespace HalconDotNet
         internal static int Clamp(int i, int n) { return i < 0 ? 0 : i >= n ? n - 1 : i; }
         internal static int Mirror(int i, int n) { if (n == 1) { return 0; } while (i < 0 || i >= n) { i = i < 0 ? -i : 2 * n - 2 - i; } return i; }
 
+        /// <summary>Bilinear value of the channel g (w x h) at (r, c); positions outside take the nearest border pixel.</summary>
+        internal static double Bilinear(float[] g, int w, int h, double r, double c)
+        {
+            int r0 = (int)Math.Floor(r), c0 = (int)Math.Floor(c), ra = Clamp(r0, h), rb = Clamp(r0 + 1, h), ca = Clamp(c0, w), cb = Clamp(c0 + 1, w);
+            double fr = r - r0, fc = c - c0;
+            return (1 - fr) * ((1 - fc) * g[ra * w + ca] + fc * g[ra * w + cb]) + fr * ((1 - fc) * g[rb * w + ca] + fc * g[rb * w + cb]);
+        }
+
         public HImage CopyImage() { return Each(s => s.Copy()); }
 
         /// <summary>Same pixels, domain = region clipped to the image.</summary>

@@ -175,15 +175,7 @@ namespace HalconDotNet
                         for (int k = 0; k < s.Ch.Length; k++)
                         {
                             float[] g = s.Ch[k];
-                            double v;
-                            if (nearest) { v = g[Clamp((int)Math.Round(y), h) * w + Clamp((int)Math.Round(xx), w)]; }
-                            else
-                            {
-                                int y0 = (int)Math.Floor(y), x0 = (int)Math.Floor(xx);
-                                double fy = y - y0, fx = xx - x0;
-                                int ya = Clamp(y0, h), yb = Clamp(y0 + 1, h), xa = Clamp(x0, w), xb = Clamp(x0 + 1, w);
-                                v = (1 - fy) * ((1 - fx) * g[ya * w + xa] + fx * g[ya * w + xb]) + fy * ((1 - fx) * g[yb * w + xa] + fx * g[yb * w + xb]);
-                            }
+                            double v = nearest ? g[Clamp((int)Math.Round(y), h) * w + Clamp((int)Math.Round(xx), w)] : Bilinear(g, w, h, y, xx);
                             d.Ch[k][x.R * width + c] = d.Fit(v);
                         }
                     }

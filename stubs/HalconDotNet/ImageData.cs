@@ -63,6 +63,9 @@ namespace HalconDotNet
             }
         }
 
+        /// <summary>The first channel rounded and saturated to bytes.</summary>
+        internal byte[] Bytes() { return Ch[0].Select(x => (byte)Math.Max(0, Math.Min(255, Math.Round(x)))).ToArray(); }
+
         /// <summary>Low-address copy of the first channel ("byte" as bytes, else as floats); lives as long as the image.</summary>
         internal IntPtr Pointer()
         {
@@ -71,12 +74,7 @@ namespace HalconDotNet
             bool bytes = Type == "byte";
             lowSize = (long)c.Length * (bytes ? 1 : 4);
             IntPtr p = LowMemory.Alloc(lowSize);
-            if (bytes)
-            {
-                byte[] b = new byte[c.Length];
-                for (int i = 0; i < c.Length; i++) { b[i] = (byte)c[i]; }
-                Marshal.Copy(b, 0, p, b.Length);
-            }
+            if (bytes) { Marshal.Copy(Bytes(), 0, p, c.Length); }
             else { Marshal.Copy(c, 0, p, c.Length); }
             low = p;
             return p;

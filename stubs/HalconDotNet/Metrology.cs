@@ -19,7 +19,7 @@ namespace HalconDotNet
             double[] p = new double[len], d = new double[len], ker = new double[2 * k + 1];
             for (int i = 0; i < len; i++)
             {
-                for (int j = -m; j <= m; j++) { p[i] += Grey(img, row + (i - n) * dr + j * dc, col + (i - n) * dc - j * dr); }
+                for (int j = -m; j <= m; j++) { p[i] += HImage.Bilinear(img.Ch[0], img.Width, img.Height, row + (i - n) * dr + j * dc, col + (i - n) * dc - j * dr); }
                 p[i] /= 2 * m + 1;
             }
             for (int x = -k; x <= k; x++) { ker[x + k] = x * Math.Exp(-x * x / (2 * sigma * sigma)); norm += x * ker[x + k]; }
@@ -39,16 +39,6 @@ namespace HalconDotNet
             }
             if (select == "first") { return edges.Take(1).ToList(); }
             return select == "last" ? edges.Skip(Math.Max(0, edges.Count - 1)).ToList() : edges;
-        }
-
-        /// <summary>Bilinear grey value of the first channel; positions outside take the nearest border pixel.</summary>
-        internal static double Grey(ImageData img, double r, double c)
-        {
-            int w = img.Width, h = img.Height, r0 = (int)Math.Floor(r), c0 = (int)Math.Floor(c);
-            int ra = HImage.Clamp(r0, h), rb = HImage.Clamp(r0 + 1, h), ca = HImage.Clamp(c0, w), cb = HImage.Clamp(c0 + 1, w);
-            double fr = Math.Max(0, Math.Min(1, r - r0)), fc = Math.Max(0, Math.Min(1, c - c0));
-            float[] g = img.Ch[0];
-            return (1 - fr) * ((1 - fc) * g[ra * w + ca] + fc * g[ra * w + cb]) + fr * ((1 - fc) * g[rb * w + ca] + fc * g[rb * w + cb]);
         }
     }
 
