@@ -19,16 +19,12 @@ namespace HalconDotNet
         internal bool Inverted;
         internal List<double[]> Lines = new List<double[]>(), Tried = new List<double[]>();
 
-        internal void Rect(out double row, out double col, out double phi, out double len1, out double len2)
+        /// <summary>The smallest rectangle around the corners; grown: by 2 pixels and a tenth of its half length on each side.</summary>
+        internal RegionData Region(bool grown = false)
         {
-            Geometry.MinAreaRect(Geometry.ConvexHull(Corners), out row, out col, out phi, out len1, out len2);
-        }
-
-        internal RegionData Region()
-        {
-            double r, c, p, l1, l2;
-            Rect(out r, out c, out p, out l1, out l2);
-            return RegionData.Rectangle2(r, c, p, l1, l2);
+            double[] q = Geometry.MinAreaRect(Corners);
+            double m = grown ? 2 + 0.1 * q[3] : 0;
+            return RegionData.Rectangle2(q[0], q[1], q[2], q[3] + m, q[4] + m);
         }
     }
 
@@ -110,9 +106,7 @@ namespace HalconDotNet
                     foreach (double[] p in s.Lines.Concat(s.Tried)) { p[1] = w - 1 - p[1]; p[3] = w - 1 - p[3]; }
                 }
                 s.Inverted = invert;
-                double row, col, phi, l1, l2;
-                s.Rect(out row, out col, out phi, out l1, out l2);
-                foreach (Run x in RegionData.Rectangle2(row, col, phi, l1 + 2 + 0.1 * l1, l2 + 2 + 0.1 * l1).Clip(h, w).Runs)
+                foreach (Run x in s.Region(true).Clip(h, w).Runs)
                 {
                     for (int c = x.C1; c <= x.C2; c++) { g[x.R * w + c] = invert ? (byte)0 : (byte)255; }
                 }

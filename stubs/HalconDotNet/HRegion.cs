@@ -105,9 +105,7 @@ namespace HalconDotNet
 
         public void SmallestRectangle2(out HTuple row, out HTuple column, out HTuple phi, out HTuple length1, out HTuple length2)
         {
-            List<double[]> v = Regs.Select(r => { double a, b, c, d, e; Geometry.MinAreaRect(r.Hull(), out a, out b, out c, out d, out e); return new[] { a, b, c, d, e }; }).ToList();
-            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); phi = v.Select(x => x[2]).ToArray();
-            length1 = v.Select(x => x[3]).ToArray(); length2 = v.Select(x => x[4]).ToArray();
+            Geometry.SmallestRectangle2(Regs.Select(r => r.EndPoints()), out row, out column, out phi, out length1, out length2);
         }
 
         /// <summary>Largest inscribed circle of each region, from the distance transform.</summary>

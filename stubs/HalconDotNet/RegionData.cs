@@ -248,12 +248,12 @@ namespace HalconDotNet
             return Minus(Erode(Of(new[] { new Run(-1, 0, 0), new Run(0, -1, 1), new Run(1, 0, 0) })));
         }
 
-        /// <summary>Convex hull (counter-clockwise in row/col space) of the pixel centres.</summary>
-        internal List<double[]> Hull()
+        /// <summary>The pixel centres at the run ends (they span the convex hull).</summary>
+        internal List<double[]> EndPoints()
         {
             List<double[]> pts = new List<double[]>();
             foreach (Run x in Runs) { pts.Add(new double[] { x.R, x.C1 }); if (x.C2 != x.C1) { pts.Add(new double[] { x.R, x.C2 }); } }
-            return Geometry.ConvexHull(pts);
+            return pts;
         }
 
         /// <summary>Euclidean distance of every pixel of the bounding window to the nearest pixel outside the region.</summary>
