@@ -15,8 +15,7 @@ namespace HalconDotNet
             if (shape == "rectangle") { return rect; }
             double rx = Math.Max(0.5, (w - 1) / 2.0), ry = Math.Max(0.5, (h - 1) / 2.0), lim = shape == "rhombus" ? 1 : shape == "octagon" ? 1.5 : -1;
             if (lim < 0) { throw new HalconException("mask shape " + shape + " not supported"); }
-            return RegionData.Of(rect.Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
-                .Where(c => Math.Abs(c) / rx + Math.Abs(x.R) / ry <= lim + 1e-9).Select(c => new Run(x.R, c, c))));
+            return rect.Where((r, c) => Math.Abs(c) / rx + Math.Abs(r) / ry <= lim + 1e-9);
         }
 
         /// <summary>Minimum (or maximum) of the pixels at p + b over the mask b; mask parts outside the image are left out.</summary>

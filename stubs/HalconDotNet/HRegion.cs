@@ -39,14 +39,12 @@ namespace HalconDotNet
             double span = endAngle - startAngle, tp = 2 * Math.PI;
             span = span - Math.Floor(span / tp) * tp;
             if (span == 0 && endAngle != startAngle) { span = tp; }
-            Set(RegionData.Of(RegionData.Circle(row, column, radius).Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
-                .Where(c =>
-                {
-                    if (x.R == Math.Round(row) && c == Math.Round(column)) { return true; }
-                    double a = Math.Atan2(row - x.R, c - column) - startAngle;
-                    return a - Math.Floor(a / tp) * tp <= span + 1e-9;
-                })
-                .Select(c => new Run(x.R, c, c)))));
+            Set(RegionData.Circle(row, column, radius).Where((r, c) =>
+            {
+                if (r == Math.Round(row) && c == Math.Round(column)) { return true; }
+                double a = Math.Atan2(row - r, c - column) - startAngle;
+                return a - Math.Floor(a / tp) * tp <= span + 1e-9;
+            }));
         }
 
         public HRegion Union1() { return new HRegion(Regs.Aggregate(new RegionData(), (a, b) => a.Union(b))); }
@@ -218,22 +216,19 @@ namespace HalconDotNet
                     homMat2D.AffineTransPixel(p[0], p[1], out y, out x);
                     tr1 = Math.Min(tr1, y); tr2 = Math.Max(tr2, y); tc1 = Math.Min(tc1, x); tc2 = Math.Max(tc2, x);
                 }
-                List<Run> o = new List<Run>();
-                int x1 = (int)Math.Floor(tc1) - 1, x2 = (int)Math.Ceiling(tc2) + 1;
-                for (int y = (int)Math.Floor(tr1) - 1; y <= (int)Math.Ceiling(tr2) + 1; y++)
+                int x1 = (int)Math.Floor(tc1) - 1, y1 = (int)Math.Floor(tr1) - 1, ow = (int)Math.Ceiling(tc2) + 2 - x1, oh = (int)Math.Ceiling(tr2) + 2 - y1;
+                bool[] o = new bool[ow * oh];
+                for (int y = 0; y < oh; y++)
                 {
                     double sy, sx;
-                    inv.AffineTransPixel(y, x1, out sy, out sx);
-                    int start = int.MinValue;
-                    for (int x = x1; x <= x2 + 1; x++, sy += inv.M[1], sx += inv.M[4])
+                    inv.AffineTransPixel(y + y1, x1, out sy, out sx);
+                    for (int x = 0; x < ow; x++, sy += inv.M[1], sx += inv.M[4])
                     {
                         int iy = (int)Math.Round(sy) - r1, ix = (int)Math.Round(sx) - c1;
-                        bool inside = x <= x2 && iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
-                        if (inside && start == int.MinValue) { start = x; }
-                        else if (!inside && start != int.MinValue) { o.Add(new Run(y, start, x - 1)); start = int.MinValue; }
+                        o[y * ow + x] = iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
                     }
                 }
-                return RegionData.Of(o);
+                return RegionData.FromMask(o, ow, oh, y1, x1);
             });
         }
     }

@@ -35,7 +35,7 @@ namespace HalconDotNet
             return new RegionData(o);
         }
 
-        internal static RegionData FromMask(bool[] m, int w, int h, int r0 = 0, int c0 = 0)
+        internal static RegionData FromMask(bool[] m, int w, int h, int r0, int c0)
         {
             List<Run> l = new List<Run>();
             for (int r = 0; r < h; r++)
@@ -62,6 +62,12 @@ namespace HalconDotNet
                 for (int c = Math.Max(0, x.C1 - c0), e = Math.Min(w - 1, x.C2 - c0); c <= e; c++) { m[r * w + c] = true; }
             }
             return m;
+        }
+
+        /// <summary>The pixels (row, column) of the region that keep accepts.</summary>
+        internal RegionData Where(Func<int, int, bool> keep)
+        {
+            return Of(Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1).Where(c => keep(x.R, c)).Select(c => new Run(x.R, c, c))));
         }
 
         internal bool IsEmpty { get { return Runs.Count == 0; } }
