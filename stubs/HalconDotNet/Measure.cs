@@ -37,8 +37,8 @@ namespace HalconDotNet
                 if (!measures.TryGetValue(measureHandle.L, out m)) { throw new HalconException("MeasurePos: invalid measure handle"); }
             }
             string tr = transition.S, sel = select.S;
-            if (tr != "all" && tr != "positive" && tr != "negative") { throw new HalconException("MeasurePos: transition " + tr + " not supported"); }
-            if (sel != "all" && sel != "first" && sel != "last") { throw new HalconException("MeasurePos: select " + sel + " not supported"); }
+            if (!Measure1D.Transitions.Contains(tr)) { throw new HalconException("MeasurePos: transition " + tr + " not supported"); }
+            if (!Measure1D.Selects.Contains(sel)) { throw new HalconException("MeasurePos: select " + sel + " not supported"); }
             List<double[]> e = Measure1D.Edges(new HImage(image).Img, m[0], m[1], m[2], m[3], m[4], sigma.D, threshold.D, tr, sel);
             rowEdge = e.Select(x => x[0]).ToArray();
             columnEdge = e.Select(x => x[1]).ToArray();

@@ -8,6 +8,8 @@ namespace HalconDotNet
     /// <summary>1-D measuring in a rectangle as measure_pos does it: grey profile along phi, averaged across the width, Gaussian derivative, edges.</summary>
     internal static class Measure1D
     {
+        internal static readonly string[] Transitions = { "all", "positive", "negative" }, Selects = { "all", "first", "last" };
+
         /// <summary>Edges of the first channel in the rectangle (centre row/col, phi, half lengths len1 along phi and len2 across), in profile order:
         /// each {row, col, amplitude, position along the profile from the centre}. Amplitude &gt; 0 is dark to light in the direction phi,
         /// scaled so a step of height h gives h. transition "all"/"positive"/"negative"; select "all"/"first"/"last".</summary>
@@ -62,12 +64,14 @@ namespace HalconDotNet
 
             internal double D(string k) { return P[k].D; }
 
+            /// <summary>The arc from start_phi to end_phi, counter-clockwise, in (0, 2 pi].</summary>
+            internal double Span { get { double s = D("end_phi") - D("start_phi"); while (s <= 1e-9) { s += 2 * Math.PI; } return s; } }
+
             /// <summary>Calipers: row, col, phi (pointing outwards for circles, to the right of the line's direction), len1, len2.</summary>
             internal List<double[]> Rects()
             {
                 HTuple num;
-                double l1 = D("measure_length1"), l2 = D("measure_length2"), span = D("end_phi") - D("start_phi"), r1 = Shape[0], c1 = Shape[1];
-                while (span <= 1e-9) { span += 2 * Math.PI; }
+                double l1 = D("measure_length1"), l2 = D("measure_length2"), span = Span, r1 = Shape[0], c1 = Shape[1];
                 bool closed = Circle && span >= 2 * Math.PI - 1e-9;
                 double length = Circle ? Shape[2] * span : HMisc.DistancePp(r1, c1, Shape[2], Shape[3]);
                 int n = P.TryGetValue("num_measures", out num) ? num.I : Math.Max(1, (int)(length / D("measure_distance")) + (closed ? 0 : 1));
@@ -170,16 +174,11 @@ namespace HalconDotNet
 
         private readonly List<MetObj> objs = new List<MetObj>();
 
-        private IEnumerable<MetObj> Sel(HTuple index)
+        /// <summary>The items of the index ("all": every one); indices out of range and removed objects are left out.</summary>
+        private static IEnumerable<T> Sel<T>(List<T> l, HTuple index) where T : class
         {
-            if (index.Length > 0 && index[0].O is string) { return objs.Where(o => o != null); }
-            return index.ToIArr().Select(i => i >= 0 && i < objs.Count && objs[i] != null ? objs[i] : null).Where(o => o != null);
-        }
-
-        private static IEnumerable<Tuple<double[], double, List<double[]>>> Inst(MetObj o, HTuple instance)
-        {
-            if (instance.Length > 0 && instance[0].O is string) { return o.Inst; }
-            return instance.ToIArr().Where(i => i >= 0 && i < o.Inst.Count).Select(i => o.Inst[i]);
+            if (index.Length > 0 && index[0].O is string) { return l.Where(o => o != null); }
+            return index.ToIArr().Where(i => i >= 0 && i < l.Count && l[i] != null).Select(i => l[i]);
         }
 
         private int Add(bool circle, double[] shape, HTuple l1, HTuple l2, HTuple sigma, HTuple threshold, HTuple names, HTuple values)
@@ -194,7 +193,7 @@ namespace HalconDotNet
         /// <summary>Removes the objects of the index ("all": every one).</summary>
         public void ClearMetrologyObject(HTuple index)
         {
-            foreach (MetObj o in Sel(index).ToList()) { objs[objs.IndexOf(o)] = null; }
+            foreach (MetObj o in Sel(objs, index).ToList()) { objs[objs.IndexOf(o)] = null; }
             while (objs.Count > 0 && objs[objs.Count - 1] == null) { objs.RemoveAt(objs.Count - 1); }
         }
 
@@ -217,12 +216,12 @@ namespace HalconDotNet
         public void SetMetrologyObjectParam(HTuple index, HTuple genParamName, HTuple genParamValue)
         {
             if (genParamName.Length != genParamValue.Length) { throw new HalconException("SetMetrologyObjectParam: names and values differ in number"); }
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
                 for (int i = 0; i < genParamName.Length; i++)
                 {
                     string name = genParamName[i].S, v = genParamValue[i].O as string;
-                    if ((name == "measure_transition" && !new[] { "all", "positive", "negative" }.Contains(v)) || (name == "measure_select" && !new[] { "all", "first", "last" }.Contains(v)))
+                    if ((name == "measure_transition" && !Measure1D.Transitions.Contains(v)) || (name == "measure_select" && !Measure1D.Selects.Contains(v)))
                     {
                         throw new HalconException("SetMetrologyObjectParam: wrong value " + genParamValue[i] + " of " + name);
                     }
@@ -238,7 +237,7 @@ namespace HalconDotNet
         {
             List<ContourData> l = new List<ContourData>();
             List<double[]> edges = new List<double[]>();
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
                 foreach (double[] q in o.Rects())
                 {
@@ -267,9 +266,9 @@ namespace HalconDotNet
             List<double> v = new List<double>();
             string key = genParamValue.S;
             string[] names = { "row", "column", "radius", "row_begin", "column_begin", "row_end", "column_end" };
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
-                foreach (Tuple<double[], double, List<double[]>> t in Inst(o, instance))
+                foreach (Tuple<double[], double, List<double[]>> t in Sel(o.Inst, instance))
                 {
                     if (genParamName.S == "used_edges") { v.AddRange(t.Item3.Select(e => key == "row" ? e[0] : key == "column" ? e[1] : e[3])); }
                     else if (key == "score") { v.Add(t.Item2); }
@@ -289,14 +288,13 @@ namespace HalconDotNet
         public HXLDCont GetMetrologyObjectResultContour(HTuple index, HTuple instance, double resolution)
         {
             List<ContourData> l = new List<ContourData>();
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
-                foreach (Tuple<double[], double, List<double[]>> t in Inst(o, instance))
+                foreach (Tuple<double[], double, List<double[]>> t in Sel(o.Inst, instance))
                 {
                     double[] s = t.Item1;
                     if (!o.Circle) { l.Add(new ContourData(new[] { s[0], s[2] }, new[] { s[1], s[3] })); continue; }
-                    double a0 = o.D("start_phi"), span = o.D("end_phi") - a0;
-                    while (span <= 1e-9) { span += 2 * Math.PI; }
+                    double a0 = o.D("start_phi"), span = o.Span;
                     int n = Math.Max(2, (int)Math.Ceiling(span * s[2] / Math.Max(resolution, 0.1)) + 1);
                     IEnumerable<double> a = Enumerable.Range(0, n).Select(i => a0 + span * i / (n - 1));
                     l.Add(new ContourData(a.Select(x => s[0] - s[2] * Math.Sin(x)), a.Select(x => s[1] + s[2] * Math.Cos(x))));
