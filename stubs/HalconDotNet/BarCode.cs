@@ -214,8 +214,7 @@ namespace HalconDotNet
             List<CodeSymbol> l = Pick(candidateHandle, "GetBarCodeObject");
             if (objectName == "symbol_regions" || objectName == "candidate_regions") { return new HRegion(l.Select(s => s.Region())); }
             if (!objectName.StartsWith("scanlines_")) { throw new HalconException("GetBarCodeObject: object " + objectName + " not supported"); }
-            HTuple p;
-            if (!Par.TryGetValue("persistence", out p) || p.Length == 0 || p.V[0] is string || p.I != 1) { throw new HalconException("GetBarCodeObject: 'persistence' is not set"); }
+            if ((int)Num("persistence", 0) != 1) { throw new HalconException("GetBarCodeObject: 'persistence' is not set"); }
             return new HRegion(l.SelectMany(s => objectName == "scanlines_all" ? s.Lines.Concat(s.Tried) : s.Lines).Select(LineRegion));
         }
 

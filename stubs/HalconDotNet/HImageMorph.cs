@@ -44,7 +44,7 @@ namespace HalconDotNet
                         }
                     }
                 }
-                for (int r = r1; r <= r2; r++) { for (int c = c1, o = r * w; c <= c2; c++) { dst[o + c] = float.IsNaN(res[o + c]) ? src[o + c] : res[o + c]; } }
+                Rows(s, r1, r2, c1, c2, i => dst[i] = float.IsNaN(res[i]) ? src[i] : res[i]);
             }));
         }
 

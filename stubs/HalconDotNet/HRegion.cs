@@ -89,17 +89,12 @@ namespace HalconDotNet
             List<RegionData> l = Regs;
             double[] rs = new double[l.Count], cs = new double[l.Count];
             long[] a = new long[l.Count];
-            for (int i = 0; i < l.Count; i++) { l[i].Center(out rs[i], out cs[i]); a[i] = l[i].Area; }
+            for (int i = 0; i < l.Count; i++) { a[i] = l[i].Center(out rs[i], out cs[i]); }
             row = new HTuple(rs); column = new HTuple(cs);
             return new HTuple(a);
         }
 
-        public int AreaCenter(out double row, out double column)
-        {
-            RegionData d = Reg;
-            d.Center(out row, out column);
-            return (int)d.Area;
-        }
+        public int AreaCenter(out double row, out double column) { return (int)Reg.Center(out row, out column); }
 
         public void SmallestRectangle2(out HTuple row, out HTuple column, out HTuple phi, out HTuple length1, out HTuple length2)
         {

@@ -100,7 +100,7 @@ namespace HalconDotNet
         public int[] ToIArr() { return V.Select(x => (int)ToL(x)).ToArray(); }
         public double[] ToDArr() { return V.Select(ToD).ToArray(); }
         public string[] ToSArr() { return V.Select(ToS).ToArray(); }
-        public string[] ToStringArray() { return V.Select(ToS).ToArray(); }
+        public string[] ToStringArray() { return ToSArr(); }
 
         public override string ToString()
         {

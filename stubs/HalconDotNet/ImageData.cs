@@ -28,9 +28,9 @@ namespace HalconDotNet
         ~ImageData() { if (low != IntPtr.Zero) { LowMemory.Free(low, lowSize); } }
 
         /// <summary>An image of the same size and domain with fresh channels.</summary>
-        internal ImageData Like(int channels = -1, string type = null)
+        internal ImageData Like(int channels = -1)
         {
-            return new ImageData(Width, Height, type ?? Type, channels < 0 ? Ch.Length : channels) { Domain = Domain };
+            return new ImageData(Width, Height, Type, channels < 0 ? Ch.Length : channels) { Domain = Domain };
         }
 
         /// <summary>The same pixels (shared, never changed after creation) with another domain.</summary>

@@ -96,10 +96,12 @@ namespace HalconDotNet
             vrr = srr / n - rc * rc; vcc = scc / n - cc * cc; vrc = src / n - rc * cc;
         }
 
-        internal void Center(out double r, out double c)
+        /// <summary>Area; row and column of the centre.</summary>
+        internal long Center(out double r, out double c)
         {
             double a, vrr, vcc, vrc;
             Moments(out a, out r, out c, out vrr, out vcc, out vrc);
+            return (long)a;
         }
 
         internal RegionData Clip(int h, int w)
