@@ -6,7 +6,7 @@ using System.Linq;
 namespace HalconDotNet
 {
     /// <summary>Element type of a tuple.</summary>
-    public enum HTupleType { INTEGER = 1, DOUBLE = 2, STRING = 4, MIXED = 8, LONG = 129, EMPTY = 15 }
+    public enum HTupleType { INTEGER = 1, DOUBLE = 2, STRING = 4, MIXED = 8, EMPTY = 15 }
 
     /// <summary>A HALCON control tuple; elements are long, double or string.</summary>
     public partial class HTuple
