@@ -15,8 +15,7 @@ namespace HalconDotNet
             if (shape == "rectangle") { return rect; }
             double rx = Math.Max(0.5, (w - 1) / 2.0), ry = Math.Max(0.5, (h - 1) / 2.0), lim = shape == "rhombus" ? 1 : shape == "octagon" ? 1.5 : -1;
             if (lim < 0) { throw new HalconException("mask shape " + shape + " not supported"); }
-            return RegionData.Of(rect.Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
-                .Where(c => Math.Abs(c) / rx + Math.Abs(x.R) / ry <= lim + 1e-9).Select(c => new Run(x.R, c, c))));
+            return rect.Where((r, c) => Math.Abs(c) / rx + Math.Abs(r) / ry <= lim + 1e-9);
         }
 
         /// <summary>Minimum (or maximum) of the pixels at p + b over the mask b; mask parts outside the image are left out.</summary>
@@ -45,7 +44,7 @@ namespace HalconDotNet
                         }
                     }
                 }
-                for (int r = r1; r <= r2; r++) { for (int c = c1, o = r * w; c <= c2; c++) { dst[o + c] = float.IsNaN(res[o + c]) ? src[o + c] : res[o + c]; } }
+                Rows(s, r1, r2, c1, c2, i => dst[i] = float.IsNaN(res[i]) ? src[i] : res[i]);
             }));
         }
 
@@ -175,15 +174,7 @@ namespace HalconDotNet
                         for (int k = 0; k < s.Ch.Length; k++)
                         {
                             float[] g = s.Ch[k];
-                            double v;
-                            if (nearest) { v = g[Clamp((int)Math.Round(y), h) * w + Clamp((int)Math.Round(xx), w)]; }
-                            else
-                            {
-                                int y0 = (int)Math.Floor(y), x0 = (int)Math.Floor(xx);
-                                double fy = y - y0, fx = xx - x0;
-                                int ya = Clamp(y0, h), yb = Clamp(y0 + 1, h), xa = Clamp(x0, w), xb = Clamp(x0 + 1, w);
-                                v = (1 - fy) * ((1 - fx) * g[ya * w + xa] + fx * g[ya * w + xb]) + fy * ((1 - fx) * g[yb * w + xa] + fx * g[yb * w + xb]);
-                            }
+                            double v = nearest ? g[Clamp((int)Math.Round(y), h) * w + Clamp((int)Math.Round(xx), w)] : Bilinear(g, w, h, y, xx);
                             d.Ch[k][x.R * width + c] = d.Fit(v);
                         }
                     }

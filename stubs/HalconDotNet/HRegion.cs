@@ -9,7 +9,6 @@ namespace HalconDotNet
     public partial class HRegion : HObject
     {
         public HRegion() { }
-        public HRegion(HObject obj) : base(obj) { }
         public HRegion(double row1, double column1, double row2, double column2) { GenRectangle1(row1, column1, row2, column2); }
         public HRegion(double row, double column, double radius) { GenCircle(row, column, radius); }
         internal HRegion(RegionData d) { Items.Add(d); }
@@ -20,10 +19,6 @@ namespace HalconDotNet
 
         private HRegion Each(Func<RegionData, RegionData> f) { return new HRegion(Regs.Select(f)); }
         private void Set(RegionData d) { Items = new List<object> { d }; }
-
-        public new HRegion Clone() { return new HRegion(this); }
-        public new HRegion SelectObj(int index) { return new HRegion(base.SelectObj(index)); }
-        public HRegion ConcatObj(HRegion other) { return new HRegion(base.ConcatObj(other)); }
 
         public void GenRectangle1(double row1, double column1, double row2, double column2)
         {
@@ -44,19 +39,16 @@ namespace HalconDotNet
             double span = endAngle - startAngle, tp = 2 * Math.PI;
             span = span - Math.Floor(span / tp) * tp;
             if (span == 0 && endAngle != startAngle) { span = tp; }
-            Set(RegionData.Of(RegionData.Circle(row, column, radius).Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1)
-                .Where(c =>
-                {
-                    if (x.R == Math.Round(row) && c == Math.Round(column)) { return true; }
-                    double a = Math.Atan2(row - x.R, c - column) - startAngle;
-                    return a - Math.Floor(a / tp) * tp <= span + 1e-9;
-                })
-                .Select(c => new Run(x.R, c, c)))));
+            Set(RegionData.Circle(row, column, radius).Where((r, c) =>
+            {
+                if (r == Math.Round(row) && c == Math.Round(column)) { return true; }
+                double a = Math.Atan2(row - r, c - column) - startAngle;
+                return a - Math.Floor(a / tp) * tp <= span + 1e-9;
+            }));
         }
 
         public HRegion Union1() { return new HRegion(Regs.Aggregate(new RegionData(), (a, b) => a.Union(b))); }
         public HRegion Union2(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Union(o)); }
-        public HRegion Intersection(HRegion other) { RegionData o = other.Union1().Reg; return Each(r => r.Intersect(o)); }
         public HRegion Difference(HRegion sub) { RegionData o = sub.Union1().Reg; return Each(r => r.Minus(o)); }
 
         public HRegion Connection() { return new HRegion(Regs.SelectMany(r => r.Components())); }
@@ -97,23 +89,16 @@ namespace HalconDotNet
             List<RegionData> l = Regs;
             double[] rs = new double[l.Count], cs = new double[l.Count];
             long[] a = new long[l.Count];
-            for (int i = 0; i < l.Count; i++) { l[i].Center(out rs[i], out cs[i]); a[i] = l[i].Area; }
+            for (int i = 0; i < l.Count; i++) { a[i] = l[i].Center(out rs[i], out cs[i]); }
             row = new HTuple(rs); column = new HTuple(cs);
             return new HTuple(a);
         }
 
-        public int AreaCenter(out double row, out double column)
-        {
-            RegionData d = Reg;
-            d.Center(out row, out column);
-            return (int)d.Area;
-        }
+        public int AreaCenter(out double row, out double column) { return (int)Reg.Center(out row, out column); }
 
         public void SmallestRectangle2(out HTuple row, out HTuple column, out HTuple phi, out HTuple length1, out HTuple length2)
         {
-            List<double[]> v = Regs.Select(r => { double a, b, c, d, e; Geometry.MinAreaRect(r.Hull(), out a, out b, out c, out d, out e); return new[] { a, b, c, d, e }; }).ToList();
-            row = v.Select(x => x[0]).ToArray(); column = v.Select(x => x[1]).ToArray(); phi = v.Select(x => x[2]).ToArray();
-            length1 = v.Select(x => x[3]).ToArray(); length2 = v.Select(x => x[4]).ToArray();
+            Geometry.SmallestRectangle2(Regs.Select(r => r.EndPoints()), out row, out column, out phi, out length1, out length2);
         }
 
         /// <summary>Largest inscribed circle of each region, from the distance transform.</summary>
@@ -226,22 +211,19 @@ namespace HalconDotNet
                     homMat2D.AffineTransPixel(p[0], p[1], out y, out x);
                     tr1 = Math.Min(tr1, y); tr2 = Math.Max(tr2, y); tc1 = Math.Min(tc1, x); tc2 = Math.Max(tc2, x);
                 }
-                List<Run> o = new List<Run>();
-                int x1 = (int)Math.Floor(tc1) - 1, x2 = (int)Math.Ceiling(tc2) + 1;
-                for (int y = (int)Math.Floor(tr1) - 1; y <= (int)Math.Ceiling(tr2) + 1; y++)
+                int x1 = (int)Math.Floor(tc1) - 1, y1 = (int)Math.Floor(tr1) - 1, ow = (int)Math.Ceiling(tc2) + 2 - x1, oh = (int)Math.Ceiling(tr2) + 2 - y1;
+                bool[] o = new bool[ow * oh];
+                for (int y = 0; y < oh; y++)
                 {
                     double sy, sx;
-                    inv.AffineTransPixel(y, x1, out sy, out sx);
-                    int start = int.MinValue;
-                    for (int x = x1; x <= x2 + 1; x++, sy += inv.M[1], sx += inv.M[4])
+                    inv.AffineTransPixel(y + y1, x1, out sy, out sx);
+                    for (int x = 0; x < ow; x++, sy += inv.M[1], sx += inv.M[4])
                     {
                         int iy = (int)Math.Round(sy) - r1, ix = (int)Math.Round(sx) - c1;
-                        bool inside = x <= x2 && iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
-                        if (inside && start == int.MinValue) { start = x; }
-                        else if (!inside && start != int.MinValue) { o.Add(new Run(y, start, x - 1)); start = int.MinValue; }
+                        o[y * ow + x] = iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
                     }
                 }
-                return RegionData.Of(o);
+                return RegionData.FromMask(o, ow, oh, y1, x1);
             });
         }
     }

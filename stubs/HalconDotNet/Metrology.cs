@@ -8,6 +8,8 @@ namespace HalconDotNet
     /// <summary>1-D measuring in a rectangle as measure_pos does it: grey profile along phi, averaged across the width, Gaussian derivative, edges.</summary>
     internal static class Measure1D
     {
+        internal static readonly string[] Transitions = { "all", "positive", "negative" }, Selects = { "all", "first", "last" };
+
         /// <summary>Edges of the first channel in the rectangle (centre row/col, phi, half lengths len1 along phi and len2 across), in profile order:
         /// each {row, col, amplitude, position along the profile from the centre}. Amplitude &gt; 0 is dark to light in the direction phi,
         /// scaled so a step of height h gives h. transition "all"/"positive"/"negative"; select "all"/"first"/"last".</summary>
@@ -19,7 +21,7 @@ namespace HalconDotNet
             double[] p = new double[len], d = new double[len], ker = new double[2 * k + 1];
             for (int i = 0; i < len; i++)
             {
-                for (int j = -m; j <= m; j++) { p[i] += Grey(img, row + (i - n) * dr + j * dc, col + (i - n) * dc - j * dr); }
+                for (int j = -m; j <= m; j++) { p[i] += HImage.Bilinear(img.Ch[0], img.Width, img.Height, row + (i - n) * dr + j * dc, col + (i - n) * dc - j * dr); }
                 p[i] /= 2 * m + 1;
             }
             for (int x = -k; x <= k; x++) { ker[x + k] = x * Math.Exp(-x * x / (2 * sigma * sigma)); norm += x * ker[x + k]; }
@@ -39,16 +41,6 @@ namespace HalconDotNet
             }
             if (select == "first") { return edges.Take(1).ToList(); }
             return select == "last" ? edges.Skip(Math.Max(0, edges.Count - 1)).ToList() : edges;
-        }
-
-        /// <summary>Bilinear grey value of the first channel; positions outside take the nearest border pixel.</summary>
-        internal static double Grey(ImageData img, double r, double c)
-        {
-            int w = img.Width, h = img.Height, r0 = (int)Math.Floor(r), c0 = (int)Math.Floor(c);
-            int ra = HImage.Clamp(r0, h), rb = HImage.Clamp(r0 + 1, h), ca = HImage.Clamp(c0, w), cb = HImage.Clamp(c0 + 1, w);
-            double fr = Math.Max(0, Math.Min(1, r - r0)), fc = Math.Max(0, Math.Min(1, c - c0));
-            float[] g = img.Ch[0];
-            return (1 - fr) * ((1 - fc) * g[ra * w + ca] + fc * g[ra * w + cb]) + fr * ((1 - fc) * g[rb * w + ca] + fc * g[rb * w + cb]);
         }
     }
 
@@ -72,12 +64,14 @@ namespace HalconDotNet
 
             internal double D(string k) { return P[k].D; }
 
+            /// <summary>The arc from start_phi to end_phi, counter-clockwise, in (0, 2 pi].</summary>
+            internal double Span { get { double s = D("end_phi") - D("start_phi"); while (s <= 1e-9) { s += 2 * Math.PI; } return s; } }
+
             /// <summary>Calipers: row, col, phi (pointing outwards for circles, to the right of the line's direction), len1, len2.</summary>
             internal List<double[]> Rects()
             {
                 HTuple num;
-                double l1 = D("measure_length1"), l2 = D("measure_length2"), span = D("end_phi") - D("start_phi"), r1 = Shape[0], c1 = Shape[1];
-                while (span <= 1e-9) { span += 2 * Math.PI; }
+                double l1 = D("measure_length1"), l2 = D("measure_length2"), span = Span, r1 = Shape[0], c1 = Shape[1];
                 bool closed = Circle && span >= 2 * Math.PI - 1e-9;
                 double length = Circle ? Shape[2] * span : HMisc.DistancePp(r1, c1, Shape[2], Shape[3]);
                 int n = P.TryGetValue("num_measures", out num) ? num.I : Math.Max(1, (int)(length / D("measure_distance")) + (closed ? 0 : 1));
@@ -180,16 +174,11 @@ namespace HalconDotNet
 
         private readonly List<MetObj> objs = new List<MetObj>();
 
-        private IEnumerable<MetObj> Sel(HTuple index)
+        /// <summary>The items of the index ("all": every one); indices out of range and removed objects are left out.</summary>
+        private static IEnumerable<T> Sel<T>(List<T> l, HTuple index) where T : class
         {
-            if (index.Length > 0 && index[0].O is string) { return objs.Where(o => o != null); }
-            return index.ToIArr().Select(i => i >= 0 && i < objs.Count && objs[i] != null ? objs[i] : null).Where(o => o != null);
-        }
-
-        private static IEnumerable<Tuple<double[], double, List<double[]>>> Inst(MetObj o, HTuple instance)
-        {
-            if (instance.Length > 0 && instance[0].O is string) { return o.Inst; }
-            return instance.ToIArr().Where(i => i >= 0 && i < o.Inst.Count).Select(i => o.Inst[i]);
+            if (index.Length > 0 && index[0].O is string) { return l.Where(o => o != null); }
+            return index.ToIArr().Where(i => i >= 0 && i < l.Count && l[i] != null).Select(i => l[i]);
         }
 
         private int Add(bool circle, double[] shape, HTuple l1, HTuple l2, HTuple sigma, HTuple threshold, HTuple names, HTuple values)
@@ -204,7 +193,7 @@ namespace HalconDotNet
         /// <summary>Removes the objects of the index ("all": every one).</summary>
         public void ClearMetrologyObject(HTuple index)
         {
-            foreach (MetObj o in Sel(index).ToList()) { objs[objs.IndexOf(o)] = null; }
+            foreach (MetObj o in Sel(objs, index).ToList()) { objs[objs.IndexOf(o)] = null; }
             while (objs.Count > 0 && objs[objs.Count - 1] == null) { objs.RemoveAt(objs.Count - 1); }
         }
 
@@ -227,12 +216,12 @@ namespace HalconDotNet
         public void SetMetrologyObjectParam(HTuple index, HTuple genParamName, HTuple genParamValue)
         {
             if (genParamName.Length != genParamValue.Length) { throw new HalconException("SetMetrologyObjectParam: names and values differ in number"); }
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
                 for (int i = 0; i < genParamName.Length; i++)
                 {
                     string name = genParamName[i].S, v = genParamValue[i].O as string;
-                    if ((name == "measure_transition" && !new[] { "all", "positive", "negative" }.Contains(v)) || (name == "measure_select" && !new[] { "all", "first", "last" }.Contains(v)))
+                    if ((name == "measure_transition" && !Measure1D.Transitions.Contains(v)) || (name == "measure_select" && !Measure1D.Selects.Contains(v)))
                     {
                         throw new HalconException("SetMetrologyObjectParam: wrong value " + genParamValue[i] + " of " + name);
                     }
@@ -248,7 +237,7 @@ namespace HalconDotNet
         {
             List<ContourData> l = new List<ContourData>();
             List<double[]> edges = new List<double[]>();
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
                 foreach (double[] q in o.Rects())
                 {
@@ -277,9 +266,9 @@ namespace HalconDotNet
             List<double> v = new List<double>();
             string key = genParamValue.S;
             string[] names = { "row", "column", "radius", "row_begin", "column_begin", "row_end", "column_end" };
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
-                foreach (Tuple<double[], double, List<double[]>> t in Inst(o, instance))
+                foreach (Tuple<double[], double, List<double[]>> t in Sel(o.Inst, instance))
                 {
                     if (genParamName.S == "used_edges") { v.AddRange(t.Item3.Select(e => key == "row" ? e[0] : key == "column" ? e[1] : e[3])); }
                     else if (key == "score") { v.Add(t.Item2); }
@@ -299,14 +288,13 @@ namespace HalconDotNet
         public HXLDCont GetMetrologyObjectResultContour(HTuple index, HTuple instance, double resolution)
         {
             List<ContourData> l = new List<ContourData>();
-            foreach (MetObj o in Sel(index))
+            foreach (MetObj o in Sel(objs, index))
             {
-                foreach (Tuple<double[], double, List<double[]>> t in Inst(o, instance))
+                foreach (Tuple<double[], double, List<double[]>> t in Sel(o.Inst, instance))
                 {
                     double[] s = t.Item1;
                     if (!o.Circle) { l.Add(new ContourData(new[] { s[0], s[2] }, new[] { s[1], s[3] })); continue; }
-                    double a0 = o.D("start_phi"), span = o.D("end_phi") - a0;
-                    while (span <= 1e-9) { span += 2 * Math.PI; }
+                    double a0 = o.D("start_phi"), span = o.Span;
                     int n = Math.Max(2, (int)Math.Ceiling(span * s[2] / Math.Max(resolution, 0.1)) + 1);
                     IEnumerable<double> a = Enumerable.Range(0, n).Select(i => a0 + span * i / (n - 1));
                     l.Add(new ContourData(a.Select(x => s[0] - s[2] * Math.Sin(x)), a.Select(x => s[1] + s[2] * Math.Cos(x))));

@@ -35,7 +35,7 @@ namespace HalconDotNet
             return new RegionData(o);
         }
 
-        internal static RegionData FromMask(bool[] m, int w, int h, int r0 = 0, int c0 = 0)
+        internal static RegionData FromMask(bool[] m, int w, int h, int r0, int c0)
         {
             List<Run> l = new List<Run>();
             for (int r = 0; r < h; r++)
@@ -64,6 +64,12 @@ namespace HalconDotNet
             return m;
         }
 
+        /// <summary>The pixels (row, column) of the region that keep accepts.</summary>
+        internal RegionData Where(Func<int, int, bool> keep)
+        {
+            return Of(Runs.SelectMany(x => Enumerable.Range(x.C1, x.C2 - x.C1 + 1).Where(c => keep(x.R, c)).Select(c => new Run(x.R, c, c))));
+        }
+
         internal bool IsEmpty { get { return Runs.Count == 0; } }
         internal long Area { get { long a = 0; foreach (Run x in Runs) { a += x.C2 - x.C1 + 1; } return a; } }
 
@@ -90,10 +96,12 @@ namespace HalconDotNet
             vrr = srr / n - rc * rc; vcc = scc / n - cc * cc; vrc = src / n - rc * cc;
         }
 
-        internal void Center(out double r, out double c)
+        /// <summary>Area; row and column of the centre.</summary>
+        internal long Center(out double r, out double c)
         {
             double a, vrr, vcc, vrc;
             Moments(out a, out r, out c, out vrr, out vcc, out vrc);
+            return (long)a;
         }
 
         internal RegionData Clip(int h, int w)
@@ -248,12 +256,12 @@ namespace HalconDotNet
             return Minus(Erode(Of(new[] { new Run(-1, 0, 0), new Run(0, -1, 1), new Run(1, 0, 0) })));
         }
 
-        /// <summary>Convex hull (counter-clockwise in row/col space) of the pixel centres.</summary>
-        internal List<double[]> Hull()
+        /// <summary>The pixel centres at the run ends (they span the convex hull).</summary>
+        internal List<double[]> EndPoints()
         {
             List<double[]> pts = new List<double[]>();
             foreach (Run x in Runs) { pts.Add(new double[] { x.R, x.C1 }); if (x.C2 != x.C1) { pts.Add(new double[] { x.R, x.C2 }); } }
-            return Geometry.ConvexHull(pts);
+            return pts;
         }
 
         /// <summary>Euclidean distance of every pixel of the bounding window to the nearest pixel outside the region.</summary>
