@@ -106,11 +106,5 @@ namespace BelnoTor.DvFitCircle
             v[4] += e.height / 2 - r[4];
             if (key == Selected) { roiValues.RefreshNumericUC(); }
         }
-
-        protected override void RunTool()
-        {
-            Display.RemoveMarkerGroup((short)EMarkGrp.RunTool);
-            base.RunTool();
-        }
     }
 }

@@ -7,7 +7,6 @@ namespace BelnoTor.ParticularTool
     {
         public FrmRgnFx(dvRgnFx tool) : base(tool)
         {
-            tool.hsDisplay = Display;
             AddInput();
             AddRoi();
             AddGroup("预处理", "IsUseEntireImage", "IsInvert", "IsProcessEnable", "IsScaleImage", "fMult2D", "iAdd2D", "IsGrayOpening", "OpeningSize", "OpeningSizeY",
@@ -16,13 +15,6 @@ namespace BelnoTor.ParticularTool
             AddGroup("区域", "IsLight", "ThresholdValue", "AreaLmtDn1", "AreaLmtUp1", "OpenningCircle", "AreaLmtDn2", "AreaLmtUp2", "DetectionNumber");
             int n = tool.DetectionNumber;
             FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
-        }
-
-        /// <summary>Redraws through the tool's own AddRstMarkers(), which first clears its previous markers.</summary>
-        protected override void RunTool()
-        {
-            base.RunTool();
-            ((dvRgnFx)Tool).AddRstMarkers();
         }
     }
 }

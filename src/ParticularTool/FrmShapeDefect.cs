@@ -7,20 +7,12 @@ namespace BelnoTor.ParticularTool
     {
         public FrmShapeDefect(dvShapeDefect tool) : base(tool)
         {
-            tool.hsDisplay = Display;
             AddInput();
             AddRoi();
             AddGroup("预处理", "IsUseEntireImage", "IsInvert", "IsUseScale", "fMult2D", "iAdd2D");
             AddGroup("缺陷", "eThreshType", "IsLight", "ThresholdIn", "ClosingSize", "GaussSize", "OpenningWidth", "OpenningHeight", "AreaLmtDn", "AreaLmtUp", "DetectionNumber");
             int n = tool.DetectionNumber;
             FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
-        }
-
-        /// <summary>Clears the defect markers of the previous run (group 6) before the run draws its own.</summary>
-        protected override void RunTool()
-        {
-            Display.RemoveMarkerGroup(6);
-            base.RunTool();
         }
     }
 }

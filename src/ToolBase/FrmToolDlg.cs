@@ -126,12 +126,13 @@ namespace BelnoTor.ToolBase
             ShowRoi();
         }
 
-        /// <summary>Runs the tool and shows its text, time and markers.</summary>
+        /// <summary>Runs the tool and shows its text, time and markers (those of the previous run cleared).</summary>
         protected virtual void RunTool()
         {
             Tool.Execute();
             lblResult.Text = Tool.ShowText + "  耗时: " + Tool.EspTime + " ms";
             Tool.IsRefreshMarker = true;
+            Display.RemoveMarkerGroup((short)ePartInstMarkerGroup.Default);
             Tool.AddRstMarkers(Display);
             Display.RefreshDisplay();
         }

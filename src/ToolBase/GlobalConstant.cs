@@ -1,8 +1,8 @@
 namespace BelnoTor.GlobalConstant
 {
-    /// <summary>Marker groups on a display, one per tool group.</summary>
+    /// <summary>The result-marker group (BelnoTor.ToolBase.ePartInstMarkerGroup) by the name the 2-D code tool gives it.</summary>
     public enum DisGroup
     {
-        检测工具 = 2,
+        检测工具 = (int)BelnoTor.ToolBase.ePartInstMarkerGroup.Default,
     }
 }

@@ -32,12 +32,6 @@ namespace BelnoTor.ToolBase
         Ring,
     }
 
-    /// <summary>Marker group on a display.</summary>
-    public enum cGroup
-    {
-        ROOT,
-    }
-
     /// <summary>Channel a colour image is turned into grey by.</summary>
     public enum MToGrayType
     {
@@ -47,25 +41,12 @@ namespace BelnoTor.ToolBase
         Blue,
     }
 
-    /// <summary>Marker groups on a display.</summary>
-    public enum EMarkGrp
-    {
-        RunTool = 1,
-    }
-
     /// <summary>Edge polarity of a measurement; the names are HALCON's measure_transition values.</summary>
     public enum MTransition
     {
         all,
         positive,
         negative,
-    }
-
-    /// <summary>Marker groups on a display.</summary>
-    public enum GroupType
-    {
-        /// <summary>Markers of the results found.</summary>
-        Fond = 6,
     }
 
     /// <summary>Name, group and last pass flag of a tool.</summary>
@@ -262,17 +243,33 @@ namespace BelnoTor.ToolBase
         }
     }
 
-    /// <summary>Marker groups of a tool's result markers on a display.</summary>
+    /// <summary>
+    /// The display group of a tool's result markers (6, as the tools that give it as a number), which a dialog
+    /// clears before a new run; the enums below are the names other tools give this one group.
+    /// </summary>
     public enum ePartInstMarkerGroup
     {
-        /// <summary>The group the dialogs clear before showing new results.</summary>
         Default = 6,
     }
 
-    /// <summary>Marker groups of the code tools on a display.</summary>
+    public enum cGroup
+    {
+        ROOT = (int)ePartInstMarkerGroup.Default,
+    }
+
+    public enum EMarkGrp
+    {
+        RunTool = (int)ePartInstMarkerGroup.Default,
+    }
+
+    public enum GroupType
+    {
+        Fond = (int)ePartInstMarkerGroup.Default,
+    }
+
     public enum Mkname
     {
-        条形码,
+        条形码 = (int)ePartInstMarkerGroup.Default,
     }
 
     /// <summary>One instance of a tool's result (its index, position and state, e.g. a decoded text), sorted by position.</summary>
