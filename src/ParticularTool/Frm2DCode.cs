@@ -38,13 +38,5 @@ namespace BelnoTor.ParticularTool.ToolForm
             FrmBarCode.AddButton(Settings, "预览", () => { tool.ShowProcessImage(); FrmBarCode.ShowPreview(Display, tool.hoRstImg, tool.Name); });
             AddGroup("判断", "IsJudgeLen", "JudgeLen", "IsJudgeTxt", "JudgeContext", "DefaultTxt", "IsSort", "ePosSort");
         }
-
-        /// <summary>Result slots follow DetectionNumber; the input image is shown again after a preview.</summary>
-        protected override void RunTool()
-        {
-            Tool.InitializeResultData();
-            ShowInputImage();
-            base.RunTool();
-        }
     }
 }

@@ -30,14 +30,6 @@ namespace BelnoTor.ParticularTool
             AddGroup("判断", "IsJudgeLen", "JudgeLen", "IsJudgeTxt", "JudgeContext", "DefaultTxt", "IsSort", "ePosSort");
         }
 
-        /// <summary>Result slots follow DetectionNumber; the input image is shown again after a preview.</summary>
-        protected override void RunTool()
-        {
-            Tool.InitializeResultData();
-            ShowInputImage();
-            base.RunTool();
-        }
-
         /// <summary>A button running act in the settings, with a label for its messages.</summary>
         internal static Label AddButton(FlowLayoutPanel settings, string text, Action act)
         {

@@ -13,8 +13,6 @@ namespace BelnoTor.ParticularTool
                 "IsGrayClosing", "ClosingSize", "IsUseMedian", "MedianSize", "IsErosionRect", "ErosionSize", "IsDilationRect", "DilationSize");
             AddGroup("内接圆", "IsLight", "ThresholdValue", "OpenningCircle", "RadiusLmtDn", "RadiusLmtUp", "AreaLmtDn", "AreaLmtUp", "eSort", "DetectionNumber");
             AddGroup("显示", "eColor", "IsShowTxt");
-            int n = tool.DetectionNumber;
-            FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
         }
     }
 }

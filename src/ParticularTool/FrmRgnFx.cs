@@ -13,8 +13,6 @@ namespace BelnoTor.ParticularTool
                 "IsGrayClosing", "ClosingSize", "ClosingSizeY", "IsUseMedian", "MedianSize", "MedianSizeY", "IsErosionRect", "ErosionSize", "ErosionSizeY",
                 "IsDilationRect", "DilationSize", "DilationSizeY");
             AddGroup("区域", "IsLight", "ThresholdValue", "AreaLmtDn1", "AreaLmtUp1", "OpenningCircle", "AreaLmtDn2", "AreaLmtUp2", "DetectionNumber");
-            int n = tool.DetectionNumber;
-            FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
         }
     }
 }

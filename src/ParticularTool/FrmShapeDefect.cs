@@ -11,8 +11,6 @@ namespace BelnoTor.ParticularTool
             AddRoi();
             AddGroup("预处理", "IsUseEntireImage", "IsInvert", "IsUseScale", "fMult2D", "iAdd2D");
             AddGroup("缺陷", "eThreshType", "IsLight", "ThresholdIn", "ClosingSize", "GaussSize", "OpenningWidth", "OpenningHeight", "AreaLmtDn", "AreaLmtUp", "DetectionNumber");
-            int n = tool.DetectionNumber;
-            FormClosed += (s, e) => { if (tool.DetectionNumber != n) { tool.SetResultDataIni(); } };
         }
     }
 }

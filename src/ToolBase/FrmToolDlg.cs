@@ -21,6 +21,8 @@ namespace BelnoTor.ToolBase
         protected readonly AxHSDisplay Display = new AxHSDisplay { Dock = DockStyle.Fill };
         private readonly Label lblResult = new Label { AutoSize = true, MaximumSize = new Size(900, 0) };
         private ucRectRoi roiControl;
+        /// <summary>The DetectionNumber the tool's per-instance result slots were made for.</summary>
+        private int slots;
 
         public FrmToolDlg(DvMkBase tool)
         {
@@ -43,6 +45,8 @@ namespace BelnoTor.ToolBase
             btnTest.Click += (s, e) => RunTool();
             Display.RectangleMarkerChange += OnRoiMarkerChange;
             Load += (s, e) => { Text = Tool.FormText; ShowInputImage(); };
+            slots = tool.DetectionNumber;
+            FormClosed += (s, e) => MatchSlots();
         }
 
         /// <summary>The input image choice: the images the other tools publish.</summary>
@@ -126,15 +130,24 @@ namespace BelnoTor.ToolBase
             ShowRoi();
         }
 
-        /// <summary>Runs the tool and shows its text, time and markers (those of the previous run cleared).</summary>
+        /// <summary>Rebuilds the tool's result slots where DetectionNumber was changed.</summary>
+        private void MatchSlots()
+        {
+            if (Tool.DetectionNumber == slots) { return; }
+            slots = Tool.DetectionNumber;
+            Tool.InitializeResultData();
+        }
+
+        /// <summary>Runs the tool and shows its text, time and markers (those of the previous run cleared) on its input image.</summary>
         protected virtual void RunTool()
         {
+            MatchSlots();
             Tool.Execute();
             lblResult.Text = Tool.ShowText + "  耗时: " + Tool.EspTime + " ms";
             Tool.IsRefreshMarker = true;
             Display.RemoveMarkerGroup((short)ePartInstMarkerGroup.Default);
             Tool.AddRstMarkers(Display);
-            Display.RefreshDisplay();
+            ShowInputImage();
         }
 
         private static GroupBox Group(string title, Control content)
