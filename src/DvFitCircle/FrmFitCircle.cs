@@ -27,12 +27,9 @@ namespace BelnoTor.DvFitCircle
             AddGroup("灰度化", "eGrayType");
             AddGroup("显示", "eColor", "IsShowTxt");
             Button btnAdd = new Button { Text = "添加矩形", AutoSize = true }, btnDel = new Button { Text = "删除矩形", AutoSize = true };
-            FlowLayoutPanel btns = new FlowLayoutPanel { AutoSize = true }, pnl = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false, Dock = DockStyle.Fill };
-            btns.Controls.AddRange(new Control[] { btnAdd, btnDel });
-            pnl.Controls.AddRange(new Control[] { lstRoi, btns, roiValues });
-            GroupBox grp = new GroupBox { Text = "测量矩形", AutoSize = true, MinimumSize = new Size(330, 0), Padding = new Padding(6, 16, 6, 6) };
-            grp.Controls.Add(pnl);
-            Settings.Controls.Add(grp);
+            FlowLayoutPanel pnl = Row(lstRoi, Row(btnAdd, btnDel), roiValues);
+            pnl.FlowDirection = FlowDirection.TopDown;
+            Settings.Controls.Add(Group("测量矩形", pnl));
             roiValues.toolInst = tool.toolInst;
             lstRoi.SelectedIndexChanged += (s, e) =>
             {

@@ -24,18 +24,16 @@ namespace BelnoTor.ParticularTool.ToolForm
                 try { tool.GenCodeHandle(level.SelectedIndex); }
                 catch (HalconException ex) { err.Text = ex.Message; }
             };
-            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true };
-            row.Controls.AddRange(new Control[] { new Label { Text = "识别等级", AutoSize = true }, level, err });
-            Settings.Controls.Add(row);
+            Settings.Controls.Add(Row(new Label { Text = "识别等级", AutoSize = true }, level, err));
             AddGroup("训练", "IsTrainEnable");
-            FrmBarCode.AddButton(Settings, "加载训练图像", tool.LoadTrainImage);
-            Label msg = FrmBarCode.AddButton(Settings, "训练", tool.TrainDataCode);
+            AddButton("加载训练图像", tool.LoadTrainImage);
+            Label msg = AddButton("训练", tool.TrainDataCode);
             EventHandler<TrainCodeProcessChangedArgs> show = (s, e) => FrmBarCode.ShowMessage(msg, e);
             tool.TrainCodeChangedNotify += show;
             FormClosed += (s, e) => tool.TrainCodeChangedNotify -= show;
             AddGroup("预处理", "IsProcessEnable", "IsInvert", "IsScaleImage", "fMult2D", "iAdd2D", "IsGrayOpening", "OpeningSize",
                 "IsUseMedian", "MedianSize", "IsErosionRect", "ErosionSize", "IsDilationRect", "DilationSize");
-            FrmBarCode.AddButton(Settings, "预览", () => { tool.ShowProcessImage(); FrmBarCode.ShowPreview(Display, tool.hoRstImg, tool.Name); });
+            AddButton("预览", () => { tool.ShowProcessImage(); ShowImage(tool.hoRstImg); });
             AddGroup("判断", "IsJudgeLen", "JudgeLen", "IsJudgeTxt", "JudgeContext", "DefaultTxt", "IsSort", "ePosSort");
         }
     }

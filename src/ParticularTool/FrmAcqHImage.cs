@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using BelnoTor.ToolBase;
 
 namespace BelnoTor.ParticularTool
 {
@@ -33,8 +34,8 @@ namespace BelnoTor.ParticularTool
             pnl.Controls.AddRange(new Control[] {
                 new Label { Text = "相机选择", AutoSize = true }, cbxCamera,
                 new Label { Text = "标定数据", AutoSize = true }, cbxCalib,
-                Row(rdoCamera, rdoFile, btnImport), Row(chkInnerTrigger, new Label { Text = "间隔(ms)", AutoSize = true }, nudInterval),
-                Row(btnTest, btnOk), lblResult });
+                FrmToolDlg.Row(rdoCamera, rdoFile, btnImport), FrmToolDlg.Row(chkInnerTrigger, new Label { Text = "间隔(ms)", AutoSize = true }, nudInterval),
+                FrmToolDlg.Row(btnTest, btnOk), lblResult });
             Controls.Add(pnl);
             AcceptButton = btnOk;
 
@@ -61,13 +62,6 @@ namespace BelnoTor.ParticularTool
                 dvTool.Execute();
                 lblResult.Text = dvTool.ShowText + "\r\n耗时: " + dvTool.EspTime + " ms";
             };
-        }
-
-        private static FlowLayoutPanel Row(params Control[] controls)
-        {
-            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
-            row.Controls.AddRange(controls);
-            return row;
         }
     }
 }

@@ -10,10 +10,10 @@ namespace BelnoTor.ParticularTool
         public FrmBlobII(dvBlobII tool) : base(tool)
         {
             AddInput();
-            ComboBox cbxRoi = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Fill };
+            ComboBox cbxRoi = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 300 };
             cbxRoi.Items.AddRange(Enum.GetNames(typeof(RoiType)));
             cbxRoi.SelectedItem = tool.RoiEY.ToString();
-            Settings.Controls.Add(new GroupBox { Text = "区域类型", Height = 48, Width = 330, Controls = { cbxRoi } });
+            Settings.Controls.Add(Group("区域类型", cbxRoi));
             int roiIdx = Settings.Controls.Count;
             AddRoi();
             cbxRoi.SelectedIndexChanged += (s, e) =>

@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AxHSDISPLAYLib;
+using HalconDotNet;
+using HSCLASSLIBRARYLib;
 using HSDISPLAYLib;
 
 namespace BelnoTor.ToolBase
@@ -37,8 +40,8 @@ namespace BelnoTor.ToolBase
             split.Controls.Add(Display, 1, 0);
             Button btnTest = new Button { Text = "测试", AutoSize = true };
             Button btnOk = new Button { Text = "确定", AutoSize = true, DialogResult = DialogResult.OK };
-            FlowLayoutPanel bottom = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
-            bottom.Controls.AddRange(new Control[] { btnTest, btnOk, lblResult });
+            FlowLayoutPanel bottom = Row(btnTest, btnOk, lblResult);
+            bottom.Dock = DockStyle.Bottom;
             Controls.Add(split);
             Controls.Add(bottom);
             AcceptButton = btnOk;
@@ -65,9 +68,20 @@ namespace BelnoTor.ToolBase
         /// <summary>A group with one control per named field or property of the tool.</summary>
         protected void AddGroup(string title, params string[] members)
         {
-            FlowLayoutPanel rows = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
+            FlowLayoutPanel rows = Row();
+            rows.FlowDirection = FlowDirection.TopDown;
             foreach (string m in members) { rows.Controls.Add(SettingRow(m)); }
             Settings.Controls.Add(Group(title, rows));
+        }
+
+        /// <summary>A button in the settings running act, with a label beside it for its messages.</summary>
+        protected Label AddButton(string text, Action act)
+        {
+            Button btn = new Button { Text = text, AutoSize = true };
+            Label lbl = new Label { AutoSize = true, MaximumSize = new Size(300, 0) };
+            btn.Click += (s, e) => { lbl.Text = string.Empty; act(); };
+            Settings.Controls.Add(Row(btn, lbl));
+            return lbl;
         }
 
         /// <summary>The ROI of a DvHsBase tool: its numeric control and an editable rectangle on the display.</summary>
@@ -138,6 +152,22 @@ namespace BelnoTor.ToolBase
             Tool.InitializeResultData();
         }
 
+        /// <summary>Shows an image (a grey HALCON image, e.g. a preview) on the display through a HexSight image "Preview"; a run shows the input again.</summary>
+        protected void ShowImage(HImage img)
+        {
+            string type;
+            int w, h;
+            IntPtr p = img.GetImagePointer1(out type, out w, out h);
+            byte[] px = new byte[w * h];
+            Marshal.Copy(p, px, 0, px.Length);
+            HSImage hs = HSDisplay.Database.AddImage("Preview", "Preview");
+            hs.Create(0, w, h);
+            hs.CopyFromSafeArray(px);
+            Display.set_ImageViewName(0, "Preview");
+            Display.set_ImageName(0, "Preview");
+            Display.RefreshDisplay();
+        }
+
         /// <summary>Runs the tool and shows its text, time and markers (those of the previous run cleared) on its input image.</summary>
         protected virtual void RunTool()
         {
@@ -150,7 +180,15 @@ namespace BelnoTor.ToolBase
             ShowInputImage();
         }
 
-        private static GroupBox Group(string title, Control content)
+        /// <summary>A row of controls that takes the size of its contents.</summary>
+        public static FlowLayoutPanel Row(params Control[] controls)
+        {
+            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false };
+            row.Controls.AddRange(controls);
+            return row;
+        }
+
+        protected static GroupBox Group(string title, Control content)
         {
             GroupBox g = new GroupBox { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(330, 0) };
             content.Location = new Point(6, 18);
@@ -207,10 +245,7 @@ namespace BelnoTor.ToolBase
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;
             }
-            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
-            row.Controls.Add(new Label { Text = member, Width = 140, TextAlign = ContentAlignment.MiddleLeft });
-            row.Controls.Add(c);
-            return row;
+            return Row(new Label { Text = member, Width = 140, TextAlign = ContentAlignment.MiddleLeft }, c);
         }
     }
 }
