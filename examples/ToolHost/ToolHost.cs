@@ -19,7 +19,7 @@ namespace BelnoTor.ToolHost
     /// </summary>
     public class Job
     {
-        public readonly HSDatabase Database = new HSDatabase();
+        private readonly HSDatabase database = new HSDatabase();
         public readonly List<DvTsBase> Tools = new List<DvTsBase>();
         private readonly XmlDocument doc = new XmlDocument();
         private static readonly string[] ToolAssemblies = { "ParticularTool", "DvCircleII", "DvFitCircle", "Camera" };
@@ -31,13 +31,11 @@ namespace BelnoTor.ToolHost
             DvTsBase.sFilePath = Path.GetDirectoryName(jobFile);
             // Relative image and model paths of the job are relative to the job's folder.
             Directory.SetCurrentDirectory(DvTsBase.sFilePath);
-            Dictionary<string, DvTsBase> registry = null;
             foreach (XmlElement el in doc.DocumentElement.ChildNodes.OfType<XmlElement>())
             {
                 DvTsBase tool = Create(el.Name, new ToolProperty(el.GetAttribute("Name")));
-                registry = tool.toolInst;
-                if (Tools.Count == 0) { registry.Clear(); }
-                registry[tool.Name] = tool;
+                if (Tools.Count == 0) { tool.toolInst.Clear(); }
+                tool.toolInst[tool.Name] = tool;
                 Tools.Add(tool);
                 tool.InitializeAddTool();
                 tool.LoadParameters(el);
@@ -50,7 +48,7 @@ namespace BelnoTor.ToolHost
                 .FirstOrDefault(t => t.Name == className && typeof(DvTsBase).IsAssignableFrom(t));
             if (type == null) { throw new ArgumentException("unknown tool class " + className); }
             ConstructorInfo ctor = type.GetConstructors()[0];
-            object[] args = ctor.GetParameters().Select(p => p.ParameterType == typeof(HSDatabase) ? (object)Database : pty).ToArray();
+            object[] args = ctor.GetParameters().Select(p => p.ParameterType == typeof(HSDatabase) ? (object)database : pty).ToArray();
             return (DvTsBase)ctor.Invoke(args);
         }
 
@@ -77,7 +75,7 @@ namespace BelnoTor.ToolHost
             outDoc.Save(file);
         }
 
-        public static string Format(object v)
+        private static string Format(object v)
         {
             IDictionary slots = v as IDictionary;
             if (slots != null)

@@ -6,10 +6,8 @@ namespace BelnoTor.ToolBase
     /// <summary>Group a tool belongs to in the workflow.</summary>
     public enum ToolGroup
     {
-        图像工具,
         标定工具,
         检测工具,
-        定位工具,
     }
 
     /// <summary>Kind of value a result slot or a quote holds.</summary>

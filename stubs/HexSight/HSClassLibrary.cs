@@ -26,7 +26,6 @@ namespace HSCLASSLIBRARYLib
     /// <summary>A named group of images.</summary>
     public class HSView
     {
-        public string Name;
         public readonly Dictionary<string, HSImage> Images = new Dictionary<string, HSImage>();
     }
 
@@ -51,7 +50,7 @@ namespace HSCLASSLIBRARYLib
         public HSView AddView(string viewName)
         {
             HSView v = this[viewName];
-            if (v == null) { v = new HSView { Name = viewName }; views[viewName] = v; }
+            if (v == null) { v = new HSView(); views[viewName] = v; }
             return v;
         }
 
@@ -62,7 +61,7 @@ namespace HSCLASSLIBRARYLib
 
         public HSImage AddImage(string viewName, string imageName, hsImageType type)
         {
-            HSImage im = new HSImage { Type = type, Name = imageName };
+            HSImage im = new HSImage { Type = type };
             AddView(viewName).Images[imageName] = im;
             return im;
         }
@@ -88,7 +87,6 @@ namespace HSCLASSLIBRARYLib
         private IntPtr owned = IntPtr.Zero;
         private long ownedSize;
 
-        public string Name;
         public hsImageType Type;
         public int Width { get; private set; }
         public int Height { get; private set; }
