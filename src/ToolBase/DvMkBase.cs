@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 using HSCLASSLIBRARYLib;
 
@@ -56,16 +55,7 @@ namespace BelnoTor.ToolBase
         /// <summary>Lists "Tool.Result" of every image the other tools publish and selects the current input.</summary>
         public void InitializeInImageList(ComboBox uCbx)
         {
-            List<string> lst = new List<string>();
-            foreach (DvTsBase t in toolInst.Values)
-            {
-                if (t == this || t.ResultDataDict == null) { continue; }
-                foreach (KeyValuePair<string, object> kv in t.ResultDataDict)
-                {
-                    if (kv.Value is ImageKey) { lst.Add(t.Name + "." + kv.Key); }
-                }
-            }
-            InitializeToolList(uCbx, InImage.ToString(), lst);
+            InitializeToolList(uCbx, InImage.ToString(), ResultsOf<ImageKey>(toolInst, this));
         }
 
         public void SetToolInImage(string toolResult)

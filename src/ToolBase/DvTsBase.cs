@@ -153,15 +153,19 @@ namespace BelnoTor.ToolBase
         /// <summary>"Tool.Result" of every camera key that the camera tools publish.</summary>
         public static List<string> GenCameraList(Dictionary<string, DvTsBase> toolInst)
         {
+            return ResultsOf<CameraKey>(toolInst, null);
+        }
+
+        /// <summary>"Tool.Result" of every result holding a T of the tools but one.</summary>
+        protected static List<string> ResultsOf<T>(Dictionary<string, DvTsBase> tools, DvTsBase except)
+        {
             List<string> lst = new List<string>();
-            foreach (DvTsBase t in toolInst.Values)
+            foreach (DvTsBase t in tools.Values)
             {
-                if (t is DvAcBase && t.ResultDataDict != null)
+                if (t == except || t.ResultDataDict == null) { continue; }
+                foreach (KeyValuePair<string, object> kv in t.ResultDataDict)
                 {
-                    foreach (KeyValuePair<string, object> kv in t.ResultDataDict)
-                    {
-                        if (kv.Value is CameraKey) { lst.Add(t.Name + "." + kv.Key); }
-                    }
+                    if (kv.Value is T) { lst.Add(t.Name + "." + kv.Key); }
                 }
             }
             return lst;
