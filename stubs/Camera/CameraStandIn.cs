@@ -1,5 +1,5 @@
 // Plain stand-in for the camera device behind a camera tool (no real camera here): on Trigger(n) it raises
-// NewGrabNotifys[n] with a frame read from the image file that its ImageFile setting names.
+// NewGrabNotifys[n] with the frame read (on load) from the image file that its ImageFile setting names.
 using System;
 using System.Xml;
 using BelnoTor.ToolBase;
@@ -12,7 +12,7 @@ namespace BelnoTor.Camera
     {
         private readonly HSImage frame = new HSImage();
         private CameraKey key;
-        private int lastWidth, lastHeight;
+        private bool grabbed;
 
         /// <summary>The image file every frame is read from.</summary>
         public string ImageFile = string.Empty;
@@ -38,22 +38,22 @@ namespace BelnoTor.Camera
             xEl.SetAttribute("ImageFile", ImageFile);
         }
 
+        /// <summary>Raises camera no's grab event with the loaded frame, whose buffer stays valid: the receiver keeps its address.</summary>
         public override void Trigger(int no)
         {
-            if (no >= NewGrabNotifys.Count || !frame.Load(ImageFile)) { return; }
+            EventHandler<GrabNotifyEventArgs> grab = no < NewGrabNotifys.Count && key != null && key.IsReady ? NewGrabNotifys[no] : null;
+            if (grab == null) { return; }
             RawBuffer buf = new RawBuffer
             {
                 Index = no,
                 Width = frame.Width,
                 Height = frame.Height,
                 IsColor = key.IsColor,
-                SizeChanged = frame.Width != lastWidth || frame.Height != lastHeight,
+                SizeChanged = !grabbed,
                 ImageBuffer = new IntPtr(frame.RawImagePointer),
             };
-            lastWidth = frame.Width;
-            lastHeight = frame.Height;
-            EventHandler<GrabNotifyEventArgs> grab = NewGrabNotifys[no];
-            if (grab != null) { grab(this, new GrabNotifyEventArgs(buf)); }
+            grabbed = true;
+            grab(this, new GrabNotifyEventArgs(buf));
         }
 
         public override void Execute()
