@@ -126,7 +126,7 @@ namespace BelnoTor.ToolBase
             float x = 0, y = 0;
             DvTsBase.CoordinateImgToWorld(e.x, e.y, hs.PosTrsf[0], hs.PosTrsf[1], hs.PosTrsf[2], ref x, ref y);
             float[] roi = (float[])hs.RoiOffset.Clone();
-            roi[0] = x; roi[1] = y; roi[2] = e.rotation - hs.PosTrsf[2]; roi[3] = e.width; roi[4] = e.height;
+            roi[0] = x; roi[1] = y; roi[2] = e.rotation - hs.PosTrsf[2]; roi[3] += e.width - hs.RoiTool[3]; roi[4] += e.height - hs.RoiTool[4];
             hs.SetToolRoi(roi);
             roiControl.RefreshNumericUC();
         }
