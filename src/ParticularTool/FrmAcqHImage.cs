@@ -55,7 +55,8 @@ namespace BelnoTor.ParticularTool
             };
             rdoCamera.CheckedChanged += (s, e) => dvTool.IsCcdImage = rdoCamera.Checked;
             chkInnerTrigger.CheckedChanged += (s, e) => dvTool.IsInnerTrigger = chkInnerTrigger.Checked;
-            nudInterval.ValueChanged += (s, e) => dvTool.TriInterval = (int)nudInterval.Value;
+            // A running inner trigger is started again with the new interval.
+            nudInterval.ValueChanged += (s, e) => { dvTool.TriInterval = (int)nudInterval.Value; dvTool.IsInnerTrigger = dvTool.IsInnerTrigger; };
             btnImport.Click += (s, e) => dvTool.EmulateImportImage();
             btnTest.Click += (s, e) =>
             {
