@@ -160,7 +160,7 @@ namespace BelnoTor.ToolBase
             IntPtr p = img.GetImagePointer1(out type, out w, out h);
             byte[] px = new byte[w * h];
             Marshal.Copy(p, px, 0, px.Length);
-            HSImage hs = HSDisplay.Database.AddImage("Preview", "Preview");
+            HSImage hs = HSDisplay.Database.GetImage("Preview", "Preview") ?? HSDisplay.Database.AddImage("Preview", "Preview");
             hs.Create(0, w, h);
             hs.CopyFromSafeArray(px);
             Display.set_ImageViewName(0, "Preview");
@@ -188,6 +188,7 @@ namespace BelnoTor.ToolBase
             return row;
         }
 
+        /// <summary>A titled group around one control.</summary>
         protected static GroupBox Group(string title, Control content)
         {
             GroupBox g = new GroupBox { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(330, 0) };
