@@ -1,8 +1,11 @@
 using System;
 using System.Drawing;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using AxHSDISPLAYLib;
+using HalconDotNet;
+using HSCLASSLIBRARYLib;
 using HSDISPLAYLib;
 
 namespace BelnoTor.ToolBase
@@ -21,6 +24,8 @@ namespace BelnoTor.ToolBase
         protected readonly AxHSDisplay Display = new AxHSDisplay { Dock = DockStyle.Fill };
         private readonly Label lblResult = new Label { AutoSize = true, MaximumSize = new Size(900, 0) };
         private ucRectRoi roiControl;
+        /// <summary>The DetectionNumber the tool's per-instance result slots were made for.</summary>
+        private int slots;
 
         public FrmToolDlg(DvMkBase tool)
         {
@@ -35,14 +40,16 @@ namespace BelnoTor.ToolBase
             split.Controls.Add(Display, 1, 0);
             Button btnTest = new Button { Text = "测试", AutoSize = true };
             Button btnOk = new Button { Text = "确定", AutoSize = true, DialogResult = DialogResult.OK };
-            FlowLayoutPanel bottom = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true };
-            bottom.Controls.AddRange(new Control[] { btnTest, btnOk, lblResult });
+            FlowLayoutPanel bottom = Row(btnTest, btnOk, lblResult);
+            bottom.Dock = DockStyle.Bottom;
             Controls.Add(split);
             Controls.Add(bottom);
             AcceptButton = btnOk;
             btnTest.Click += (s, e) => RunTool();
             Display.RectangleMarkerChange += OnRoiMarkerChange;
             Load += (s, e) => { Text = Tool.FormText; ShowInputImage(); };
+            slots = tool.DetectionNumber;
+            FormClosed += (s, e) => MatchSlots();
         }
 
         /// <summary>The input image choice: the images the other tools publish.</summary>
@@ -61,9 +68,20 @@ namespace BelnoTor.ToolBase
         /// <summary>A group with one control per named field or property of the tool.</summary>
         protected void AddGroup(string title, params string[] members)
         {
-            FlowLayoutPanel rows = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
+            FlowLayoutPanel rows = Row();
+            rows.FlowDirection = FlowDirection.TopDown;
             foreach (string m in members) { rows.Controls.Add(SettingRow(m)); }
             Settings.Controls.Add(Group(title, rows));
+        }
+
+        /// <summary>A button in the settings running act, with a label beside it for its messages.</summary>
+        protected Label AddButton(string text, Action act)
+        {
+            Button btn = new Button { Text = text, AutoSize = true };
+            Label lbl = new Label { AutoSize = true, MaximumSize = new Size(300, 0) };
+            btn.Click += (s, e) => { lbl.Text = string.Empty; act(); };
+            Settings.Controls.Add(Row(btn, lbl));
+            return lbl;
         }
 
         /// <summary>The ROI of a DvHsBase tool: its numeric control and an editable rectangle on the display.</summary>
@@ -108,7 +126,7 @@ namespace BelnoTor.ToolBase
             float x = 0, y = 0;
             DvTsBase.CoordinateImgToWorld(e.x, e.y, hs.PosTrsf[0], hs.PosTrsf[1], hs.PosTrsf[2], ref x, ref y);
             float[] roi = (float[])hs.RoiOffset.Clone();
-            roi[0] = x; roi[1] = y; roi[2] = e.rotation - hs.PosTrsf[2]; roi[3] = e.width; roi[4] = e.height;
+            roi[0] = x; roi[1] = y; roi[2] = e.rotation - hs.PosTrsf[2]; roi[3] += e.width - hs.RoiTool[3]; roi[4] += e.height - hs.RoiTool[4];
             hs.SetToolRoi(roi);
             roiControl.RefreshNumericUC();
         }
@@ -126,17 +144,52 @@ namespace BelnoTor.ToolBase
             ShowRoi();
         }
 
-        /// <summary>Runs the tool and shows its text, time and markers.</summary>
-        protected virtual void RunTool()
+        /// <summary>Rebuilds the tool's result slots where DetectionNumber was changed.</summary>
+        private void MatchSlots()
         {
-            Tool.Execute();
-            lblResult.Text = Tool.ShowText + "  耗时: " + Tool.EspTime + " ms";
-            Tool.IsRefreshMarker = true;
-            Tool.AddRstMarkers(Display);
+            if (Tool.DetectionNumber == slots) { return; }
+            slots = Tool.DetectionNumber;
+            Tool.InitializeResultData();
+        }
+
+        /// <summary>Shows an image (a grey HALCON image, e.g. a preview) on the display through a HexSight image "Preview"; a run shows the input again.</summary>
+        protected void ShowImage(HImage img)
+        {
+            string type;
+            int w, h;
+            IntPtr p = img.GetImagePointer1(out type, out w, out h);
+            byte[] px = new byte[w * h];
+            Marshal.Copy(p, px, 0, px.Length);
+            HSImage hs = HSDisplay.Database.GetImage("Preview", "Preview") ?? HSDisplay.Database.AddImage("Preview", "Preview");
+            hs.Create(0, w, h);
+            hs.CopyFromSafeArray(px);
+            Display.set_ImageViewName(0, "Preview");
+            Display.set_ImageName(0, "Preview");
             Display.RefreshDisplay();
         }
 
-        private static GroupBox Group(string title, Control content)
+        /// <summary>Runs the tool and shows its text, time and markers (those of the previous run cleared) on its input image.</summary>
+        protected virtual void RunTool()
+        {
+            MatchSlots();
+            Tool.Execute();
+            lblResult.Text = Tool.ShowText + "  耗时: " + Tool.EspTime + " ms";
+            Tool.IsRefreshMarker = true;
+            Display.RemoveMarkerGroup((short)ePartInstMarkerGroup.Default);
+            Tool.AddRstMarkers(Display);
+            ShowInputImage();
+        }
+
+        /// <summary>A row of controls that takes the size of its contents.</summary>
+        public static FlowLayoutPanel Row(params Control[] controls)
+        {
+            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false };
+            row.Controls.AddRange(controls);
+            return row;
+        }
+
+        /// <summary>A titled group around one control.</summary>
+        protected static GroupBox Group(string title, Control content)
         {
             GroupBox g = new GroupBox { Text = title, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, MinimumSize = new Size(330, 0) };
             content.Location = new Point(6, 18);
@@ -193,10 +246,7 @@ namespace BelnoTor.ToolBase
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;
             }
-            FlowLayoutPanel row = new FlowLayoutPanel { AutoSize = true, WrapContents = false };
-            row.Controls.Add(new Label { Text = member, Width = 140, TextAlign = ContentAlignment.MiddleLeft });
-            row.Controls.Add(c);
-            return row;
+            return Row(new Label { Text = member, Width = 140, TextAlign = ContentAlignment.MiddleLeft }, c);
         }
     }
 }
