@@ -579,7 +579,7 @@ namespace BelnoTor.ParticularTool
 
         private void UpdateRegionMarker()
         {
-            if (axHSDisplay1.get_MarkerDefined(sRectMark))
+            if (axHSDisplay1.get_IsMarkerDefined(sRectMark))
             {
                 axHSDisplay1.set_MarkerX(sRectMark, fRoiX);
                 axHSDisplay1.set_MarkerY(sRectMark, fRoiY);
@@ -592,7 +592,7 @@ namespace BelnoTor.ParticularTool
 
         private void UpdateRotationAxesMarker()
         {
-            if (axHSDisplay1.get_MarkerDefined(sAxesMark))
+            if (axHSDisplay1.get_IsMarkerDefined(sAxesMark))
             {
                 axHSDisplay1.set_MarkerX(sAxesMark, fRoiX);
                 axHSDisplay1.set_MarkerY(sAxesMark, fRoiY);

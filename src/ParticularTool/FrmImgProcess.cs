@@ -464,7 +464,7 @@ namespace BelnoTor.ParticularTool
         private void UpdateRegionMarker()
         {
             // Only markers that already exist are moved, so a removed marker stays hidden.
-            if (axHSDisplay1.get_MarkerDefined(sRectMark))
+            if (axHSDisplay1.get_IsMarkerDefined(sRectMark))
             {
                 axHSDisplay1.set_MarkerX(sRectMark, fRoiX);
                 axHSDisplay1.set_MarkerY(sRectMark, fRoiY);
@@ -478,7 +478,7 @@ namespace BelnoTor.ParticularTool
         /// </summary>
         private void UpdateRotationAxesMarker()
         {
-            if (axHSDisplay1.get_MarkerDefined(sAxesMark))
+            if (axHSDisplay1.get_IsMarkerDefined(sAxesMark))
             {
                 axHSDisplay1.set_MarkerX(sAxesMark, fRoiX);
                 axHSDisplay1.set_MarkerY(sAxesMark,fRoiY);

@@ -810,7 +810,7 @@ namespace BelnoTor.ParticularTool
             {
                 hsdis.AddRectangleMarker(Name, RoiTool[0], RoiTool[1], RoiTool[3], RoiTool[4], false);
                 hsdis.set_RectangleMarkerRotation(Name, RoiTool[2]);
-                hsdis.set_MarkerColor(Name, HSDISPLAYLib.hsColor.clrMarkerRed);
+                hsdis.set_MarkerColor(Name, HSDISPLAYLib.hsColor.hsRed);
                 hsdis.set_MarkerGroup(Name, (short)Mkname.条形码);
             }
         }

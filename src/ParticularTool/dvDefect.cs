@@ -617,7 +617,7 @@ namespace BelnoTor.ParticularTool
                 hsDisplay.AddRectangleMarker(i + ("IC"), (float)SpDefect[i].X,
                     (float)SpDefect[i].Y, d, d, true);
                 hsDisplay.set_MarkerPenWidth(i + ("IC"), HSDISPLAYLib.hsPenWidth.hsPenWidth2);
-                hsDisplay.set_MarkerColor(i + ("IC"), HSDISPLAYLib.hsColor.hsColorRed);
+                hsDisplay.set_MarkerColor(i + ("IC"), HSDISPLAYLib.hsColor.hsRed);
                 hsDisplay.set_MarkerGroup(i + ("IC"), 6);
             }
         }

@@ -402,7 +402,7 @@ namespace BelnoTor.ParticularTool
                 this.WorldToImage(ref CenterX, ref CenterY);
                 float Rad = InCircle[counter].CR / AveragePixelH;
                 hsDis.AddCircularArcMarker(counter.ToString() + pox, CenterX, CenterY, Rad, 0.001f, 0, 360, true);
-                hsDis.set_MarkerPenWidth(counter.ToString() + pox, HSDISPLAYLib.hsPenWidth.WidthMedium);
+                hsDis.set_MarkerPenWidth(counter.ToString() + pox, HSDISPLAYLib.hsPenWidth.hsPenWidthMedium);
                 hsDis.set_MarkerColor(counter.ToString() + pox, (HSDISPLAYLib.hsColor)ColorTranslator.ToOle(eColor));
                 hsDis.set_MarkerGroup(counter.ToString() + pox, (short)cGroup.ROOT);
 

@@ -316,7 +316,7 @@ namespace BelnoTor.ParticularTool
                 // and per defect.
                 string Key = i + Name;
                 hsDsp.AddRectangleMarker(Key, Xc[i].F, Yc[i].F, Len1[i].F * 2, Len2[i].F * 2, false);
-                hsDsp.set_MarkerPenWidth(Key, HSDISPLAYLib.hsPenWidth.hsPenWidthDouble);
+                hsDsp.set_MarkerPenWidth(Key, HSDISPLAYLib.hsPenWidth.hsPenWidth2);
                 hsDsp.set_RectangleMarkerRotation(Key, fphi);
                 hsDsp.set_MarkerColor(Key, HSDISPLAYLib.hsColor.hsRed);
                 hsDsp.set_MarkerGroup(Key, 6);

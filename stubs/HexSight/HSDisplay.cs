@@ -15,8 +15,6 @@ namespace HSDISPLAYLib
     public enum hsColor
     {
         hsRed = 0x0000FF,
-        hsColorRed = 0x0000FF,
-        clrMarkerRed = 0x0000FF,
         hsColorMagenta = 0xFF00FF,
     }
 
@@ -25,9 +23,7 @@ namespace HSDISPLAYLib
     {
         hsPenWidthNormal = 1,
         hsPenWidth2 = 2,
-        hsPenWidthDouble = 2,
         hsPenWidthMedium = 3,
-        WidthMedium = 3,
         hsPenWidthFour = 4,
     }
 
@@ -215,8 +211,6 @@ namespace HSDISPLAYLib
         public void RemoveMarkerGroup(short group) { if (markers.RemoveAll(m => m.Group == group) > 0) { Invalidate(); } }
 
         public bool get_IsMarkerDefined(string name) { return Find(name) != null; }
-
-        public bool get_MarkerDefined(string name) { return Find(name) != null; }
 
         public void set_MarkerX(string name, float x) { Set(name, m => m.X = x); }
 
