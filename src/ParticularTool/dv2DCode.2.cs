@@ -130,7 +130,7 @@ namespace BelnoTor.ParticularTool
             if (!IsUseEntireImage)
             {//使用ROI
                 base.GetToolRoiBase();//获取Roi参数
-                hvRow = isMirror ? InH.D - RoiTool[1] : RoiTool[1];
+                hvRow = isMirror ? InH.D - 1 - RoiTool[1] : RoiTool[1];
                 hvCol = RoiTool[0];
                 hvPhi = Math.PI * RoiTool[2] / 180;
                 Width = RoiTool[3] / 2;
@@ -360,7 +360,7 @@ namespace BelnoTor.ParticularTool
                 hoRstImg.GetImageSize(out rstW, out rstH);
                 // Maps crop coordinates back to the mirrored full image: the crop centre goes to
                 // the ROI centre (hvRow, hvCol) with no rotation, since both angles are hvPhi.
-                位置矫正.VectorAngleToRigid(rstH.D / 2, rstW.D / 2, hvPhi, hvRow, hvCol, hvPhi);
+                位置矫正.VectorAngleToRigid((rstH.D - 1) / 2, (rstW.D - 1) / 2, hvPhi, hvRow, hvCol, hvPhi);
                 #endregion
                 #region 自动识别类型
                 if (CodeType.Equals("auto")) CheckCodesType();
@@ -429,8 +429,8 @@ namespace BelnoTor.ParticularTool
                     for (int j = 0; j < Yc.Length; j++)
                     {
                         // Mirrors the row back to upward Y, the same convention as the ROI; e.g.
-                        // row 100 in a 480-row image becomes 380.
-                        Yc[j] = InH - Yc[j];//y坐标镜像
+                        // row 100 in a 480-row image becomes 379.
+                        Yc[j] = InH - 1 - Yc[j];//y坐标镜像
                     }
                 }
                 #endregion

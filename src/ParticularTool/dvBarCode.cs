@@ -456,8 +456,8 @@ namespace BelnoTor.ParticularTool
                 {
                     GetToolRoiBase();
                     // The ROI y is turned into a row of the row-mirrored image by subtracting it
-                    // from the image height. Example: height 1000 and ROI y 300 give row 700.
-                    centerValue = heightI.D - RoiTool[1];
+                    // from the image height - 1. Example: height 1000 and ROI y 300 give row 699.
+                    centerValue = heightI.D - 1 - RoiTool[1];
                     centerCol = RoiTool[0];
                     // The ROI angle is stored in degrees. GenRectangle2 needs radians, and its
                     // width and height are half-lengths.
@@ -602,7 +602,7 @@ namespace BelnoTor.ParticularTool
                 if (!this.IsUseEntireImage)
                 {
                     GetToolRoiBase();
-                    centerValue = heightI.D - RoiTool[1];
+                    centerValue = heightI.D - 1 - RoiTool[1];
                     centerCol = RoiTool[0];
                     angle = Math.PI * RoiTool[2] / 180.0;
 
@@ -631,7 +631,7 @@ namespace BelnoTor.ParticularTool
                 // Maps coordinates of the cropped image (origin at its centre) back to the ROI
                 // centre in the mirrored full image. Both angles are equal, so this is a pure
                 // translation.
-                hmat.VectorAngleToRigid(height.D / 2.0, width.D / 2.0, angle, centerValue, centerCol, angle);
+                hmat.VectorAngleToRigid((height.D - 1) / 2.0, (width.D - 1) / 2.0, angle, centerValue, centerCol, angle);
 
                 ProcessImage();
 
@@ -765,7 +765,7 @@ namespace BelnoTor.ParticularTool
                     for (int i = 0; i < Yc.Length; i++)
                     {
                         // Undoes the row mirroring so Yc matches the ROI and display convention.
-                        Yc[i] = heightI - Yc[i];
+                        Yc[i] = heightI - 1 - Yc[i];
                     }
 
                 }

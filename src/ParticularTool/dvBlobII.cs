@@ -328,15 +328,14 @@ namespace BelnoTor.ParticularTool
             InRoi = InRoi.MirrorRegion("row", iWidth);
             for (int x = 0; x < Yc.Length; ++x)
             {
-                // Yc holds row values from AreaCenter, but they are flipped against iWidth rather
-                // than the image height, so the result matches the unmirrored row only when width
-                // and height are equal. With a 1000 wide by 800 high image, a mirrored row of 100
-                // becomes 900.
-                Yc[x] = iWidth - Yc[x];
+                // Yc holds row values from AreaCenter. GetImageSize gives the width first, so
+                // iWidth holds the image height: with an 800 high image, a mirrored row of 100
+                // becomes 699.
+                Yc[x] = iWidth - 1 - Yc[x];
             }
             for (int x = 0; x < hy.Length; ++x)
             {
-                hy[x] = iWidth - hy[x];
+                hy[x] = iWidth - 1 - hy[x];
             }
             // Returns true when at least one blob survives all filters.
             return hy.Length > 0;

@@ -260,13 +260,13 @@ namespace BelnoTor.ParticularTool
                 hoInImg.GetImageSize(out width, out height);
 
                 // The tool's ROI row is counted from the bottom of the image, so it is flipped
-                // with height - row to match the row-mirrored image below.
+                // with height - 1 - row to match the row-mirrored image below.
                 if (!IsUseEntireImage)
                 {
                     //获取当前搜索区域
                     GetToolRoiBase();
                     //刷新搜索区域信息,形参方式不可传递成员
-                    r1 = height - RoiTool[1];
+                    r1 = height - 1 - RoiTool[1];
                     c1 = RoiTool[0];
                     phi = (Math.PI * RoiTool[2]) / 180;
                     // RoiTool[3] and RoiTool[4] are full side lengths, while GenRectangle2 takes
@@ -308,7 +308,7 @@ namespace BelnoTor.ParticularTool
                 // HomMat2D maps the centre of the cropped image back to the ROI centre and angle,
                 // and is later used to place the found regions and the result image in full-image
                 // coordinates.
-                HomMat2D.VectorAngleToRigid(imgh.D / 2, imgw.D / 2, 0d, r1, c1, phi);
+                HomMat2D.VectorAngleToRigid((imgh.D - 1) / 2, (imgw.D - 1) / 2, 0d, r1, c1, phi);
 
 
                 //高斯滤波
@@ -414,7 +414,7 @@ namespace BelnoTor.ParticularTool
                 {
                     // This undoes the row mirroring, so the reported centres are in the same
                     // bottom-origin row convention as the tool's ROI.
-                    Yc[i] = height - Yc[i];
+                    Yc[i] = height - 1 - Yc[i];
                 }
             }
             catch (HalconException ex)
@@ -553,7 +553,7 @@ namespace BelnoTor.ParticularTool
 
                 for (int i = 0; i < Yc.Length; i++)
                 {
-                    Yc[i] = height - Yc[i];
+                    Yc[i] = height - 1 - Yc[i];
                 }
             }
             catch (HalconException ex)

@@ -411,15 +411,15 @@ namespace BelnoTor.ParticularTool
             for (int i = 0; i < Yc.Length; i++)
             {
                 // Rows are mapped back to the unflipped image. Example: with a height of 480, a
-                // flipped row of 100 becomes 380. The image size is taken from hoInImg, not from
+                // flipped row of 100 becomes 379. The image size is taken from hoInImg, not from
                 // the reduced image.
-                Yc[i] = height - Yc[i];
+                Yc[i] = height - 1 - Yc[i];
             }
             for (int i = 0; i < hy.Length; i++)
             {
                 // The region centre is mapped the same way, so markers use unflipped rows. This
                 // runs only when a region was found.
-                hy[i] = height - hy[i];
+                hy[i] = height - 1 - hy[i];
             }
         }
         /// <summary>

@@ -540,10 +540,10 @@ namespace BelnoTor.ParticularTool
             HTuple hei, wid;
             hoInImg.GetImageSize(out wid, out hei);
             // Undoes the vertical mirror: with height 480, a row of 100 in the flipped image
-            // becomes 380.
+            // becomes 379.
             for (int i = 0; i < Yc.Length; i++)
             {
-                Yc[i] = hei - Yc[i];
+                Yc[i] = hei - 1 - Yc[i];
             }
 
         }

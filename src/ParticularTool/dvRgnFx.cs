@@ -357,7 +357,7 @@ namespace BelnoTor.ParticularTool
             if (IsInvert)
                 hoRstImg = hoRstImg.InvertImage();
             // The image is always flipped top to bottom here, whatever the other flags say.
-            // CacualInnerCircle undoes this for row centres by taking height - Yc, so the two
+            // CacualInnerCircle undoes this for row centres by taking height - 1 - Yc, so the two
             // steps must change together.
             hoRstImg = hoRstImg.MirrorImage("row");
             // None of the filters run unless IsProcessEnable is true, whatever their own flags
@@ -431,9 +431,9 @@ namespace BelnoTor.ParticularTool
             for (int i = 0; i < Yc.Length; i++)
             {
                 // This converts the row back to the unflipped image. With height 480, a row of 100
-                // becomes 380. It uses the input image height, which matches the mirrored image
+                // becomes 379. It uses the input image height, which matches the mirrored image
                 // because ReduceDomain and MirrorImage keep the size.
-                Yc[i] = height - Yc[i];
+                Yc[i] = height - 1 - Yc[i];
             }
         }
         private void SelectResult()

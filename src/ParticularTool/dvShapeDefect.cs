@@ -263,9 +263,9 @@ namespace BelnoTor.ParticularTool
             OutRoi.SmallestRectangle2(out Yc, out Xc, out Phi, out Len1, out Len2);
             // SmallestRectangle2 overwrote the centres with rectangle centres; flip rows back by
             // Height so they match the unmirrored image, e.g. row 100 in a 480-high image becomes
-            // 380.
+            // 379.
             for (int i = 0; i < Yc.Length; i++)
-                Yc[i] = Height - Yc[i];
+                Yc[i] = Height - 1 - Yc[i];
         }
         string GenText = string.Empty;
         private void SelectResult()

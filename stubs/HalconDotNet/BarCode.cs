@@ -265,7 +265,9 @@ namespace HalconDotNet
         /// on either side while they give the same text, which gives the bar height.</summary>
         private CodeSymbol Locate(Result r, byte[] v, int w, int h, BarcodeReaderGeneric one)
         {
-            ResultPoint a = r.ResultPoints[0], b = r.ResultPoints[r.ResultPoints.Length - 1];
+            // ZXing.Net counts positions from a pixel's edge: take the pixels the two points fall in, so every step lands on a pixel centre
+            Func<ResultPoint, ResultPoint> pixel = p => new ResultPoint((float)Math.Floor(p.X), (float)Math.Floor(p.Y));
+            ResultPoint a = pixel(r.ResultPoints[0]), b = pixel(r.ResultPoints[r.ResultPoints.Length - 1]);
             double len = Math.Max(1, Math.Sqrt((b.X - a.X) * (b.X - a.X) + (b.Y - a.Y) * (b.Y - a.Y))), ux = (b.X - a.X) / len, uy = (b.Y - a.Y) / len;
             Func<double, double, double[]> at = (t, k) => new[] { a.Y + t * uy + k * ux, a.X + t * ux - k * uy };
             Func<double[], bool> inside = p => p[0] >= 0 && p[0] <= h - 1 && p[1] >= 0 && p[1] <= w - 1;

@@ -219,7 +219,7 @@ namespace HalconDotNet
                     inv.AffineTransPixel(y + y1, x1, out sy, out sx);
                     for (int x = 0; x < ow; x++, sy += inv.M[1], sx += inv.M[4])
                     {
-                        int iy = (int)Math.Round(sy) - r1, ix = (int)Math.Round(sx) - c1;
+                        int iy = (int)Math.Floor(sy + 0.5) - r1, ix = (int)Math.Floor(sx + 0.5) - c1;
                         o[y * ow + x] = iy >= 0 && iy < h && ix >= 0 && ix < w && m[iy * w + ix];
                     }
                 }

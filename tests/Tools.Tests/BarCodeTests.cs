@@ -22,13 +22,13 @@ namespace BelnoTor.Tests
                 int mx = (x - c.Item2) / s, my = c.Item1.Height == 1 ? (y - c.Item3 < 60 ? 0 : 1) : (y - c.Item3) / s;
                 return x >= c.Item2 && y >= c.Item3 && mx < c.Item1.Width && my < c.Item1.Height && c.Item1[mx, my];
             }) ? 0 : 255);
-            return codes.Select(c => new[] { c.Item2 + c.Item1.Width * s / 2f, c.Item3 + (c.Item1.Height == 1 ? 30 : c.Item1.Height * s / 2f) }).ToList();
+            return codes.Select(c => new[] { c.Item2 + (c.Item1.Width * s - 1) / 2f, c.Item3 + (c.Item1.Height == 1 ? 29.5f : (c.Item1.Height * s - 1) / 2f) }).ToList();
         }
 
         /// <summary>A ROI covering the whole w x h image.</summary>
         public static string Roi(int w, int h)
         {
-            return "<RoiPty>" + string.Concat(new float[] { w / 2f, h / 2f, 0, w, h }.Select((v, i) => "<Roi" + i + " Offset=\"" + v + "\" />")) + "</RoiPty>";
+            return "<RoiPty>" + string.Concat(new float[] { (w - 1) / 2f, (h - 1) / 2f, 0, w, h }.Select((v, i) => "<Roi" + i + " Offset=\"" + v + "\" />")) + "</RoiPty>";
         }
 
         private static Job BarJob(string dir, string attrs)
@@ -48,8 +48,8 @@ namespace BelnoTor.Tests
             Assert.Equal(new object[] { "LEFT-1", "RIGHT-2" }, new[] { JobFixture.Slot(bar, "内容", 0), JobFixture.Slot(bar, "内容", 1) });
             for (int i = 0; i < 2; i++)
             {
-                Assert.InRange((float)JobFixture.Slot(bar, "X", i), c[1 - i][0] - 3, c[1 - i][0] + 3);
-                Assert.InRange((float)JobFixture.Slot(bar, "Y", i), c[1 - i][1] - 3, c[1 - i][1] + 3);
+                Assert.InRange((float)JobFixture.Slot(bar, "X", i), c[1 - i][0] - 0.5f, c[1 - i][0] + 0.5f);
+                Assert.InRange((float)JobFixture.Slot(bar, "Y", i), c[1 - i][1] - 0.5f, c[1 - i][1] + 0.5f);
             }
 
             bar.IsJudgeTxt = true;

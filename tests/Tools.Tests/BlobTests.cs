@@ -28,8 +28,8 @@ namespace BelnoTor.Tests
             float[][] expect = { new[] { 150f, 80f, 452f }, new[] { 100f, 130f, 254f }, new[] { 50f, 80f, 113f } };
             for (int i = 0; i < 3; i++)
             {
-                Assert.InRange((float)JobFixture.Slot(blob, "中心X", i), expect[i][0] - 2, expect[i][0] + 2);
-                Assert.InRange((float)JobFixture.Slot(blob, "中心Y", i), expect[i][1] - 2, expect[i][1] + 2);
+                Assert.InRange((float)JobFixture.Slot(blob, "中心X", i), expect[i][0] - 0.5f, expect[i][0] + 0.5f);
+                Assert.InRange((float)JobFixture.Slot(blob, "中心Y", i), expect[i][1] - 0.5f, expect[i][1] + 0.5f);
                 Assert.InRange((float)JobFixture.Slot(blob, "缺陷面积", i), expect[i][2] * 0.85f, expect[i][2] * 1.15f);
             }
             Assert.False(blob.ToolPty.ToolState);
@@ -52,7 +52,7 @@ namespace BelnoTor.Tests
             DvTsBase blob = job["Blob"];
             job.Run();
             Assert.Equal(1, blob.ResultDataDict["缺陷个数"]);
-            Assert.InRange((float)JobFixture.Slot(blob, "中心Y", 0), 128f, 132f);
+            Assert.InRange((float)JobFixture.Slot(blob, "中心Y", 0), 129.5f, 130.5f);
             Assert.True(blob.ToolPty.ToolState);
         }
     }

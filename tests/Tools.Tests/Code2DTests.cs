@@ -20,8 +20,8 @@ namespace BelnoTor.Tests
             var code = (BelnoTor.ParticularTool.dv2DCode)job["Code"];
             Assert.True(code.ToolPty.ToolState);
             Assert.Equal(text, JobFixture.Slot(code, "内容", 0));
-            Assert.InRange((float)JobFixture.Slot(code, "X", 0), c[0] - 3, c[0] + 3);
-            Assert.InRange((float)JobFixture.Slot(code, "Y", 0), c[1] - 3, c[1] + 3);
+            Assert.InRange((float)JobFixture.Slot(code, "X", 0), c[0] - 0.5f, c[0] + 0.5f);
+            Assert.InRange((float)JobFixture.Slot(code, "Y", 0), c[1] - 0.5f, c[1] + 0.5f);
 
             code.IsJudgeLen = true;
             code.JudgeLen = text.Length + 1;

@@ -31,7 +31,7 @@ namespace BelnoTor.Tests
             for (int i = 0; i < 2; i++)
             {
                 Assert.InRange((float)JobFixture.Slot(t, "中心X", i), want[3 * i] - 1, want[3 * i] + 1);
-                Assert.InRange((float)JobFixture.Slot(t, "中心Y", i), want[3 * i + 1] - 1, want[3 * i + 1] + 1);
+                Assert.InRange((float)JobFixture.Slot(t, "中心Y", i), want[3 * i + 1] - 0.5f, want[3 * i + 1] + 0.5f);
                 Assert.Equal(want[3 * i + 2], (float)JobFixture.Slot(t, "缺陷面积", i));
             }
 

@@ -30,8 +30,8 @@ namespace BelnoTor.Tests
             job.Run();
             Assert.False(def.ToolPty.ToolState);
             Assert.Equal(1, def.ResultDataDict["缺陷个数"]);
-            Assert.InRange((float)JobFixture.Slot(def, "中心X", 0), 70f, 80f);
-            Assert.InRange((float)JobFixture.Slot(def, "中心Y", 0), 52f, 59f);
+            Assert.InRange((float)JobFixture.Slot(def, "中心X", 0), 74.5f, 75.5f);
+            Assert.InRange((float)JobFixture.Slot(def, "中心Y", 0), 54.5f, 55.5f);
             job.Run();
             Assert.True(def.ToolPty.ToolState);
             Assert.Equal(0, def.ResultDataDict["缺陷个数"]);

@@ -34,6 +34,7 @@ namespace BelnoTor.Tests
             job.Run();
             Assert.InRange(Radii(ic)[0], 39, 41);
             Assert.InRange((float)JobFixture.Slot(ic, "中心X", 0), 69, 70);
+            Assert.InRange((float)JobFixture.Slot(ic, "中心Y", 0), 119, 120);
 
             ic.RadiusLmtUp = 30;
             job.Run();

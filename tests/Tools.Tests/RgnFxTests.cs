@@ -33,6 +33,7 @@ namespace BelnoTor.Tests
             // Column of n dots dilated by 2 rows above and below: (6n + 1) rows of 3 pixels.
             Assert.Equal(new object[] { 93f, 75f }, new[] { JobFixture.Slot(t, "区域面积", 0), JobFixture.Slot(t, "区域面积", 1) });
             Assert.Equal(new object[] { 50f, 150f }, new[] { JobFixture.Slot(t, "中心X", 0), JobFixture.Slot(t, "中心X", 1) });
+            Assert.Equal(new object[] { 33f, 110f }, new[] { JobFixture.Slot(t, "中心Y", 0), JobFixture.Slot(t, "中心Y", 1) });
 
             job = Dots(9);
             t = (dvRgnFx)job["R"];

@@ -28,8 +28,8 @@ namespace BelnoTor.Tests
                 job.Run();
                 Assert.False(t.ToolPty.ToolState);
                 Assert.Equal(1, t.FoundNumber);
-                Assert.InRange((float)JobFixture.Slot(t, "中心X", 0), 159, 161);
-                Assert.InRange((float)JobFixture.Slot(t, "中心Y", 0), 66, 70);
+                Assert.InRange((float)JobFixture.Slot(t, "中心X", 0), 159, 160);
+                Assert.InRange((float)JobFixture.Slot(t, "中心Y", 0), 66.5f, 67.5f);
                 Assert.InRange((float)JobFixture.Slot(t, "缺陷面积", 0), 260, 300);
             }
 
