@@ -26,8 +26,8 @@ namespace BelnoTor.ParticularTool
         private AutoResetEvent GrabedImgEvent;
         /// <summary>The camera key the input names.</summary>
         public CameraKey InData;
-        /// <summary>The next grab rebuilds the image at the frame's size.</summary>
-        private bool IsSltChanged;
+        /// <summary>The next grab rebuilds the image at the frame's size; a new tool has no image at that size yet.</summary>
+        private bool IsSltChanged = true;
         /// <summary>Camera mode (true) or image files (false).</summary>
         public bool IsCcdImage { get; set; }
         /// <summary>Triggers the camera by a timer every TriInterval milliseconds while set.</summary>

@@ -364,9 +364,10 @@ namespace BelnoTor.ParticularTool
 
                 HTuple width, height;
                 hoInImg.GetImageSize(out width, out height);
+                // Both branches read the ROI sizes below, so the ROI is taken for the whole image too.
+                GetToolRoiBase();
                 if (!IsUseEntireImage)
                 {
-                    GetToolRoiBase();
                     // Tool ROI coordinates run Y upward from the image bottom, while HALCON rows
                     // run downward. The ROI centre row is therefore height - 1 - Y, which matches
                     // the image mirrored by rows below.
@@ -378,8 +379,8 @@ namespace BelnoTor.ParticularTool
                 }
                 else
                 {
-                    RoiY = height.D * 0.5f;
-                    RoiX = width.D * 0.5f;
+                    RoiY = (height.D - 1) * 0.5f;
+                    RoiX = (width.D - 1) * 0.5f;
                     RoiA = 0.0;
                     RoiW = width.D * 0.5f;
                     RoiH = height.D * 0.5f;

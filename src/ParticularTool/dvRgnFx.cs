@@ -373,11 +373,11 @@ namespace BelnoTor.ParticularTool
                 }
                 if (IsGrayOpening)
                 {
-                    hoRstImg = hoRstImg.GrayOpeningShape(OpeningSize, OpeningSizeY, "rectangle");
+                    hoRstImg = hoRstImg.GrayOpeningShape(OpeningSizeY, OpeningSize, "rectangle");
                 }
                 if (IsGrayClosing)
                 {
-                    hoRstImg = hoRstImg.GrayClosingShape(ClosingSize, ClosingSizeY, "rectangle");
+                    hoRstImg = hoRstImg.GrayClosingShape(ClosingSizeY, ClosingSize, "rectangle");
                 }
                 if (IsUseMedian)
                 {
@@ -387,11 +387,11 @@ namespace BelnoTor.ParticularTool
                 }
                 if (IsErosionRect)
                 {
-                    hoRstImg = hoRstImg.GrayErosionShape(ErosionSize, ErosionSizeY, "rectangle");
+                    hoRstImg = hoRstImg.GrayErosionShape(ErosionSizeY, ErosionSize, "rectangle");
                 }
                 if (IsDilationRect)
                 {
-                    hoRstImg = hoRstImg.GrayDilationShape(DilationSize, DilationSizeY, "rectangle");
+                    hoRstImg = hoRstImg.GrayDilationShape(DilationSizeY, DilationSize, "rectangle");
                 }
             }
         }
@@ -613,13 +613,16 @@ namespace BelnoTor.ParticularTool
                     IsUseMedian = currentAlg.IsUseMedian;
                     IsErosionRect = currentAlg.IsErosionRect;
                     IsDilationRect = currentAlg.IsDilationRect;
-                    // Only the X window sizes are copied here. The *SizeY values keep this tool's
-                    // own settings.
                     OpeningSize = currentAlg.OpeningSize;
                     ClosingSize = currentAlg.ClosingSize;
                     MedianSize = currentAlg.MedianSize;
                     ErosionSize = currentAlg.ErosionSize;
                     DilationSize = currentAlg.DilationSize;
+                    OpeningSizeY = currentAlg.OpeningSizeY;
+                    ClosingSizeY = currentAlg.ClosingSizeY;
+                    MedianSizeY = currentAlg.MedianSizeY;
+                    ErosionSizeY = currentAlg.ErosionSizeY;
+                    DilationSizeY = currentAlg.DilationSizeY;
                     fMult2D = currentAlg.fMult2D;
                     iAdd2D = currentAlg.iAdd2D;
                     IsLight = currentAlg.IsLight;

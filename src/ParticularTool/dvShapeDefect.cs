@@ -286,6 +286,7 @@ namespace BelnoTor.ParticularTool
             // FoundNumber is never above the number found, so result indices and marker loops stay
             // in range.
             FoundNumber = Math.Min(DetectionNumber, SpDefect.Count);
+            SetResultData(PropertyNames[1], FoundNumber);
             for (int i = 0; i < FoundNumber; i++)
             {
                 GenText += SpDefect[i].ToString()+",";

@@ -17,7 +17,7 @@ namespace BelnoTor.Tests
             JobFixture.SaveGrey(img, 50, 20, (x, y) => x * 5);
             File.WriteAllText(Path.Combine(dir, "job.xml"), "<Job><CameraStandIn Name=\"Cam\" ImageFile=\"frame.png\" />"
                 + "<dvAcqHImage Name=\"Acq\" IsCcdImage=\"True\" TlName=\"Cam\" RstName=\"相机1\" />"
-                + "<dvBlobII Name=\"Blob\" TlName=\"Acq\" RstName=\"采集图像II\" /></Job>");
+                + "<dvBlobII Name=\"Blob\" TlName=\"Acq\" RstName=\"采集图像II\" /><dvAcqHImage Name=\"Copy\" /></Job>");
             Job job = new Job(Path.Combine(dir, "job.xml"));
             job.Run();
             Assert.True(job["Acq"].ToolPty.ToolState);
@@ -26,6 +26,11 @@ namespace BelnoTor.Tests
             byte[] row = new byte[50];
             Marshal.Copy(new System.IntPtr(next.hsImage.RawImagePointer + 50 * 7), row, 0, 50);
             for (int x = 0; x < 50; x++) { Assert.Equal(x * 5, row[x]); }
+
+            job["Copy"].DuplicateTool("Acq");
+            job["Copy"].Execute();
+            ImageKey copied = (ImageKey)job["Copy"].ResultDataDict["采集图像II"];
+            Assert.Equal(new[] { 50, 20 }, new[] { copied.Width, copied.Height });
         }
 
         [Fact]

@@ -42,5 +42,16 @@ namespace BelnoTor.Tests
                 Assert.InRange(-(p.X - 117.3) * s + (p.Y - 92.6) * c, -1, 1);
             }
         }
+
+        [Fact]
+        public void FindsTheEdgeOnTheWholeImageFromALoadedJob()
+        {
+            string dir = JobFixture.NewFolder();
+            Job job = JobFixture.Load(dir, EdgeImage(dir, 120, 85.3, 0), LineTool(0, 0, 0).Replace("<dvLineII ", "<dvLineII IsUseEntireImage=\"True\" "));
+            job.Run();
+            DvTsBase l = job["L"];
+            Assert.True(l.ToolPty.ToolState);
+            Assert.InRange(((PointF2)l.ResultDataDict["中点XY"]).Y, 85.05, 85.55);
+        }
     }
 }

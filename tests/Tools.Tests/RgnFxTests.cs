@@ -11,7 +11,7 @@ namespace BelnoTor.Tests
             + "OpenningCircle=\"5\" AreaLmtDn2=\"50\" AreaLmtUp2=\"200\" DetectionNumber=\"2\" />";
 
         /// <summary>3x3 dark dots every step rows: five in a left column, four lower down in a right column.</summary>
-        private static Job Dots(int step)
+        private static Job Dots(int step, string more = "")
         {
             string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "dots.png");
             JobFixture.SaveGrey(img, 200, 200, (x, y) =>
@@ -19,7 +19,7 @@ namespace BelnoTor.Tests
                 int y0 = x < 100 ? 20 : 100, n = x < 100 ? 5 : 4;
                 return x % 100 >= 49 && x % 100 <= 51 && y >= y0 && y < y0 + n * step && (y - y0) % step < 3 ? 40 : 200;
             });
-            return JobFixture.Load(dir, img, Tool);
+            return JobFixture.Load(dir, img, Tool + more);
         }
 
         [Fact]
@@ -43,14 +43,32 @@ namespace BelnoTor.Tests
         }
 
         [Fact]
-        public void SaveThenLoadKeepsTheSettings()
+        public void ErosionSizeWidensTheDotsSideways()
         {
             Job job = Dots(6);
             dvRgnFx t = (dvRgnFx)job["R"];
+            t.IsProcessEnable = t.IsErosionRect = true;
+            t.ErosionSize = 3;
+            t.ErosionSizeY = 1;
+            job.Run();
+            // Dots 5 wide and 3 high: (6n + 1) rows of 5 pixels.
+            Assert.Equal(new object[] { 155f, 125f }, new[] { JobFixture.Slot(t, "区域面积", 0), JobFixture.Slot(t, "区域面积", 1) });
+        }
+
+        [Fact]
+        public void SaveThenLoadKeepsTheSettings()
+        {
+            Job job = Dots(6, "<dvRgnFx Name=\"Copy\" />");
+            dvRgnFx t = (dvRgnFx)job["R"];
             t.IsProcessEnable = t.IsLight = true;
+            t.OpeningSizeY = 4;
+            t.ClosingSizeY = 5;
             t.MedianSizeY = 7;
+            t.ErosionSizeY = 8;
+            t.DilationSizeY = 9;
             t.ThresholdValue = 90;
-            JobFixture.SaveLoadSave(job);
+            job["Copy"].DuplicateTool("R");
+            JobFixture.AssertCopySaved(JobFixture.SaveLoadSave(job), 1, 2);
         }
     }
 }

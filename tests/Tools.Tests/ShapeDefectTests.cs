@@ -28,6 +28,7 @@ namespace BelnoTor.Tests
                 job.Run();
                 Assert.False(t.ToolPty.ToolState);
                 Assert.Equal(1, t.FoundNumber);
+                Assert.Equal(1, t.ResultDataDict["缺陷个数"]);
                 Assert.InRange((float)JobFixture.Slot(t, "中心X", 0), 159, 160);
                 Assert.InRange((float)JobFixture.Slot(t, "中心Y", 0), 66.5f, 67.5f);
                 Assert.InRange((float)JobFixture.Slot(t, "缺陷面积", 0), 260, 300);
@@ -37,6 +38,7 @@ namespace BelnoTor.Tests
             job.Run();
             Assert.True(job["S"].ToolPty.ToolState);
             Assert.Equal(0, job["S"].FoundNumber);
+            Assert.Equal(0, job["S"].ResultDataDict["缺陷个数"]);
         }
 
         [Fact]
