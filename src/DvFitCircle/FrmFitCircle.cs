@@ -23,9 +23,9 @@ namespace BelnoTor.DvFitCircle
         {
             dvTool = tool;
             AddInput();
-            AddGroup("边缘测量", "Threshold", "dbSigma", "sPolarity", "sSelect");
-            AddGroup("灰度化", "eGrayType");
-            AddGroup("显示", "eColor", "IsShowTxt");
+            AddGroup("边缘测量", "Threshold", "边缘阈值", "dbSigma", "平滑系数", "sPolarity", "边缘极性", "sSelect", "选择边缘");
+            AddGroup("灰度化", "eGrayType", "灰度化方式");
+            AddGroup("显示", "eColor", "显示拟合轮廓颜色", "IsShowTxt", "显示拟合圆的信息");
             Button btnAdd = new Button { Text = "添加矩形", AutoSize = true }, btnDel = new Button { Text = "删除矩形", AutoSize = true };
             FlowLayoutPanel pnl = Row(lstRoi, Row(btnAdd, btnDel), roiValues);
             pnl.FlowDirection = FlowDirection.TopDown;

@@ -34,7 +34,7 @@ namespace BelnoTor.ParticularTool
             pnl.Controls.AddRange(new Control[] {
                 new Label { Text = "相机选择", AutoSize = true }, cbxCamera,
                 new Label { Text = "标定数据", AutoSize = true }, cbxCalib,
-                FrmToolDlg.Row(rdoCamera, rdoFile, btnImport), FrmToolDlg.Row(chkInnerTrigger, new Label { Text = "间隔(ms)", AutoSize = true }, nudInterval),
+                FrmToolDlg.Row(rdoCamera, rdoFile, btnImport), FrmToolDlg.Row(chkInnerTrigger, new Label { Text = "间隔(毫秒)", AutoSize = true }, nudInterval),
                 FrmToolDlg.Row(btnTest, btnOk), lblResult });
             Controls.Add(pnl);
             AcceptButton = btnOk;

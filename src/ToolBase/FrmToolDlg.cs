@@ -65,12 +65,12 @@ namespace BelnoTor.ToolBase
             Settings.Controls.Add(Group("输入图像", cbx));
         }
 
-        /// <summary>A group with one control per named field or property of the tool.</summary>
+        /// <summary>A group with one control per named field or property of the tool, given as pairs of member name and caption.</summary>
         protected void AddGroup(string title, params string[] members)
         {
             FlowLayoutPanel rows = Row();
             rows.FlowDirection = FlowDirection.TopDown;
-            foreach (string m in members) { rows.Controls.Add(SettingRow(m)); }
+            for (int i = 0; i < members.Length; i += 2) { rows.Controls.Add(SettingRow(members[i], members[i + 1])); }
             Settings.Controls.Add(Group(title, rows));
         }
 
@@ -197,7 +197,7 @@ namespace BelnoTor.ToolBase
             return g;
         }
 
-        private Control SettingRow(string member)
+        private Control SettingRow(string member, string caption)
         {
             Type t = Tool.GetType();
             PropertyInfo p = t.GetProperty(member);
@@ -208,7 +208,7 @@ namespace BelnoTor.ToolBase
             Control c;
             if (type == typeof(bool))
             {
-                CheckBox chk = new CheckBox { Text = member, AutoSize = true, Checked = (bool)get() };
+                CheckBox chk = new CheckBox { Text = caption, AutoSize = true, Checked = (bool)get() };
                 chk.CheckedChanged += (s, e) => set(chk.Checked);
                 return chk;
             }
@@ -246,7 +246,7 @@ namespace BelnoTor.ToolBase
                 nud.ValueChanged += (s, e) => set(Convert.ChangeType(nud.Value, type));
                 c = nud;
             }
-            return Row(new Label { Text = member, Width = 140, TextAlign = ContentAlignment.MiddleLeft }, c);
+            return Row(new Label { Text = caption, Width = 140, TextAlign = ContentAlignment.MiddleLeft }, c);
         }
     }
 }
