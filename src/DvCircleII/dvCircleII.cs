@@ -597,10 +597,9 @@ namespace BelnoTor.DvCircleII
                 tCol = InCircle[i].CX;
                 tRow = InCircle[i].CY;
                 WorldToImage(ref tCol, ref tRow); //需 转为当前属性的 像素比
-                // The radius is turned back into pixels with the height pixel size alone, not with
-                // the mean used in SelectResult, so it only matches when both pixel sizes are
-                // equal.
-                tRad = InCircle[i].CR / this.AveragePixelH;//需把 半径转为 像素值
+                // The radius is turned back into pixels with the mean of the two pixel sizes, as
+                // SelectResult scaled it.
+                tRad = InCircle[i].CR / ((this.AveragePixelH + this.AveragePixelW) / 2);//需把 半径转为 像素值
 
                 RelustHSdisplay.AddCircularArcMarker(i.ToString() + strImageCircle, tCol, tRow, tRad, 0.001f, RoiTool[2], RoiTool[4], false);
 
@@ -632,9 +631,14 @@ namespace BelnoTor.DvCircleII
         public override void Release()
         {
             hsImage = null;
-            if (hoInImg != null) hoInImg.Dispose();
+            // An input image handed in by another tool stays that tool's own.
+            if (hoInImg != null && hoInImg != InImageKey?.hImage) hoInImg.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
+            if (OutRst != null) OutRst.Dispose();
+            if (UsedEdges != null) UsedEdges.Dispose();
+            if (InRoi != null) InRoi.Dispose();
+            if (MgyCircle != null) MgyCircle.Dispose();
             if (hoGreen != null) hoGreen.Dispose();
             if (hoRed != null) hoRed.Dispose();
             if (hoBlue != null) hoBlue.Dispose();

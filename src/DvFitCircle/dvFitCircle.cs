@@ -251,6 +251,7 @@ namespace BelnoTor.DvFitCircle
             catch (HalconException hex)
             {
                 Console.WriteLine(Name + " 边缘取点 " + hex.Message);
+                MeasNCsucceed = false;
                 SetCircleResult(new List<PointF2>(), false);
             }
             return MeasNCsucceed;
@@ -271,12 +272,18 @@ namespace BelnoTor.DvFitCircle
                 "bicubic", out MeasureHandle);
 
             HTuple hv_RowEdge, hv_ColumnEdge; HTuple hv_Amplitude, hv_Distance;
-            HOperatorSet.MeasurePos(hoRstImg, MeasureHandle,
-                dbSigma, (int)Threshold, sPolarity, sSelect,
-                out hv_RowEdge, out hv_ColumnEdge, out hv_Amplitude, out hv_Distance);
-            // Each call creates and closes its own handle, so no measure handle is kept between
-            // calls.
-            HOperatorSet.CloseMeasure(MeasureHandle);
+            try
+            {
+                HOperatorSet.MeasurePos(hoRstImg, MeasureHandle,
+                    dbSigma, (int)Threshold, sPolarity, sSelect,
+                    out hv_RowEdge, out hv_ColumnEdge, out hv_Amplitude, out hv_Distance);
+            }
+            finally
+            {
+                // Each call creates and closes its own handle, so no measure handle is kept between
+                // calls, even when measuring throws.
+                HOperatorSet.CloseMeasure(MeasureHandle);
+            }
             // If several edges are found, only the first one is used; any edge at all counts as
             // success.
             bool MeasCount = hv_RowEdge.Length > 0;
@@ -348,6 +355,7 @@ namespace BelnoTor.DvFitCircle
             if (hsImage != null)
             {
                 GenImageFromHs();
+                MeasurePos();
                 ProcessImage();
             }
         }
@@ -435,8 +443,7 @@ namespace BelnoTor.DvFitCircle
             double roiColB1 = RoiTool[0];
             // 定义矩形框左上右下坐标
             double roiWidth = RoiTool[3];
-            // The mirror works on hoRstImg, which holds its last value from MeasurePos, so it must
-            // already exist when ProcessImage runs.
+            // The mirror works on hoRstImg, which MeasurePos has just built from the input image.
             hoRstImg = hoRstImg.MirrorImage("row");
         }
 
@@ -470,7 +477,7 @@ namespace BelnoTor.DvFitCircle
             if (!ToolPty.ToolState)
             {
                 float Row = RoiTool[0]; float Column = RoiTool[1];
-                float Row2 = RoiTool[3] * 2; float Column2 = RoiTool[3] * 2;
+                float Row2 = RoiTool[3] * 2; float Column2 = RoiTool[4] * 2;
                 iDisplay.AddRectangleMarker(Name + "Roi", Row, Column, Row2, Column2, false);
                 iDisplay.set_MarkerColor(Name + "Roi", hsColor.hsRed);
                 iDisplay.set_MarkerGroup(Name + "Roi", (short)EMarkGrp.RunTool);
@@ -499,7 +506,8 @@ namespace BelnoTor.DvFitCircle
         {
             // Only the reference to the display image is dropped; that image is not disposed here.
             hsImage = null;
-            if (hoImage != null) hoImage.Dispose();
+            // An input image handed in by another tool stays that tool's own.
+            if (hoImage != null && hoImage != InImageKey?.hImage) hoImage.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
             if (hoGreen != null) hoGreen.Dispose();

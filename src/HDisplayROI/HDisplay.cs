@@ -320,7 +320,7 @@ namespace BelnoTor.HDisplayROI
         /// </summary>
         public void ToAdjustDisplay()
         {
-            // Restores the full image at scale 1. Any exception is swallowed.
+            // Restores the full image at scale 1. An exception is handed to NotifyIconObserver.
             try
             {
                 Row1 = 0;
@@ -333,6 +333,7 @@ namespace BelnoTor.HDisplayROI
             }
             catch (Exception ese)
             {
+                ExceptionRead(ese.Message);
             }
 
         }
@@ -357,7 +358,7 @@ namespace BelnoTor.HDisplayROI
             }
             catch (Exception ese)
             {
-
+                ExceptionRead(ese.Message);
             }
         }
         public void RefreshDisplay()
@@ -369,7 +370,7 @@ namespace BelnoTor.HDisplayROI
             }
             catch (Exception ese)
             {
-
+                ExceptionRead(ese.Message);
             }
         }
         public void UseROIController(ROIController rC)
@@ -383,6 +384,13 @@ namespace BelnoTor.HDisplayROI
         {
             this.exceptionText = message;
             this.NotifyIconObserver.Invoke(ERR_DEFINING_GC);
+        }
+        private void ExceptionRead(string message)
+        {
+            // Drawing stopped part way through ShowObj, so the buffered output is switched back on.
+            HSystem.SetSystem("flush_graphic", "true");
+            this.exceptionText = message;
+            this.NotifyIconObserver.Invoke(ERR_READING_IMG);
         }
 
         public void AddIconicVar(HObject obj)
@@ -549,7 +557,7 @@ namespace BelnoTor.HDisplayROI
             {
                 // GetGrayval takes row first, so Y comes before X.
                 HTuple hv_Pointer = this.hoImage.GetGrayval(e.Y, e.X);
-                this.lblGrayValue.Text = String.Format("灰度值= {0}", hv_Pointer.ToStringArray());
+                this.lblGrayValue.Text = String.Format("灰度值= {0}", String.Join(",", hv_Pointer.ToStringArray()));
                 this.lblPixelX.Text = String.Format("X= {0:F3}", e.X);
                 this.lblPixelY.Text = String.Format("Y= {0:F3}", e.Y);
             }

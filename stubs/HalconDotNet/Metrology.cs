@@ -197,6 +197,9 @@ namespace HalconDotNet
             while (objs.Count > 0 && objs[objs.Count - 1] == null) { objs.RemoveAt(objs.Count - 1); }
         }
 
+        /// <summary>Frees the model: every object goes.</summary>
+        public void Dispose() { objs.Clear(); }
+
         /// <summary>A circle, or the arc from start_phi to end_phi (counter-clockwise, radians); returns its index.</summary>
         public int AddMetrologyObjectCircleMeasure(HTuple row, HTuple column, HTuple radius, HTuple measureLength1, HTuple measureLength2,
             HTuple measureSigma, HTuple measureThreshold, HTuple genParamName, HTuple genParamValue)

@@ -40,6 +40,17 @@ namespace BelnoTor.Tests
         }
 
         [Fact]
+        public void PreviewBeforeAnyRunMeasuresFirst()
+        {
+            Job job = DiscJob(JobFixture.NewFolder(), 10, 130, 250);
+            job["Acq"].Execute();
+            dvFitCircle fit = (dvFitCircle)job["Fit"];
+            fit.ShowProcessImage();
+            Assert.NotNull(fit.hoRstImg);
+            Assert.Equal(1, fit.FoundNumber);
+        }
+
+        [Fact]
         public void RectangleWithoutEdgeFailsTheFit()
         {
             Job job = DiscJob(JobFixture.NewFolder(), 0, 90, 180);
