@@ -76,8 +76,9 @@ namespace BelnoTor.ParticularTool
             if (IsToEdge)
             {
                 HTuple r, c, isOverlapping;
-                int wd = (int)hsImage.Width;
-                int hd = (int)hsImage.Height;
+                // The points are in world units, so the image borders are too.
+                float wd = hsImage.Width * AveragePixelW;
+                float hd = hsImage.Height * AveragePixelH;
                 // Intersects the line with all four image borders at once: each tuple slot pairs
                 // the same line with one border segment, in the order top, right, bottom, left.
                 HMisc.IntersectionLl(
@@ -97,7 +98,7 @@ namespace BelnoTor.ParticularTool
                 {
                     for (int i = 0; i < r.Length; i++)
                     {
-                        // A tolerance of one pixel is used because the intersection rows come back
+                        // A tolerance of one unit is used because the intersection rows come back
                         // as doubles and rarely hit the border exactly. If no intersection falls
                         // in the band, the defaults 0,0 and 1,1 stay and the drawn line is a short
                         // stub at the origin.
@@ -275,9 +276,11 @@ namespace BelnoTor.ParticularTool
             if (!IsValid)
             {
                 ToolPty.ToolState = false;
-                // On a missing image the verdict is still reported as true while the tool state is
-                // false, and the line results keep their previous values.
-                this.SetResultData(PropertyRst.判定值.ToString(), true);               
+                RstIsValid = false;
+                // On a missing image the line results go back to their empty values and the
+                // verdict is false, as the tool state.
+                this.InitializeResultData();
+                this.SetResultData(PropertyRst.判定值.ToString(), false);
                 return;
             }
 

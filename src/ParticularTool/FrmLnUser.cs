@@ -118,6 +118,8 @@ namespace BelnoTor.ParticularTool
 
         private void btnOK_Click(object sender, EventArgs e)
         {
+            dvTool.IsToEdge = radToEdge.Checked;
+            dvTool.IsByLine = rdoByLine.Checked;
             // Setting DialogResult closes a form shown modally, so Close is not needed.
             this.DialogResult = DialogResult.OK;
         }
@@ -130,7 +132,7 @@ namespace BelnoTor.ParticularTool
 
         private void btnTest_Click(object sender, EventArgs e)
         {
-            // The radio-button choices reach the tool only here, right before Execute runs.
+            // The radio-button choices reach the tool here, right before Execute runs, and on OK.
             dvTool.IsToEdge = radToEdge.Checked;
             dvTool.IsByLine = rdoByLine.Checked;
             dvTool.Execute();

@@ -188,11 +188,11 @@ namespace BelnoTor.ParticularTool
                 }
                 if (IsUseMedian)
                 {
-                    // The size is forced odd and at least 3: 1 gives 3, 4 gives 5, 6 gives 7.
-                    // GaussFilter runs here even though the flag and size are called median.
+                    // The size is forced odd and at least 3: 1 gives 3, 4 gives 5, 6 gives 7; the
+                    // median runs over a square of that side.
                     int sz = MedianSize + (MedianSize + 1) % 2;
                     if (sz < 3) sz = 3;
-                    hoRstImg = hoRstImg.GaussFilter(sz);
+                    hoRstImg = hoRstImg.MedianRect(sz, sz);
                 }
                 if (IsErosionRect)
                 {
@@ -316,9 +316,9 @@ namespace BelnoTor.ParticularTool
             OutRoi = OutRoi.OpeningCircle(OpenningCircle);
             areas = OutRoi.AreaCenter(out Yc, out Xc);
             rounds = OutRoi.Circularity();
-            // hx/hy are a second copy of the centers, kept apart from Xc/Yc because SelectResult
-            // sorts and converts SpDefect in place, while AddRstMarkers draws in image coordinates
-            // from hx/hy.
+            // hx/hy are a second copy of the centers, kept apart from Xc/Yc; SelectResult sorts
+            // and converts SpDefect in place, and AddRstMarkers maps its centres back to image
+            // coordinates.
             OutRoi.AreaCenter(out hy, out hx);
             HTuple iHeight, iWidth;
             // The image is mirrored about its rows before thresholding, so every region and center
@@ -358,14 +358,13 @@ namespace BelnoTor.ParticularTool
             // Results hold at most DetectionNumber entries, even when more blobs were found.
             FoundNumber = Math.Min(DetectionNumber, SpDefect.Count);
             SetResultData(PropertyNames[1], FoundNumber);
-            // Area is scaled by the average of the pixel height and width, so one factor is used
-            // for both axes.
-            float fRoundValue = ((AveragePixelH + AveragePixelW) / 2.0f);
+            // A pixel's area is its height times its width.
+            float fRoundValue = AveragePixelH * AveragePixelW;
             for (int x = 0; x < SpDefect.Count; ++x)
             {
                 PointF4 A = SpDefect[x];
-                // This conversion runs on every blob, not just the reported ones, so markers drawn
-                // from SpDefect use world coordinates.
+                // This conversion runs on every blob, not just the reported ones, so every entry of
+                // SpDefect holds world coordinates.
                 ImageToWorld(ref A.X, ref A.Y);
                 A.R *= fRoundValue;
                 SpDefect[x] = A;
@@ -408,13 +407,16 @@ namespace BelnoTor.ParticularTool
                     for (int x = 0; x < FoundNumber; ++x)
                     {
                         Mk = Name + "P" + InstIdx.ToString() + x.ToString();
+                        // SpDefect holds the reported blobs, largest first, in world coordinates.
+                        float mx = SpDefect[x].X, my = SpDefect[x].Y;
+                        WorldToImage(ref mx, ref my);
                         if (IsShowTxt)
                         {
-                            hsDisplay.AddPointMarker(Mk, hx[x].F, hy[x].F, false);
+                            hsDisplay.AddPointMarker(Mk, mx, my, false);
                         }
                         else
                         {
-                            hsDisplay.AddRectangleMarker(Mk, hx[x].F, hy[x].F, MarkSize, MarkSize, false);
+                            hsDisplay.AddRectangleMarker(Mk, mx, my, MarkSize, MarkSize, false);
                         }
                         hsDisplay.set_MarkerColor(Mk, md);
                         hsDisplay.set_MarkerGroup(Mk, 6);
@@ -425,9 +427,10 @@ namespace BelnoTor.ParticularTool
                     for (int x = 0; x < FoundNumber; ++x)
                     {
                         Mk = x.ToString() + "IR" + InstIdx.ToString();
-                        // These markers use SpDefect, which is in world coordinates, while the
-                        // text and circle branch uses the image coordinates in hx/hy.
-                        hsDisplay.AddRectangleMarker(Mk, SpDefect[x].X, SpDefect[x].Y, MarkSize / 2, MarkSize / 2, false);
+                        // SpDefect is in world coordinates: the centre is mapped back to the image.
+                        float mx = SpDefect[x].X, my = SpDefect[x].Y;
+                        WorldToImage(ref mx, ref my);
+                        hsDisplay.AddRectangleMarker(Mk, mx, my, MarkSize / 2, MarkSize / 2, false);
                         hsDisplay.set_MarkerPenWidth(Mk, hsPenWidth.hsPenWidthFour);
                         hsDisplay.set_MarkerColor(Mk, (hsColor)ColorTranslator.ToOle(eColor));
                         hsDisplay.set_MarkerGroup(Mk, 6);

@@ -397,10 +397,10 @@ namespace BelnoTor.ParticularTool
             {
                 float CenterX = InCircle[counter].CX, CenterY = InCircle[counter].CY;
                 // CX/CY hold world coordinates after SelectResult, so they are mapped back to
-                // image pixels for the display, and the radius is divided by the pixel height
-                // scale.
+                // image pixels for the display, and the radius is divided by the mean pixel size
+                // it was scaled by.
                 this.WorldToImage(ref CenterX, ref CenterY);
-                float Rad = InCircle[counter].CR / AveragePixelH;
+                float Rad = InCircle[counter].CR / ((AveragePixelH + AveragePixelW) / 2);
                 hsDis.AddCircularArcMarker(counter.ToString() + pox, CenterX, CenterY, Rad, 0.001f, 0, 360, true);
                 hsDis.set_MarkerPenWidth(counter.ToString() + pox, HSDISPLAYLib.hsPenWidth.hsPenWidthMedium);
                 hsDis.set_MarkerColor(counter.ToString() + pox, (HSDISPLAYLib.hsColor)ColorTranslator.ToOle(eColor));
@@ -626,9 +626,9 @@ namespace BelnoTor.ParticularTool
                 R = new HRegion(cdy, InCircle[0].X, InCircle[0].R);
                 for (int i = 1; i < InCircle.Count; i++)
                 {
-                    // The first circle is added without the radius check that the others pass, and
-                    // the check here compares pixel radii against the world-unit limits.
-                    if (InCircle[i].R > RadiusLmtDn && InCircle[i].R < RadiusLmtUp)
+                    // SelectResult kept only circles within the limits; the world-unit radius is
+                    // checked against the same world-unit limits.
+                    if (InCircle[i].CR > RadiusLmtDn && InCircle[i].CR < RadiusLmtUp)
                     {
                         cdy = hei - InCircle[i].Y;
                         R = R.Union2(new HRegion(cdy, InCircle[i].X, InCircle[i].R));

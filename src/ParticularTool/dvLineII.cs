@@ -307,9 +307,8 @@ namespace BelnoTor.ParticularTool
                 }
                 if (IsUseMedian)
                 {
-                    // The kernel size is forced to be odd, so 3 stays 3 and 4 or 6 become 5 or 7.
-                    // Despite the flag name, this step applies a Gaussian filter.
-                    hoRstImg = hoRstImg.GaussFilter(MedianSize / 2 * 2 + 1);
+                    // The mask is a square of odd side, so 3 stays 3 and 4 or 6 become 5 or 7.
+                    hoRstImg = hoRstImg.MedianImage("square", MedianSize / 2, "continued");
                 }
                 if (IsErosionRect)
                 {
@@ -364,7 +363,7 @@ namespace BelnoTor.ParticularTool
 
                 HTuple width, height;
                 hoInImg.GetImageSize(out width, out height);
-                // Both branches read the ROI sizes below, so the ROI is taken for the whole image too.
+                // The ROI is taken for the whole image too, so RoiTool is never left unset.
                 GetToolRoiBase();
                 if (!IsUseEntireImage)
                 {
@@ -408,7 +407,7 @@ namespace BelnoTor.ParticularTool
                 ProcessImage();
                 // Measure regions reach half the ROI height minus one pixel on each side of the
                 // line. For example, a ROI height of 100 gives 49.
-                float msMuBefor = (float)(RoiTool[4] * 0.5f - 1);
+                float msMuBefor = (float)(RoiH - 1);
                 msPattern = (HTuple)(float)SampWidth;
                 msMask = (HTuple)3;
                 msRow2 = (HTuple)ThresholdValue;
@@ -419,12 +418,12 @@ namespace BelnoTor.ParticularTool
                 // start at the centre row.
                 float lR10 = (float)CY3;
                 float lC1 = (float)CY3;
-                float lR21 = (float)CX3 - RoiTool[3] * 0.5f;
-                float lC2 = (float)CX3 + RoiTool[3] * 0.5f;
+                float lR21 = (float)(CX3 - RoiW);
+                float lC2 = (float)(CX3 + RoiW);
                 // Both ends are rotated about the centre by the negated ROI angle, so the line
                 // follows the ROI in the row-mirrored frame.
-                DvTsBase.TransformRotated(lR21, lR10, CX3, CY3, -RoiTool[2], ref lR21, ref lR10);
-                DvTsBase.TransformRotated(lC2, lC1, CX3, CY3, -RoiTool[2], ref lC2, ref lC1);
+                DvTsBase.TransformRotated(lR21, lR10, CX3, CY3, -deg(RoiA), ref lR21, ref lR10);
+                DvTsBase.TransformRotated(lC2, lC1, CX3, CY3, -deg(RoiA), ref lC2, ref lC1);
                 // The model is reused on every run, so the previous line object is cleared before
                 // a new one is added. Otherwise instances would pile up.
                 MgyLine.ClearMetrologyObject("all");
@@ -551,12 +550,14 @@ namespace BelnoTor.ParticularTool
             {
                 ImageToWorld(ref InLine[i].CX1, ref InLine[i].CY1);
                 ImageToWorld(ref InLine[i].CX2, ref InLine[i].CY2);
-                // The largest and smallest signed distances are converted from pixels with
-                // different pixel sizes, H and W. For example, fmax 2 and fmin -1.5 at 0.01 give
-                // straightness 0.02 - (-0.015) = 0.035, and the largest deviation is max(|0.02|,
-                // |-0.015|) = 0.02.
-                fmax *= AveragePixelH;
-                fmin *= AveragePixelW;
+                ImageToWorld(ref DistPnt.X, ref DistPnt.Y);
+                // The largest and smallest signed distances are converted from pixels with the
+                // mean pixel size, as the circle tools convert radii. For example, fmax 2 and fmin
+                // -1.5 at 0.01 give straightness 0.02 - (-0.015) = 0.035, and the largest
+                // deviation is max(|0.02|, |-0.015|) = 0.02.
+                float unit = (AveragePixelH + AveragePixelW) / 2;
+                fmax *= unit;
+                fmin *= unit;
                 float distance = (float)Math.Max(Math.Abs(fmax), Math.Abs(fmin));
                 // When enabled, the ends are replaced by the points where the line meets the ROI's
                 // two short sides. Each side's two corners are built unrotated around the ROI
@@ -579,6 +580,11 @@ namespace BelnoTor.ParticularTool
                     DvTsBase.TransformRotated(fRoiBx1, fRoiBy1, RoiTool[0], RoiTool[1], RoiTool[2], ref fRoiBx1, ref fRoiBy1);
                     DvTsBase.TransformRotated(fRoiBx2, fRoiBy2, RoiTool[0], RoiTool[1], RoiTool[2], ref fRoiBx2, ref fRoiBy2);
                     DvTsBase.TransformRotated(fRoiRx2, fRoiRy2, RoiTool[0], RoiTool[1], RoiTool[2], ref fRoiRx2, ref fRoiRy2);
+                    // The corners are in image pixels and the line ends in world units.
+                    ImageToWorld(ref fRoiRx1, ref fRoiRy1);
+                    ImageToWorld(ref fRoiBx1, ref fRoiBy1);
+                    ImageToWorld(ref fRoiBx2, ref fRoiBy2);
+                    ImageToWorld(ref fRoiRx2, ref fRoiRy2);
                     // The first intersection uses the side at centre X minus half width and
                     // becomes the start point. The second uses the side at plus half width and
                     // becomes the end point.

@@ -457,9 +457,8 @@ namespace BelnoTor.ParticularTool
             FoundNumber = Math.Min(DetectionNumber, InCircle.Count);
             if (hsImage != null)
             {
-                // The area is scaled by the mean of AveragePixelH and AveragePixelW. It is
-                // multiplied by that value once, not squared.
-                float point = (AveragePixelH + AveragePixelW) / 2;
+                // The area is scaled by a pixel's area, its height times its width.
+                float point = AveragePixelH * AveragePixelW;
                 for (int i = 0; i < InCircle.Count; i++)
                 {
                     // World conversion and scaling apply only when hsImage is present. Otherwise

@@ -3,6 +3,7 @@ using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
+using HSCLASSLIBRARYLib;
 using Xunit;
 
 namespace BelnoTor.Tests
@@ -39,6 +40,25 @@ namespace BelnoTor.Tests
             blob.IsStateInverse = true;
             job.Run();
             Assert.False(blob.ToolPty.ToolState);
+
+            // Pixels of 0.5 x 0.2 have an area of 0.1.
+            float area = (float)JobFixture.Slot(blob, "缺陷面积", 0);
+            blob.hsImage.Calibration = new HSCalibration { AveragePixelWidth = 0.5, AveragePixelHeight = 0.2 };
+            blob.Execute();
+            Assert.Equal(area * 0.1, (float)JobFixture.Slot(blob, "缺陷面积", 0), 3);
+            Assert.Equal(75f, (float)JobFixture.Slot(blob, "中心X", 0), 3);
+        }
+
+        [Fact]
+        public void MedianOfAnySizeKeepsTheDiscs()
+        {
+            Job job = Blobs("RoiType=\"0\"><RoiPty><Roi0 Offset=\"100\" /><Roi1 Offset=\"80\" /><Roi2 Offset=\"0\" /><Roi3 Offset=\"200\" /><Roi4 Offset=\"160\" /></RoiPty>");
+            dvBlobII blob = (dvBlobII)job["Blob"];
+            blob.IsProcessEnable = blob.IsUseMedian = true;
+            blob.MedianSize = 12;
+            job.Run();
+            Assert.Equal(3, blob.ResultDataDict["缺陷个数"]);
+            Assert.InRange((float)JobFixture.Slot(blob, "中心Y", 0), 79.5f, 80.5f);
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
+using BelnoTor.ParticularTool;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
 using Xunit;
@@ -37,6 +39,32 @@ namespace BelnoTor.Tests
             loaded["C"].DuplicateTool("D");
             loaded.Run();
             Assert.Equal(line.ToString(), loaded["C"].ResultDataDict["基准线"].ToString());
+
+            // Without an input image the run fails and leaves no line behind.
+            DvMkBase ld = (DvMkBase)loaded["D"];
+            ld.InImage.Initialize();
+            ld.Execute();
+            Assert.Equal(false, ld.ResultDataDict["判定值"]);
+            Assert.Equal(new LineF2().ToString(), ld.ResultDataDict["基准线"].ToString());
+        }
+
+        [Fact]
+        public void DialogOkKeepsTheEdgeAndLineChoices()
+        {
+            string dir = JobFixture.NewFolder();
+            Job job = JobFixture.Load(dir, LineIITests.EdgeImage(dir, 117.3, 92.6, 20), "<DvDatumLine Name=\"D\"><Datum TlName=\"Acq\" RstName=\"采集图像II\" /></DvDatumLine>");
+            DvDatumLine d = (DvDatumLine)job["D"];
+            FrmLnUser dlg = new FrmLnUser(d);
+            dlg.Shown += (s, e) =>
+            {
+                ((RadioButton)dlg.Controls.Find("radToEdge", true)[0]).Checked = true;
+                ((RadioButton)dlg.Controls.Find("rdoByLine", true)[0]).Checked = true;
+                ((Button)dlg.Controls.Find("btnOK", true)[0]).PerformClick();
+            };
+            Assert.Equal(DialogResult.OK, dlg.ShowDialog());
+            dlg.Dispose();
+            Assert.True(d.IsToEdge);
+            Assert.True(d.IsByLine);
         }
     }
 }

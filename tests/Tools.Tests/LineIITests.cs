@@ -1,7 +1,9 @@
 using System;
 using System.IO;
+using BelnoTor.ParticularTool;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
+using HSCLASSLIBRARYLib;
 using Xunit;
 
 namespace BelnoTor.Tests
@@ -43,15 +45,44 @@ namespace BelnoTor.Tests
             }
         }
 
-        [Fact]
-        public void FindsTheEdgeOnTheWholeImageFromALoadedJob()
+        [Theory]
+        [InlineData(85.3, 0)]
+        [InlineData(20.3, 30)]
+        public void FindsTheEdgeOnTheWholeImageFromALoadedJob(double y, double roiAngle)
         {
             string dir = JobFixture.NewFolder();
-            Job job = JobFixture.Load(dir, EdgeImage(dir, 120, 85.3, 0), LineTool(0, 0, 0).Replace("<dvLineII ", "<dvLineII IsUseEntireImage=\"True\" "));
+            Job job = JobFixture.Load(dir, EdgeImage(dir, 120, y, 0), LineTool(0, 0, roiAngle).Replace("<dvLineII ", "<dvLineII IsUseEntireImage=\"True\" "));
             job.Run();
             DvTsBase l = job["L"];
             Assert.True(l.ToolPty.ToolState);
-            Assert.InRange(((PointF2)l.ResultDataDict["中点XY"]).Y, 85.05, 85.55);
+            Assert.InRange(((PointF2)l.ResultDataDict["中点XY"]).Y, y - 0.25, y + 0.25);
+            Assert.InRange((float)l.ResultDataDict["角度"], -0.5, 0.5);
+            // The measuring line spans the image's width, not the job's ROI.
+            Assert.InRange((float)l.ResultDataDict["末端X"] - (float)l.ResultDataDict["起点X"], 230, 241);
+        }
+
+        [Fact]
+        public void ExtendedEndsAndMedianOfAnySize()
+        {
+            string dir = JobFixture.NewFolder();
+            Job job = JobFixture.Load(dir, EdgeImage(dir, 117.3, 92.6, 20), LineTool(120, 90, 20).Replace("<dvLineII ", "<dvLineII IsExtendLine=\"True\" "));
+            job.Run();
+            dvLineII l = (dvLineII)job["L"];
+            PointF2 s = (PointF2)l.ResultDataDict["起点XY"], e = (PointF2)l.ResultDataDict["末端XY"];
+            // With pixels of 0.5 x 0.25 the ends meet the same ROI sides, in world units.
+            l.hsImage.Calibration = new HSCalibration { AveragePixelWidth = 0.5, AveragePixelHeight = 0.25 };
+            l.Execute();
+            PointF2 sw = (PointF2)l.ResultDataDict["起点XY"], ew = (PointF2)l.ResultDataDict["末端XY"];
+            Assert.Equal(s.X * 0.5, sw.X, 3);
+            Assert.Equal(s.Y * 0.25, sw.Y, 3);
+            Assert.Equal(e.X * 0.5, ew.X, 3);
+            Assert.Equal(e.Y * 0.25, ew.Y, 3);
+
+            l.hsImage.Calibration = new HSCalibration();
+            l.IsProcessEnable = l.IsUseMedian = true;
+            l.MedianSize = 12;
+            l.Execute();
+            Assert.True(l.ToolPty.ToolState);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.IO;
 using BelnoTor.ParticularTool;
 using BelnoTor.ToolHost;
+using HSCLASSLIBRARYLib;
 using Xunit;
 
 namespace BelnoTor.Tests
@@ -34,6 +35,10 @@ namespace BelnoTor.Tests
             Assert.Equal(new object[] { 93f, 75f }, new[] { JobFixture.Slot(t, "区域面积", 0), JobFixture.Slot(t, "区域面积", 1) });
             Assert.Equal(new object[] { 50f, 150f }, new[] { JobFixture.Slot(t, "中心X", 0), JobFixture.Slot(t, "中心X", 1) });
             Assert.Equal(new object[] { 33f, 110f }, new[] { JobFixture.Slot(t, "中心Y", 0), JobFixture.Slot(t, "中心Y", 1) });
+            // Pixels of 0.5 x 0.2 have an area of 0.1.
+            t.hsImage.Calibration = new HSCalibration { AveragePixelWidth = 0.5, AveragePixelHeight = 0.2 };
+            t.Execute();
+            Assert.Equal(9.3, (float)JobFixture.Slot(t, "区域面积", 0), 3);
 
             job = Dots(9);
             t = (dvRgnFx)job["R"];
