@@ -209,12 +209,13 @@ namespace BelnoTor.ParticularTool
                 if (IsFastThre)
                 {
                     // Pixels from 0 to FastThresh become the region, with a minimum size of 2, and
-                    // are drawn as 0 on a 255 background. The later threshold therefore sees a
-                    // pure binary image, and ThresholdRst only chooses between the two levels.
+                    // are drawn as 0 on a 255 background, inside the ROI the image had. The later
+                    // threshold therefore sees a pure binary image, and ThresholdRst only chooses
+                    // between the two levels.
                     HRegion hoOutRoi = hoRstImg.FastThreshold(0, FastThresh, 2);
                     HTuple iHeight, iWidth;
                     hoRstImg.GetImageSize(out iHeight, out iWidth);
-                    hoRstImg = hoOutRoi.RegionToBin(0, 255, iHeight, iWidth);
+                    hoRstImg = hoOutRoi.RegionToBin(0, 255, iHeight, iWidth).ReduceDomain(hoRstImg.GetDomain());
                 }
             }
         }

@@ -69,11 +69,16 @@ namespace BelnoTor.Tests
             string saved = Path.Combine(DvTsBase.sFilePath, "saved.xml");
             job.Save(saved);
             job = new Job(saved);
-            DvTsBase blob = job["Blob"];
+            dvBlobII blob = (dvBlobII)job["Blob"];
             job.Run();
             Assert.Equal(1, blob.ResultDataDict["缺陷个数"]);
             Assert.InRange((float)JobFixture.Slot(blob, "中心Y", 0), 129.5f, 130.5f);
             Assert.True(blob.ToolPty.ToolState);
+            // The fast threshold keeps to the ring too.
+            blob.IsProcessEnable = blob.IsFastThre = true;
+            blob.AreaLmtUp = 100000;
+            job.Run();
+            Assert.Equal(1, blob.ResultDataDict["缺陷个数"]);
         }
     }
 }
