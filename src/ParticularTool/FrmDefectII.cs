@@ -738,10 +738,11 @@ namespace BelnoTor.ParticularTool
             fRoiH = (float)e.height;
             fRoiX = (float)e.x;
             fRoiY = (float)e.y;
+            fRoiR = (float)e.rotation;
 
             float fXt = fRoiX;
             float fYt = fRoiY;
-            float fRt = (float)e.rotation; 
+            float fRt = fRoiR;
 
             if (sName == sRectMark)
             {

@@ -159,13 +159,13 @@ namespace BelnoTor.ParticularTool
         {
             // A tool whose result dictionary has never been built gets the full initialisation,
             // including the verdict, instead of only the count and arrays.
+            DetectionNumber = num;
             if (ResultDataDict == null)
             {
                 InitializeResultData();
             }
             else
             {
-                DetectionNumber = num;
                 SetResultData(PropertyNames[(int)PropertyRst.缺陷个数], DetectionNumber);//实际检测个数由运行之后自动更新
                 #region 测量相关结果属性赋值
                 SetResultData(PropertyRst.缺陷面积.ToString(), GenInstanceDict(QuoteType.Float));
@@ -237,10 +237,11 @@ namespace BelnoTor.ParticularTool
         /// <summary>
         /// Fft变换基础
         /// </summary>
-        public void DefectFFT()
+        public bool DefectFFT()
         {
-            // The result tuples are reset first, so a HALCON failure below leaves an empty result,
-            // which Execute then reports as a pass.
+            // The result tuples are reset first, so a HALCON failure below leaves an empty result;
+            // the returned false lets Execute report it as a fail.
+            bool bOk = true;
             areas = new HTuple();
             Xc = new HTuple();
             Yc = new HTuple();
@@ -385,12 +386,12 @@ namespace BelnoTor.ParticularTool
                     HRegion Region4 = Rgn1.ErosionRectangle1(EdgeValue * 2 + 1, EdgeValue * 2 + 1);
 
                     Regions2 = Rgn1.Difference(Region4);
-                    Regions2 = Regions2.Union2(Rgn1);
+                    Regions2 = Regions2.Union2(Regions1);
 
 
                     Regions2 = Regions2.Connection();
 
-                    HRegion Region5 = OutRoi.SelectShapeStd("max_area", 70);
+                    HRegion Region5 = Regions2.SelectShapeStd("max_area", 70);
 
                     Regions2 = Regions2.Difference(Region5);
                 }
@@ -421,6 +422,7 @@ namespace BelnoTor.ParticularTool
             {
                 WriteLineLogErr(Name + ex.Message);
                 WriteLineDebug(ex.ToString());
+                bOk = false;
             }
             // The many intermediate HALCON objects hold unmanaged image memory. Finalizers are
             // drained and a collection forced after each run, so that memory does not build up
@@ -428,15 +430,17 @@ namespace BelnoTor.ParticularTool
             GC.WaitForPendingFinalizers();
             GC.Collect();
             #endregion
+            return bOk;
         }
 
         /// <summary>
         /// 检测总流程，半径法完善
         /// </summary>
-        public void DefectFFTI()
+        public bool DefectFFTI()
         {
             HHomMat2D HomMat2DBase = new HHomMat2D();
             HHomMat2D HomMat2D = new HHomMat2D();
+            bool bOk = true;
 
             areas = new HTuple();
             Xc = new HTuple();
@@ -526,11 +530,11 @@ namespace BelnoTor.ParticularTool
                     HRegion Region4 = CutRegion.ErosionRectangle1(EdgeValue * 2 + 1, EdgeValue * 2 + 1);
 
                     Regions2 = CutRegion.Difference(Region4);
-                    Regions2 = Regions2.Union2(CutRegion);
+                    Regions2 = Regions2.Union2(rgn1);
 
                     Regions2 = Regions2.Connection();
 
-                    HRegion Region5 = OutRoi.SelectShapeStd("max_area", 70);
+                    HRegion Region5 = Regions2.SelectShapeStd("max_area", 70);
 
                     Regions2 = Regions2.Difference(Region5);
                 }
@@ -559,10 +563,12 @@ namespace BelnoTor.ParticularTool
             catch (HalconException ex)
             {
                 WriteLineLogErr(this.Name + ex.Message);
+                bOk = false;
             }
             GC.WaitForPendingFinalizers();
             GC.Collect();
             #endregion
+            return bOk;
         }
 
         /// <summary>
@@ -572,17 +578,18 @@ namespace BelnoTor.ParticularTool
         {
             SpDefect.Clear();
             GenText = string.Empty;
-            // The list is rebuilt from the latest tuples, so an empty run clears the previous
-            // defects.
+            // The list and the result slots are rebuilt from the latest tuples, so an empty run
+            // clears the previous defects.
+            SetResultDataIni(DetectionNumber);
             for (int i = 0; i < areas.Length; i++)
             {
                 SpDefect.Add(new PointF3(Xc[i].F, Yc[i].F, areas[i].F));
             }
-            // The sort is ascending by area, so when more defects are found than DetectionNumber,
-            // the smallest ones fill the result slots.
+            // The sort is descending by area, so when more defects are found than DetectionNumber,
+            // the largest ones fill the result slots.
             SpDefect.Sort((PointF3 A, PointF3 B) =>
             {
-                return (A.R.CompareTo(B.R));
+                return (B.R.CompareTo(A.R));
             });
             // FoundNumber limits both the result arrays and the markers drawn, but not the pass or
             // fail verdict.
@@ -628,8 +635,9 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             hsImage = null;
-            // The HALCON objects are disposed here but not set to null.
-            if (hoInImg != null) hoInImg.Dispose();
+            // The HALCON objects are disposed here but not set to null; an input image taken from
+            // the input key belongs to the tool that published it.
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
         }
@@ -658,7 +666,7 @@ namespace BelnoTor.ParticularTool
 
             GenImageFromHs();
             //测量求取
-            DefectFFT();
+            bool bOk = DefectFFT();
 
             SelectResult();
 
@@ -667,7 +675,7 @@ namespace BelnoTor.ParticularTool
             EspTime = swh.ElapsedMilliseconds;
 
             //检测结果赋值
-            ToolPty.ToolState = areas.Length == 0;
+            ToolPty.ToolState = bOk && areas.Length == 0;
             SetResultData(PropertyNames[(int)PropertyRst.判定值], ToolPty.ToolState);
         }
 

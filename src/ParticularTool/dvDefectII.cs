@@ -429,6 +429,8 @@ namespace BelnoTor.ParticularTool
         {
             SpDefect.Clear();
             GenText = string.Empty;
+            // The result slots are reset, so slots past this run's defects hold no earlier values.
+            SetResultDataIni();
             for (int i = 0; i < areas.Length; i++)
             {
                 SpDefect.Add(new PointF4(Xc[i].F, Yc[i].F, areas[i].F, rounds[i].F));
@@ -519,7 +521,8 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             hsImage = null;
-            if (hoInImg != null) hoInImg.Dispose();
+            // An input image taken from the input key belongs to the tool that published it.
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
         }

@@ -223,12 +223,12 @@ namespace BelnoTor.ParticularTool
                     out hv_UsedThreshold);
                     break;
                 case ThresholdType.快速:
-                    // Fast mode keeps 0..ThresholdIn when IsLight and ThresholdIn..255 otherwise,
-                    // which is the reverse of the light/dark choice given to BinaryThreshold.
+                    // Fast mode keeps ThresholdIn..255 when IsLight and 0..ThresholdIn otherwise,
+                    // the same light/dark choice as given to BinaryThreshold.
                     if (IsLight)
-                        ho_OutRegion = hoRstImg.FastThreshold(0, ThresholdIn, 0);
-                    else
                         ho_OutRegion = hoRstImg.FastThreshold(ThresholdIn, 255, 0);
+                    else
+                        ho_OutRegion = hoRstImg.FastThreshold(0, ThresholdIn, 0);
                     break;
                 case ThresholdType.平滑Histo:
                 ho_OutRegion = hoRstImg.BinaryThreshold("smooth_histo", sLight,
@@ -272,15 +272,17 @@ namespace BelnoTor.ParticularTool
         {
             SpDefect.Clear();
             GenText = string.Empty;
+            // The result slots are reset, so slots past this run's defects hold no earlier values.
+            SetResultDataIni();
             for (int i = 0; i < areas.Length; i++)
             {
                 SpDefect.Add(new CircleBase(Xc[i].F, Yc[i].F, areas[i].F));
             }
-            // Defects are ordered by the area stored in R, smallest first, so the DetectionNumber
-            // limit below keeps the smallest ones.
+            // Defects are ordered by the area stored in R, largest first, so the DetectionNumber
+            // limit below keeps the largest ones.
             SpDefect.Sort(delegate(CircleBase A, CircleBase B)
             {
-                return A.R.CompareTo(B.R);
+                return B.R.CompareTo(A.R);
             });
 
             // FoundNumber is never above the number found, so result indices and marker loops stay
@@ -327,7 +329,8 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             hsImage = null;
-            if (hoInImg != null)
+            // An input image taken from the input key belongs to the tool that published it.
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage))
                 hoInImg.Dispose();
             if (hoRstImg != null)
                 hoRstImg.Dispose();

@@ -1,4 +1,5 @@
 using System.IO;
+using BelnoTor.ParticularTool;
 using BelnoTor.ToolBase;
 using BelnoTor.ToolHost;
 using Xunit;
@@ -34,6 +35,14 @@ namespace BelnoTor.Tests
                 Assert.InRange((float)JobFixture.Slot(t, "中心Y", i), want[3 * i + 1] - 0.5f, want[3 * i + 1] + 0.5f);
                 Assert.Equal(want[3 * i + 2], (float)JobFixture.Slot(t, "缺陷面积", i));
             }
+            // Again on the same frame with the small spot below the area limit: its slot is emptied.
+            ((dvDefectII)t).AreaLmtDn = 50;
+            t.Execute();
+            Assert.Equal(1, t.ResultDataDict["缺陷个数"]);
+            Assert.Equal(0f, JobFixture.Slot(t, "缺陷面积", 1));
+            // Releasing the tool leaves the acquisition's image, which it only borrowed.
+            t.Release();
+            Assert.True(((dvAcqHImage)t.toolInst["Acq"]).hcImage.IsInitialized());
 
             t = Run(false);
             Assert.True(t.ToolPty.ToolState);

@@ -27,14 +27,34 @@ namespace BelnoTor.Tests
             // The acquisition shows the next image of the folder on each run: b.png, then a.png.
             Job job = JobFixture.Load(dir, Path.Combine(dir, "a.png"), Tool);
             dvDefect def = (dvDefect)job["Def"];
+            // Without and with the outer edge filtered: the scratch lies away from the ROI's border.
+            foreach (bool edge in new[] { false, true })
+            {
+                def.IsFilterEdge = edge;
+                job.Run();
+                Assert.False(def.ToolPty.ToolState);
+                Assert.Equal(1, def.ResultDataDict["缺陷个数"]);
+                Assert.InRange((float)JobFixture.Slot(def, "中心X", 0), 74.5f, 75.5f);
+                Assert.InRange((float)JobFixture.Slot(def, "中心Y", 0), 54.5f, 55.5f);
+                job.Run();
+                Assert.True(def.ToolPty.ToolState);
+                Assert.Equal(0, def.ResultDataDict["缺陷个数"]);
+                Assert.Equal(0f, JobFixture.Slot(def, "中心X", 0));
+            }
+            // Releasing the tool leaves the acquisition's image, which it only borrowed.
+            def.Release();
+            Assert.True(((dvAcqHImage)job["Acq"]).hcImage.IsInitialized());
+        }
+
+        [Fact]
+        public void AFailedDetectionFails()
+        {
+            string dir = JobFixture.NewFolder(), img = Path.Combine(dir, "a.png");
+            Save(img, false);
+            // A median mask of 0 makes the filtering fail.
+            Job job = JobFixture.Load(dir, img, Tool.Replace("iMdnRect=\"7\"", "IsMdnRect=\"True\" iMdnRect=\"0\""));
             job.Run();
-            Assert.False(def.ToolPty.ToolState);
-            Assert.Equal(1, def.ResultDataDict["缺陷个数"]);
-            Assert.InRange((float)JobFixture.Slot(def, "中心X", 0), 74.5f, 75.5f);
-            Assert.InRange((float)JobFixture.Slot(def, "中心Y", 0), 54.5f, 55.5f);
-            job.Run();
-            Assert.True(def.ToolPty.ToolState);
-            Assert.Equal(0, def.ResultDataDict["缺陷个数"]);
+            Assert.False(job["Def"].ToolPty.ToolState);
         }
 
         [Fact]

@@ -22,9 +22,8 @@ namespace BelnoTor.Tests
             dvShapeDefect t = (dvShapeDefect)job["S"];
             foreach (dvShapeDefect.ThresholdType type in new[] { dvShapeDefect.ThresholdType.最大分割, dvShapeDefect.ThresholdType.平滑Histo, dvShapeDefect.ThresholdType.快速 })
             {
+                // The plate is dark: IsLight stays off for every threshold type.
                 t.eThreshType = type;
-                // The fast threshold keeps 0..ThresholdIn when IsLight is set.
-                t.IsLight = type == dvShapeDefect.ThresholdType.快速;
                 job.Run();
                 Assert.False(t.ToolPty.ToolState);
                 Assert.Equal(1, t.FoundNumber);
@@ -33,6 +32,14 @@ namespace BelnoTor.Tests
                 Assert.InRange((float)JobFixture.Slot(t, "中心Y", 0), 66.5f, 67.5f);
                 Assert.InRange((float)JobFixture.Slot(t, "缺陷面积", 0), 260, 300);
             }
+            // Again with the notch above the area limit: its slot is emptied.
+            t.AreaLmtUp = 100;
+            job.Run();
+            Assert.Equal(0, t.ResultDataDict["缺陷个数"]);
+            Assert.Equal(0f, JobFixture.Slot(t, "缺陷面积", 0));
+            // Releasing the tool leaves the acquisition's image, which it only borrowed.
+            t.Release();
+            Assert.True(((dvAcqHImage)job["Acq"]).hcImage.IsInitialized());
 
             job = Plate(false);
             job.Run();
