@@ -632,7 +632,7 @@ namespace BelnoTor.DvCircleII
         {
             hsImage = null;
             // An input image handed in by another tool stays that tool's own.
-            if (hoInImg != null && hoInImg != InImageKey?.hImage) hoInImg.Dispose();
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
             if (OutRst != null) OutRst.Dispose();

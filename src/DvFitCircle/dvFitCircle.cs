@@ -507,7 +507,7 @@ namespace BelnoTor.DvFitCircle
             // Only the reference to the display image is dropped; that image is not disposed here.
             hsImage = null;
             // An input image handed in by another tool stays that tool's own.
-            if (hoImage != null && hoImage != InImageKey?.hImage) hoImage.Dispose();
+            if (hoImage != null && (InImageKey == null || hoImage != InImageKey.hImage)) hoImage.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (OutRoi != null) OutRoi.Dispose();
             if (hoGreen != null) hoGreen.Dispose();

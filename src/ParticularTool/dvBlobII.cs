@@ -458,7 +458,7 @@ namespace BelnoTor.ParticularTool
             hsImage = null;
             // hsImage is only set to null here and not disposed, while the HALCON objects this
             // tool builds are disposed.
-            if (hoInImg != null) hoInImg.Dispose();
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();
             if (InRoi != null) InRoi.Dispose();
             if (OutRoi != null) OutRoi.Dispose();

@@ -448,7 +448,7 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             this.hsImage = null;
-            if (hoInImg != null) hoInImg.Dispose();
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoRstImg != null)hoRstImg.Dispose();
             if (OutRoi != null)OutRoi.Dispose();
         }

@@ -681,7 +681,7 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             base.hsImage = null;
-            if (hoInImg != null)
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage))
             {
                 hoInImg.Dispose();
             }
