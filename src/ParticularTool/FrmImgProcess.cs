@@ -78,16 +78,15 @@ namespace BelnoTor.ParticularTool
         {
             Text = dvTool.FormText;
 
+            // This fills RoiRect and PosTrsf from the tool. The marker code and
+            // PointMarkToToolPosition index into both arrays, so they are empty until this has
+            // run.
+            InitializeDisplayRoi();
             InitializeGui();
             dvTool.InitializeInImageList(this.uCbxInImageSelection);
             InitializeDisplay();
 
             InitializeHDisplay();
-            // This fills RoiRect and PosTrsf from the tool. The marker code and
-            // PointMarkToToolPosition index into both arrays, so they are empty until this has
-            // run.
-            InitializeDisplayRoi();
-            AddRegionMarker();
 
             ShowHDisplay();
 
@@ -115,9 +114,9 @@ namespace BelnoTor.ParticularTool
                 AddRegionMarker();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                DvTsBase.WriteLineLogErr(dvTool.Name + ex.Message);
             }
         }
 
@@ -272,7 +271,7 @@ namespace BelnoTor.ParticularTool
         private void ChkUseEntireImage_CheckedChanged(object sender, EventArgs e)
         {
             dvTool.IsUseEntireImage = this.chkUseEntireImage.Checked;
-            // This redraws or removes the rectangle to match the new setting.
+            // This redraws or removes the markers to match the new setting.
             AddRegionMarker();
         }
 
@@ -322,8 +321,8 @@ namespace BelnoTor.ParticularTool
 
             // 先清空区域捕获
             axHSDisplay1.RemoveMarker(sRectMark);
-            // With the whole image in use, only the rectangle is removed here and no marker is
-            // added.
+            axHSDisplay1.RemoveMarker(sAxesMark);
+            // With the whole image in use, both markers are removed here and none is added.
             if (dvTool.IsUseEntireImage)
             {
                 return;
@@ -614,9 +613,10 @@ namespace BelnoTor.ParticularTool
              fRoiH = (float)(e.height);//
              fRoiX = (float)(e.x);// center x
              fRoiY = (float)(e.y);// center y
+             fRoiR = (float)(e.rotation);
 
             float fX = fRoiX, fY = fRoiY;
-            float fR = (float)(e.rotation);
+            float fR = fRoiR;
             // Only the rectangle marker writes back to the tool. Width and height are stored in
             // marker units, while only the centre and rotation pass through
             // PointMarkToToolPosition.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 using System.Xml;
 
@@ -87,9 +88,8 @@ namespace BelnoTor.ParticularTool
                 xElType.SetAttribute("Val1", cPm.Val1.ToString());
                 xElType.SetAttribute("Val2", cPm.Val2.ToString());
                 xElType.SetAttribute("Operate", cPm.Operate.ToString());
-                // Throws if Description was never set, as happens with the ProcBase(int)
-                // constructor.
-                xElType.SetAttribute("Description", cPm.Description.ToString());
+                // A Description never set, as with the ProcBase(int) constructor, is written empty.
+                xElType.SetAttribute("Description", cPm.Description);
 
             }
         }
@@ -113,11 +113,12 @@ namespace BelnoTor.ParticularTool
                                 break;
                             case "Val1":
                                 // Surrounding quote marks are stripped because HTuple.ToString can
-                                // wrap values in quotes. The conversion uses the current culture.
-                                pbs.Val1 = Convert.ToDouble(xnl.Attributes[i].Value.Trim(new char[] { '"' }));
+                                // wrap values in quotes. HTuple.ToString writes a dot, so the
+                                // conversion uses the invariant culture.
+                                pbs.Val1 = Convert.ToDouble(xnl.Attributes[i].Value.Trim(new char[] { '"' }), CultureInfo.InvariantCulture);
                                 break;
                             case "Val2":
-                                pbs.Val2 = Convert.ToDouble(xnl.Attributes[i].Value.Trim(new char[] { '"' }));
+                                pbs.Val2 = Convert.ToDouble(xnl.Attributes[i].Value.Trim(new char[] { '"' }), CultureInfo.InvariantCulture);
                                 break;
                             case "Operate":
                                 pbs.Operate = Convert.ToInt32(xnl.Attributes[i].Value);

@@ -344,10 +344,9 @@ namespace BelnoTor.ParticularTool
         /// <param name="sFileName"></param>
         public void ReadImage(string sFileName)
         {
-            hsImage.Load(sFileName);
-
             if (hsImage != null)
             {
+                hsImage.Load(sFileName);
                 GenImageFromHs();
             }
         }
@@ -381,7 +380,7 @@ namespace BelnoTor.ParticularTool
             if (hsImage == null)
             {
                 ToolPty.ToolState = false;
-                SetResultData(PropertyRst.判定值.ToString(), true);
+                SetResultData(PropertyRst.判定值.ToString(), false);
 
                 return;
             }
@@ -420,20 +419,20 @@ namespace BelnoTor.ParticularTool
                 //写数据
                 SetResultData(PropertyRst.X.ToString(), i, x);
                 SetResultData(PropertyRst.Y.ToString(), i, y);
-                // Phi, DataStrings and the text below are read by index i after sorting, while X
-                // and Y come from the sorted list, so they match only when IsSort is off or the
-                // order did not change.
-                SetResultData(PropertyRst.角度.ToString(), i, (float)(180f * Phi[i].F / Math.PI));
+                // Phi and DataStrings are read at the code's detection index, so angle, text and
+                // judgement stay with the sorted position.
+                int k = xyRst[i].Idx;
+                SetResultData(PropertyRst.角度.ToString(), i, (float)(180f * Phi[k].F / Math.PI));
                 SetResultData(PropertyRst.XY.ToString(), i, new PointF2(x, y));
-                SetResultData(PropertyRst.内容.ToString(), i, DataStrings[i]);
-                GenText = GenText + DataStrings[i] + ",";
+                SetResultData(PropertyRst.内容.ToString(), i, DataStrings[k]);
+                GenText = GenText + DataStrings[k] + ",";
                 if (IsJudgeLen)
                 {
-                    IsTrue &= DataStrings[i].Length.Equals(JudgeLen);
+                    IsTrue &= DataStrings[k].Length.Equals(JudgeLen);
                 }
                 if (IsJudgeTxt)
                 {
-                    IsTrue &= DataStrings[i].Equals(JudgeContext);
+                    IsTrue &= DataStrings[k].Equals(JudgeContext);
                 }
                 SetResultData(PropertyRst.用户判断.ToString(), i, IsTrue);
                 IsRaplace &= DataStrings[i].Equals(JudgeContext);
@@ -447,6 +446,7 @@ namespace BelnoTor.ParticularTool
                 SetResultData(PropertyRst.角度.ToString(), i, (float)0);
                 SetResultData(PropertyRst.XY.ToString(), i, new PointF2(0, 0));
                 SetResultData(PropertyRst.内容.ToString(), i, DefaultTxt);
+                SetResultData(PropertyRst.用户判断.ToString(), i, false);
             }
             //填充判定值
             ToolPty.ToolState = (DataStrings.Length == DetectionNumber) && !string.Equals(DataStrings[0], DefaultTxt);
@@ -750,6 +750,7 @@ namespace BelnoTor.ParticularTool
             if (hoInImg != null) hoInImg.Dispose();
             if (hoSymbolXLD != null) hoSymbolXLD.Dispose();
             if (hv_CodeHandle != null) hv_CodeHandle.Dispose();
+            if (InRoi != null) InRoi.Dispose();
 
             if (hoRstImg != null) hoRstImg.Dispose();
             if (hoUndecodXld != null) hoUndecodXld.Dispose();

@@ -152,9 +152,9 @@ namespace BelnoTor.ParticularTool
             }
             else
             {
-                // The selected calibration is only attached while the image is still at unit
-                // scale. An image that is already calibrated is not overwritten on each run.
-                if (hsImage.Calibration.AveragePixelHeight == 1)
+                // The selected calibration is only attached while the image has none or is still
+                // at unit scale. An image that is already calibrated is not overwritten on each run.
+                if (hsImage.Calibration == null || hsImage.Calibration.AveragePixelHeight == 1)
                 {
                     HSCalibration hcl = InQuote.ValueObj(toolInst) as HSCalibration;
                     if (hcl != null)
@@ -368,12 +368,13 @@ namespace BelnoTor.ParticularTool
         {
             try
             {
-                // Any exception still sets the event, so Execute stops waiting at once and does
-                // not run into its timeout.
+                // Any exception fails the tool and still sets the event, so Execute stops waiting
+                // at once and does not run into its timeout.
                 OnGrabImage(e.IFrameData);
             }
             catch (Exception esp)
             {
+                ToolPty.ToolState = false;
                 this.GrabedImgEvent.Set();
             }
 
@@ -398,6 +399,7 @@ namespace BelnoTor.ParticularTool
             if (ImageData.IsArray)
             {
                 hsImage.CopyFromSafeArray(ImageData.Array);
+                GenImageFromPointer(ImageData.Width, ImageData.Height, new IntPtr(hsImage.RawImagePointer), ImageData.IsColor);
             }
             else
             {
@@ -559,6 +561,7 @@ namespace BelnoTor.ParticularTool
 
                 ToolPty.ToolState = true;
             }
+            this.SetResultData(PropertyRst.判定值.ToString(), ToolPty.ToolState);
 
             //方便图像工具直接执行时可获取标定
             this.SetCalibData();

@@ -165,8 +165,8 @@ namespace BelnoTor.ParticularTool
             {
                 rdlist.Add(new RdBase(index, Xc[index].F, Yc[index].F, DataStrings[index]));
             }
-            // Only the RdBase copies are reordered. DataStrings and Phi are still read by
-            // detection index below.
+            // Only the RdBase copies are reordered. DataStrings and Phi are read below at each
+            // copy's detection index.
             if (IsSort)
             {
                 if (ePosSort == PosSortType.Y方向)
@@ -200,18 +200,18 @@ namespace BelnoTor.ParticularTool
                 SetResultData(dvBarCode.PropertyRst.Y.ToString(), index, y);
                 // HALCON returns Phi in radians. The published angle is in degrees, e.g. PI/2
                 // gives 90.
-                SetResultData(dvBarCode.PropertyRst.角度.ToString(), index, (float)(180f * Phi[index].F / Math.PI));
+                SetResultData(dvBarCode.PropertyRst.角度.ToString(), index, (float)(180f * Phi[rdlist[index].Idx].F / Math.PI));
                 SetResultData(dvBarCode.PropertyRst.XY.ToString(), index, new PointF2(x, y));
                 SetResultData(dvBarCode.PropertyRst.内容.ToString(), index, rdlist[index].State.ToString());
-                GenText = GenText + DataStrings[index] + ",";
+                GenText = GenText + rdlist[index].State + ",";
 
                 if (IsJudgeLen)
                 {
-                    IsJudLen &= (DataStrings[index]).Length.Equals(JudgeLen);
+                    IsJudLen &= (rdlist[index].State.ToString()).Length.Equals(JudgeLen);
                 }
                 if (IsJudgeTxt)
                 {
-                    IsJudLen &= DataStrings[index].Equals(JudgeContext);
+                    IsJudLen &= rdlist[index].State.Equals(JudgeContext);
                 }
 
                 SetResultData(dvBarCode.PropertyRst.用户判断.ToString(), index, IsJudLen);
@@ -230,6 +230,7 @@ namespace BelnoTor.ParticularTool
                 SetResultData(dvBarCode.PropertyRst.角度.ToString(), index, 0f);
                 SetResultData(dvBarCode.PropertyRst.XY.ToString(), index, new PointF2());
                 SetResultData(dvBarCode.PropertyRst.内容.ToString(), index, DefaultTxt);
+                SetResultData(dvBarCode.PropertyRst.用户判断.ToString(), index, false);
             }
 
             // Finding fewer symbols than requested fails the tool even if every decoded one passed
@@ -365,9 +366,9 @@ namespace BelnoTor.ParticularTool
         /// </summary>
         public void ReadImage(string sFileName)
         {
-            this.hsImage.Load(sFileName);
             if (this.hsImage != null)
             {
+                this.hsImage.Load(sFileName);
                 GenImageFromHs();
             }
         }
@@ -488,12 +489,12 @@ namespace BelnoTor.ParticularTool
                 HImage trainImage = hoRstImg.CropDomain();
 
                 // Training mode must be set before FindBarCode for the decode to adjust the model
-                // parameters.
+                // parameters. It is switched off after the decode, so later reads keep them.
                 hv_CodeHandle.CreateBarCodeModel("train", "all");
-                hv_CodeHandle.SetBarCodeParam("train", "~all");
 
                 HTuple hv_Codetype = hv_CodeHandle.GetBarCodeResult("all", "decoded_types");
                 hoSymbolRgn = trainImage.FindBarCode(hv_CodeHandle, "auto", out decodedText);
+                hv_CodeHandle.SetBarCodeParam("train", "~all");
                 hv_CodeHandle.SetBarCodeParam("check_char", "present");
 
                 if (decodedText.Length > 0)
@@ -719,7 +720,8 @@ namespace BelnoTor.ParticularTool
                 // Retry path. It rebuilds a fresh model with fixed base settings, discarding the
                 // user and trained parameters. Then it tries rising meas_thresh values until
                 // something decodes.
-                if (All2Text.Length < 1 && IsDefectAgain)
+                bool isRetry = All2Text.Length < 1 && IsDefectAgain;
+                if (isRetry)
                 {
                     hv_CodeHandle.CreateBarCodeModel(new HTuple(), new HTuple());
                     //* Default Value
@@ -753,6 +755,12 @@ namespace BelnoTor.ParticularTool
                     // The symbology found is kept in CodeType, so later reads search only that
                     // type instead of "auto".
                     CodeType = codedType.ToSArr()[0];
+                }
+                // The retry replaced a trained model, so the next read in training mode loads it
+                // again.
+                if (isRetry && IsTrainEnable)
+                {
+                    hv_CodeHandle.Dispose();
                 }
 
                 DataStrings = All2Text.ToSArr();

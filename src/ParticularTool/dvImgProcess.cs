@@ -246,7 +246,8 @@ namespace BelnoTor.ParticularTool
         /// <summary>
         /// 执行HALCON图像处理
         /// </summary>
-        public void ExecuteImageOperate()
+        /// <returns>false where a step threw</returns>
+        public bool ExecuteImageOperate()
         {
             try
             {
@@ -288,10 +289,12 @@ namespace BelnoTor.ParticularTool
                         hoInImg = ExecuteOperate(Pb);
                     }
                 }
+                return true;
             }
             catch (Exception ex)
             {
                 WriteLineLogErr(Name + ex.Message);
+                return false;
             }
         }
         /// <summary>
@@ -462,8 +465,8 @@ namespace BelnoTor.ParticularTool
             swh.Start();
             //获取输入变量
             RefreshInImage();
-            // Without a valid input pointer, the tool reports failure and skips processing, and
-            // the previous output image stays published.
+            // Without a valid input pointer, or where a processing step fails, the tool reports
+            // failure and publishes nothing new, and the previous output image stays published.
             if (!IsValid)
             {
                 this.ToolPty.ToolState = false;
@@ -473,7 +476,12 @@ namespace BelnoTor.ParticularTool
             GenImageFromHs();
 
             //图像分割方法
-            ExecuteImageOperate();
+            if (!ExecuteImageOperate())
+            {
+                this.ToolPty.ToolState = false;
+                SetResultData(PropertyRst.判定值.ToString(), false);
+                return;
+            }
             GenHsImageFromHc();
             OutImageKey.Width = (int)ouImage.Width;
             OutImageKey.Height = (int)ouImage.Height;

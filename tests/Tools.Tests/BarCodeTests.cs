@@ -45,6 +45,7 @@ namespace BelnoTor.Tests
             job.Run();
             dvBarCode bar = (dvBarCode)job["Bar"];
             Assert.True(bar.ToolPty.ToolState);
+            Assert.Equal("LEFT-1,RIGHT-2", bar.ShowText);
             Assert.Equal(new object[] { "LEFT-1", "RIGHT-2" }, new[] { JobFixture.Slot(bar, "内容", 0), JobFixture.Slot(bar, "内容", 1) });
             for (int i = 0; i < 2; i++)
             {
@@ -57,6 +58,9 @@ namespace BelnoTor.Tests
             job.Run();
             Assert.False(bar.ToolPty.ToolState);
             Assert.Equal(false, JobFixture.Slot(bar, "用户判断", 0));
+            bar.JudgeContext = "LEFT-1";
+            job.Run();
+            Assert.Equal(new object[] { true, false }, new[] { JobFixture.Slot(bar, "用户判断", 0), JobFixture.Slot(bar, "用户判断", 1) });
             JobFixture.SaveLoadSave(job);
         }
 
@@ -74,11 +78,32 @@ namespace BelnoTor.Tests
             Assert.Equal(new[] { "True TRAIN-7" }, msg);
             Assert.Equal("Code 128", bar.CodeType);
             Assert.Contains("trained_types\tsCode 128", File.ReadAllLines(bar.CodeModelName));
+            Assert.Contains(File.ReadAllLines(bar.CodeModelName), l => l.StartsWith("element_size_min\t"));
 
             Job trained = BarJob(dir, "IsTrainEnable=\"True\" CodeType=\"Code 128\"");
             trained.Run();
             Assert.True(trained["Bar"].ToolPty.ToolState);
             Assert.Equal("TRAIN-7", trained["Bar"].ShowText);
+        }
+
+        [Fact]
+        public void ARetryInTrainingModeKeepsTheTrainedModelForLaterReads()
+        {
+            string dir = JobFixture.NewFolder();
+            JobFixture.SaveGrey(Path.Combine(dir, "a.png"), 520, 200, (x, y) => 255);
+            // Code 39 "AB12" with its check character O; the trained model reads with check_char present.
+            SaveCodes(Path.Combine(dir, "codes.png"), 520, 200, BarcodeFormat.CODE_39, 2, "AB12O", 40, 60);
+            Job job = JobFixture.Load(dir, Path.Combine(dir, "a.png"), "<dvBarCode Name=\"Bar\" TlName=\"Acq\" RstName=\"采集图像II\">" + Roi(520, 200) + "</dvBarCode>");
+            job.Run();
+            ((dvBarCode)job["Bar"]).TrainBarcode();
+
+            // The first run reads the blank image and retries, the second reads the code.
+            job = JobFixture.Load(dir, Path.Combine(dir, "codes.png"), "<dvBarCode Name=\"Bar\" TlName=\"Acq\" RstName=\"采集图像II\" IsTrainEnable=\"True\""
+                + " IsDefectAgain=\"True\" CodeType=\"Code 39\">" + Roi(520, 200) + "</dvBarCode>");
+            job.Run();
+            Assert.False(job["Bar"].ToolPty.ToolState);
+            job.Run();
+            Assert.Equal("AB12", job["Bar"].ShowText);
         }
     }
 }
