@@ -131,6 +131,7 @@ namespace BelnoTor.ParticularTool
         {
             roiController = new ROIController();
             hDisplay1.UseROIController(roiController);
+            hDisplay1.NotifyIconObserver = UpdateViewData;
         }
 
         private void btnOK_Click(object sender, EventArgs e)

@@ -747,7 +747,7 @@ namespace BelnoTor.ParticularTool
             // Only drops the reference to the shared display image; it is not disposed here
             // because other tools use it.
             hsImage = null;
-            if (hoInImg != null) hoInImg.Dispose();
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (hoSymbolXLD != null) hoSymbolXLD.Dispose();
             if (hv_CodeHandle != null) hv_CodeHandle.Dispose();
             if (InRoi != null) InRoi.Dispose();

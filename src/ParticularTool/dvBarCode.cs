@@ -830,7 +830,7 @@ namespace BelnoTor.ParticularTool
         {
             hsImage = null;
 
-            if (hoInImg != null) hoInImg.Dispose();
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage)) hoInImg.Dispose();
             if (InRoi != null) InRoi.Dispose();
             if (hoSymbolRgn != null) hoSymbolRgn.Dispose();
             if (hoRstImg != null) hoRstImg.Dispose();

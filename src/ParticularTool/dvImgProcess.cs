@@ -440,7 +440,7 @@ namespace BelnoTor.ParticularTool
         public override void Release()
         {
             this.hsImage = null;
-            if (hoInImg != null)
+            if (hoInImg != null && (InImageKey == null || hoInImg != InImageKey.hImage))
             {
                 hoInImg.Dispose();
             }
